@@ -1,0 +1,108 @@
+using UnityEngine;
+using System;
+
+public class ConnectTool : MonoBehaviour 
+{ 
+    /// <summary>
+    /// Static, so every ConnectTool shares the one connector found by the most recent Init call.
+    /// </summary>
+    static baseConnect serverConnect;
+    
+    public ConnectTool()
+    { 
+    }
+
+    /// <summary>
+    /// Must run before any request is made; until then serverConnect is null and every call throws.
+    /// </summary>
+    public void Init(){
+        serverConnect = this.gameObject.GetComponent<baseConnect>();
+    }
+
+    /// <summary>
+    /// The server reply is passed to the caller unchanged; the same holds for
+    /// CleanDailyInteractive.
+    /// </summary>
+    public void CleanDailyEvent(JSONObject _json, Action<JSONObject> _callback)
+    {
+        serverConnect.JsonConnect(E_ConnectKind.Tool, E_ConnectChoose.Tool_CleanDailyEvent, E_ConnectType.Post, _json,
+                                  (JSONObject _value) =>
+                                          {
+                                                _callback(_value);
+                                          }, true);
+    }
+
+    public void CleanDailyInteractive(JSONObject _json, Action<JSONObject> _callback)
+    {
+        serverConnect.JsonConnect(E_ConnectKind.Tool, E_ConnectChoose.Tool_CleanDailyInteractive, E_ConnectType.Post, _json,
+                                  (JSONObject _value) =>
+                                  {
+                                      _callback(_value);
+                                  },true);
+    }
+
+
+	public void AddCharacter (JSONObject _json,Action<JSONObject> _callback)
+	{
+		
+		
+		
+	}
+	
+	public void AddEquip (JSONObject _json,Action<JSONObject> _callback)
+	{
+		
+		
+		
+	}
+	
+	public void AddItem (JSONObject _json,Action<JSONObject> _callback)
+	{
+	
+	
+		
+	}
+	
+	public void AddMaterial (JSONObject _json,Action<JSONObject> _callback)
+	{
+
+		
+
+	}
+	
+	public void AddCoin (JSONObject _json,Action<JSONObject> _callback)
+	{
+
+
+		
+	}
+	
+	public void AddCrystal (JSONObject _json,Action<JSONObject> _callback)
+	{
+
+	
+
+	}
+	
+	public void AddExp (JSONObject _json,Action<JSONObject> _callback)
+	{
+
+
+		
+	}
+
+	public void AddMail(JSONObject _json, Action<JSONObject> _callback)
+	{
+
+
+
+	}
+
+
+	public void AddEvent(JSONObject _json, Action<JSONObject> _callback)
+	{
+
+		
+	}
+
+}

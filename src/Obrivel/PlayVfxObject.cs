@@ -1,0 +1,53 @@
+using UnityEngine;
+using System.Collections;
+
+namespace Obrivel
+{
+    /// <summary>
+    /// One-shot effect that plays its child particle system once and then returns itself to the
+    /// object pool after its lifetime.
+    /// </summary>
+    public class PlayVfxObject : MonoBehaviour
+    {
+        ParticleSystem MyParticle;
+
+        float duration = 1.0f;
+
+        void Awake()
+        {
+            MyParticle = GetComponentInChildren<ParticleSystem>();
+            if (MyParticle != null)
+            {
+                // The lifetime defaults to the particle's duration; without a particle system it
+                // stays at 1 second unless SetLifeTime overrides it.
+                duration = MyParticle.duration;
+            }
+        }
+
+        // Use this for initialization
+        IEnumerator Start()
+        {
+            if (MyParticle != null)
+            {
+                MyParticle.Play();
+            }
+
+            yield return new WaitForSeconds(duration);
+            DestroyMe();
+        }
+
+        void DestroyMe()
+        {
+            ObjectPoolManager.DestroyPooled(gameObject);
+        }
+
+        /// <summary>
+        /// Only takes effect if called before Start reaches its wait, since the wait length is read
+        /// once there.
+        /// </summary>
+        public void SetLifeTime(float inTime)
+        {
+            duration = inTime;
+        }
+    }
+}

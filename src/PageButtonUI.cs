@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no members; it adds no behavior where attached.
+/// </summary>
+public class PageButtonUI : MonoBehaviour
+{
+}
