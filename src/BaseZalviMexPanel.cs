@@ -183,7 +183,7 @@ public class BaseZalviMexPanel : BaseUiPanel
     /// A null or empty list shows every tab. Otherwise entry i sets tab i. Extra entries are
     /// ignored, and tabs past the list keep their state.
     /// </summary>
-    protected void SetPageButtons(List<bool> inEnables)
+    protected void SetPageButtons(List<bool> inEnables = null)
     {
         if (inEnables == null || inEnables.Count == 0)
         {

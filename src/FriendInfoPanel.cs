@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using ManagerData;
-using ManagerSave;
 using UGui;
 
 public class FriendInfoPanel : BaseZalviMexPanel

@@ -121,34 +121,6 @@ public enum E_Data {
 	AddFunc
 }
 
-public enum E_Datas {
-	CreateInit,
-	Parameter,
-	Characters,
-	Classes,
-	Skills,
-	Equips,
-	Items,
-	Materials,
-	Events,
-	Conversation,
-	Battles,
-	Missions,
-	Mix,
-	Skilltree,
-	Achievement,
-	EnemyAI,
-	Tips,
-	Lottery,
-	ShopItems,
-	Shop,
-	Dailys,
-	Message,
-	SkillSetting,
-	LeaderSkill,
-	ChocoRemind
-}
-
 public enum E_EventKind {
 	None,
 	Battle,
@@ -290,7 +262,11 @@ public enum E_LaunchTiming {
 	Attacking,
 	BeingAttacked,
 	UsingSkills,
-	IsDead
+	IsDead,
+	BattleStart = WaveStart,
+	BossStart = BossWaveStart,
+	EnemyNormal = WaveStart,
+	EnemyBoss = BossWaveStart
 }
 
 public enum E_LotteryCostKind {
@@ -367,7 +343,11 @@ public enum E_OwnerKind {
 	ShopItem,
 	Biscuit,
 	Exp,
-	MixList
+	MixList,
+	Equipment = Equip,
+	Point = CreativePoint,
+	Null = None,
+	NULL = None
 }
 
 public enum E_PrerequisitesKind {
@@ -387,7 +367,8 @@ public enum E_Property {
 	Thunder,
 	Ice,
 	Fire,
-	Earth
+	Earth,
+	Type_Non = None
 }
 
 public enum E_RunMode {
@@ -419,7 +400,8 @@ public enum E_ServerIdx {
 	valvatec_Aws,
 	OBRIVEL_Aws,
 	Obrivel_Office,
-	Obrivel_obvovioVM
+	Obrivel_obvovioVM,
+	Laota
 }
 
 public enum E_ShopGoods {
@@ -687,7 +669,8 @@ public enum E_Skill_Startup {
 public enum E_Skill_Target {
 	BothSides,
 	OurSide,
-	OtherSide
+	OtherSide,
+	Unknown = BothSides
 }
 
 public enum E_Specialty {
@@ -729,7 +712,8 @@ public enum E_UGuiCall {
 	PetInteractiveAward,
 	CharacterInfo,
 	CharacterInfoBattleTeam,
-	CharacterInfoPetTeam
+	CharacterInfoPetTeam,
+	MAINBOADVIEW_SHOW
 }
 
 public enum E_UIForm {

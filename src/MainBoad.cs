@@ -5,8 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Util;
 using UGui;
-using ManagerUI;
-using ManagerMain;
+using static ManagerUI;
 using Obrivel;
 
 public class MainBoad : MonoBehaviour
@@ -1323,7 +1322,7 @@ public class MainBoad : MonoBehaviour
 
                 // When the bag is opened from pet interaction, it starts in that mode. Any other
                 // caller, or no extra info, gets the normal bag.
-                if (_extraInfo != null && _extraInfo.Caller == EBagCaller.PetInteractive)
+                if (_extraInfo != null && _extraInfo.Caller == E_UGuiCall.PetInteractiveAward)
                 {
                     GameUI.Ins_Bag.InitFromPetInteractive();
                 }

@@ -196,6 +196,7 @@ public class ManagerInfo
         public static void ValvatecLog(object _title, object _msg, LogType _type=LogType.Normal)
         {
         }
+        public static void BuhoLog(object _title, object _msg, LogType _type=LogType.Normal) { ValvatecLog(_title, _msg, _type); } // the name most callers use
         public enum LogType{
             Normal = 0,
             Warning = 1,

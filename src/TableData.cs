@@ -98,6 +98,29 @@ public enum E_Datas
     /// unchanged.
     /// </summary>
     GachaHint,                      //d_gh
+    CreateInit,
+    Characters,
+    Equips,
+    Items,
+    Materials,
+    ShopItems,
+    Skills,
+    Events,
+    Classes,
+    Battles,
+    Conversation,
+    Missions,
+    Mix,
+    Achievement,
+    Skilltree,
+    EnemyAI,
+    Parameter,
+    Dailys,
+    Message,
+    SkillSetting,
+    Lottery,
+    LeaderSkill,
+    ChocoRemind,
 }
 
 /// <summary>

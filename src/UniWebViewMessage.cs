@@ -61,7 +61,7 @@ public struct UniWebViewMessage
 	/// <remarks>
 	/// This is usually done by the UniWebView handler which triggers the dispatch of the message. You will not create this by hand.
 	/// </remarks>
-	public UniWebViewMessage (string rawMessage)
+	public UniWebViewMessage (string rawMessage) : this()
 	{
 		this.rawMessage = rawMessage;
 		// A null rawMessage throws here.

@@ -821,6 +821,7 @@ public class unitAI
 
 public struct baseAchievement
 {
+    public enum eAchiStatus { Done = 1, Recieve = Done, Reward = 2 } // unitAchievement.Status: 1 reached (reward can be collected), 2 reward collected
     public int ID { get; set; }
     public string Name { get; set; }
     /// <summary>

@@ -100,7 +100,7 @@ namespace Obrivel
         /// <param name="inAction">This is used to describe the interaction (ie, touched, swiped, etc).</param>
         /// <param name="inLabel">The label parameter is used for additional context on the action.</param>
         /// <param name="inValue">Is a non-negative integer that represents an additional value associated with the event (money spent, time waited, etc.).</param>
-        public void LogEvent(string inCategory, string inAction, string inLabel, long inValue)
+        public void LogEvent(string inCategory, string inAction, string inLabel, long inValue = 0)
         {
             // Same guard for the overload that takes the separate event fields.
             if (this.googleAnalytics == null)

@@ -92,7 +92,7 @@ namespace UGui
         public void ShowPage(eBackpackPage inPage)
         {
             CurrentMode = eMode.Normal;
-            // With no argument, all tab buttons are presumably restored.
+            // With no argument, all tab buttons are restored.
             SetPageButtons();
             SetDefaultPage((int)inPage);
             ShopItemCallback = null;

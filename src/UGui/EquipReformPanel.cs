@@ -45,7 +45,7 @@ namespace UGui
             Util.FrameworkManager.GetFramework<TutorialManager>().StartTutorial(E_TutorialFlag.EquipReform);
         }
 
-        public void Refresh(unitEquip inFocus, Action inCloseCallback)
+        public void Refresh(unitEquip inFocus, Action inCloseCallback = null)
         {
             OnCloseCallback = inCloseCallback;
 

@@ -1,4 +1,3 @@
-using ManagerConnect;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,3 @@
-using ManagerData;
-using ManagerSave;
 using UnityEngine;
 using UnityEngine.UI;
 

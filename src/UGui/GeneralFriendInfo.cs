@@ -1,10 +1,6 @@
 using System;
-using ManagerData;
-using ManagerSave;
 using UnityEngine;
 using UnityEngine.UI;
-using DB_Name = ManagerData.DB_GameInfoDataEntry.E_DB_NAME;
-using DB_Field = ManagerData.DB_GameInfoDataEntry.E_FIELD;
 
 namespace UGui
 {

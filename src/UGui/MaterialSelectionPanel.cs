@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Obrivel;
-using unitMaterial;
 
 using System;
 using unitUtility;

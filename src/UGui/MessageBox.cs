@@ -344,7 +344,7 @@ namespace UGui
         /// <param name="inTitle">輸入方法標題</param>
         /// <param name="inMessage">輸入方法訊息</param>
         /// <param name="inCallback">按下OK按鈕時的回呼函式</param>
-        public MessageBox Show(string inTitle, string inMessage, Action inCallback)
+        public MessageBox Show(string inTitle, string inMessage, Action inCallback = null)
         {
             // Sorting comes first so the box is topmost, then Reset clears the previous use before
             // this mode is configured.

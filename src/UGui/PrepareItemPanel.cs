@@ -128,9 +128,9 @@ namespace UGui
             // SupplyTimesPerDay parameter, which defaults to 3.
             if (!ManagerSave.Player.IsSupplyCountEnough)
             {
-                string message = ManagerData.GameData.GetMessage("PrepareItemPanel_SupplyMax");
-                message = string.Format(message, ManagerData.GameData.GetParameterInt("SupplyTimesPerDay", 3));
-                MessageBox.Instance.Show(ManagerData.GameData.GetMessage("MessageBox_Title_Notice"), message);
+                string maxMessage = ManagerData.GameData.GetMessage("PrepareItemPanel_SupplyMax");
+                maxMessage = string.Format(maxMessage, ManagerData.GameData.GetParameterInt("SupplyTimesPerDay", 3));
+                MessageBox.Instance.Show(ManagerData.GameData.GetMessage("MessageBox_Title_Notice"), maxMessage);
                 return;
             }
             bDirty = true;

@@ -300,7 +300,7 @@ namespace ZalviMex
             //玩家被殺光的時候切黑白畫面
             if (PlayerList.Count == 0)
             {
-                MyBattleMode.MyBattleCam.PunchCamera(new Vector2(1.5f, 0.8f));
+                MyBattleMode.MyBattleCam.PunchCamera(new Vector2(1.5f, 0.8f), 2f);
                 MyBattleMode.MyBattleCam.GrayScale(true);
             }
             //怪物被殺光的時候, 有慢放過場表演

@@ -362,7 +362,7 @@ namespace ZalviMex
         public static FighterCommander LastPlayerTarget = null,
                                        LastEnemyTarget = null;
 
-        public LeaderSkillData LeaderData = null;
+        public LeaderSkillData LeaderData;
 
         private static String  strMatFade = "_TextureFade";
 
