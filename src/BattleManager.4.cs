@@ -10,8 +10,6 @@ using UnityEngine.UI;
 using Facebook.Unity;
 using TouchScript.Hit;
 using UnityEngine.AI;
-using DT_Effect = RPGCreator.UBaseSkillEffect;
-using DT_Animation = Gamer.Effect.Animation;
 
 
 

@@ -240,7 +240,7 @@ public partial class BattleManager : MonoBehaviour
 		{
 			// dispose singleton and destroy game main, then reload scene
 			ManagerMain.IsReady = false;
-			PlayerSave.Save.IsReady = false;
+			ManagerSave.IsReady = false;
 			Destroy(ManagerMain.GameMain.gameObject);
 			AssetBundleManager _bundle = FindObjectOfType<AssetBundleManager>();
 			if( _bundle != null )

@@ -124,9 +124,9 @@ public class _baseCharacter
         Sources.ProfilePic = _source["profilePic"].str;
 
         string sdata = _source["battleModule"]["sData"].str;
-        // The Spine skeleton asset is loaded from Resources under Sys_Info.SDataPath, so the sData
+        // The Spine skeleton asset is loaded from Resources under ManagerInfo.SDataPath, so the sData
         // value must be a path relative to that folder.
-        SkeletonDataAsset data = Resources.Load<SkeletonDataAsset>(Sys_Info.SDataPath + sdata);
+        SkeletonDataAsset data = Resources.Load<SkeletonDataAsset>(ManagerInfo.SDataPath + sdata);
         Sources.Module.SData = data;
         Sources.Module.SkinName = _source["battleModule"]["skinName"].str;
     }

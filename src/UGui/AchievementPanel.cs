@@ -93,7 +93,7 @@ namespace UGui
         {
             if (achievementinfo)
             {
-                UIAudioHelper.Play(Util.eAudioType.Enter);
+                UIAudioHelper.Play(eAudioType.Enter);
                 // Both the list and the hints are refreshed only after the gift claim calls back,
                 // so they reflect the new status.
                 achievementinfo.GetAchiGift(() =>

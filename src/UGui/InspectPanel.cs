@@ -148,13 +148,13 @@ namespace UGui
         public void OnButtonCoinClicked()
         {
             UIAudioHelper.Play(eAudioType.Enter);
-            ZalviMex.MessageBoxHelper.ShowWorking();
+            MessageBoxHelper.ShowWorking();
         }
 
         public void OnButtonCrystalClicked()
         {
             UIAudioHelper.Play(eAudioType.Enter);
-            ZalviMex.MessageBoxHelper.ShowWorking();
+            MessageBoxHelper.ShowWorking();
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ public class SortUI : MonoBehaviour
 
     public string SortCaption
     {
-        get { return Obrivel.ManagerData.GameData.GetMessage(CurrentOption.Name); }
+        get { return ManagerData.GameData.GetMessage(CurrentOption.Name); }
     }
 
     public SortOption CurrentOption

@@ -38,11 +38,11 @@ public class StageEntry : MonoBehaviour
         // Stars, the button and the finished mark are hidden first, so a reused entry shows no
         // leftover state.
         ResetStageEntryStatus();
-        var battle = Obrivel.ManagerData.GameData.GetBattle(inEvent.BattleID);
+        var battle = ManagerData.GameData.GetBattle(inEvent.BattleID);
 
-        if (Obrivel.ManagerSave.Flags.HasBattleFlag(inEvent.BattleID))
+        if (ManagerSave.Flags.HasBattleFlag(inEvent.BattleID))
         {
-            var data = Obrivel.ManagerSave.Flags.GetBattleFlag(inEvent.BattleID);
+            var data = ManagerSave.Flags.GetBattleFlag(inEvent.BattleID);
             FinishedImage.gameObject.SetActive(true);
             SetBattleStar(data);
         }
@@ -63,21 +63,21 @@ public class StageEntry : MonoBehaviour
         }
 
         // This event id is dimmed once cleared and its line hidden, and it gets no button.
-        if (inEvent.ID == 101011 && Obrivel.ManagerSave.Flags.HasBattleFlag(inEvent.BattleID))
+        if (inEvent.ID == 101011 && ManagerSave.Flags.HasBattleFlag(inEvent.BattleID))
         {
             CircleImage.color = new Color(CircleImage.color.r, CircleImage.color.g, CircleImage.color.b, 0.3f);
             StageBattleName.color = new Color(StageBattleName.color.r, StageBattleName.color.g, StageBattleName.color.b, 0.3f);
             FinishedImage.color = new Color(FinishedImage.color.r, FinishedImage.color.g, FinishedImage.color.b, 0.3f);
             StageLine.color = new Color(StageLine.color.r, StageLine.color.g, StageLine.color.b, 0f);
         }
-        else if (Obrivel.ManagerSave.Flags.HasBattleFlag(inEvent.BattleID) || Util.EventHelper.CheckEventPreCondition(inEvent))
+        else if (ManagerSave.Flags.HasBattleFlag(inEvent.BattleID) || Util.EventHelper.CheckEventPreCondition(inEvent))
         {
             StageButton.gameObject.SetActive(true);
             CircleImage.color = new Color(CircleImage.color.r, CircleImage.color.g, CircleImage.color.b, 1.0f);
             StageBattleName.color = new Color(StageBattleName.color.r, StageBattleName.color.g, StageBattleName.color.b, 1.0f);
             FinishedImage.color = new Color(FinishedImage.color.r, FinishedImage.color.g, FinishedImage.color.b, 1.0f);
 
-            if (!Obrivel.ManagerSave.Flags.HasBattleFlag(inEvent.BattleID))
+            if (!ManagerSave.Flags.HasBattleFlag(inEvent.BattleID))
             {
                 // The guide marker is placed here first; the early return keeps it here while the
                 // linked mission is at step 1.
@@ -86,7 +86,7 @@ public class StageEntry : MonoBehaviour
                     Panel.AndyRenderer.transform.gameObject.SetActive(true);
                     Panel.AndyRenderer.transform.SetParent(this.transform, false);
 
-                    Obrivel.unitMission mission = Obrivel.ManagerSave.Flags.MissionFlags.Find(x => x.ID == inEvent.MarkFinishedMissionID);
+                    unitMission mission = ManagerSave.Flags.MissionFlags.Find(x => x.ID == inEvent.MarkFinishedMissionID);
                     //判斷安迪是否播放教學
                     if (mission != null && mission.ID != 0 && mission.Step == 1)
                     {
@@ -151,7 +151,7 @@ public class StageEntry : MonoBehaviour
         StageButton.gameObject.SetActive(false);
     }
 
-    private void SetBattleStar(Obrivel.BattleFlag flag)
+    private void SetBattleStar(BattleFlag flag)
     {
         // Indices 0 to 2 map to the three stars; any further entries are ignored.
         bool[] arr = flag.BattleStarArray;

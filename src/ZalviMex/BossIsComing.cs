@@ -71,7 +71,7 @@ namespace ZalviMex
             Thunder.Stop();
 
             // Init leaves the panel hidden. Only ShowBossHud makes it visible.
-            CanvasControl.Instance.HidePanel<BossIsComing>();
+            UGui.CanvasControl.Instance.HidePanel<BossIsComing>();
         }
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace ZalviMex
         {
             Thunder.Play();
             yield return new WaitForSeconds(1.5f);
-            CanvasControl.Instance.HidePanel<BossIsComing>();
+            UGui.CanvasControl.Instance.HidePanel<BossIsComing>();
             if (EndEvent != null)
             {
                 // The callback is cleared after running so a repeated ending cannot run it twice.

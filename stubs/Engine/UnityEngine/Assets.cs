@@ -1,9 +1,13 @@
-// Stand-in for Unity's asset classes (Texture, Sprite, Shader, Material, Mesh, AudioClip): blank data holders, nothing is loaded or drawn.
+// Stand-in for Unity's asset classes (Texture, Sprite, Shader, Material, Mesh, AudioClip, AssetBundleManifest): blank data holders, nothing is loaded or drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Texture : Object { }
+    public class Texture : Object
+    {
+        public int width { get; }
+        public int height { get; }
+    }
     public class Texture2D : Texture { }
 
     public class Sprite : Object
@@ -12,6 +16,7 @@ namespace UnityEngine
         /// <summary>A sprite always sits on a texture: a blank one named after the sprite.</summary>
         public Texture2D texture { get { return tex ?? (tex = new Texture2D { name = name }); } }
         public Rect rect { get; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { tex = texture, name = texture.name }; }
     }
 
     public class Shader : Object
@@ -38,4 +43,6 @@ namespace UnityEngine
 
     public class Mesh : Object { public Bounds bounds { get; } }
     public class AudioClip : Object { public float length { get; } }
+    /// <summary>Lists the asset bundles of a build; no bundles ship here.</summary>
+    public class AssetBundleManifest : Object { public string[] GetAllAssetBundles() { return new string[0]; } }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
     }
     public sealed class ExecuteInEditMode : Attribute { }
     public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+    public sealed class RequireComponent : Attribute { internal readonly Type m_Type0; public RequireComponent(Type type) { m_Type0 = type; } }
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 }

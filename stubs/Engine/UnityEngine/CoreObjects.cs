@@ -224,6 +224,8 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (type == typeof(Transform) || type == typeof(RectTransform)) return transform;
+            foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (!components.Any(x => required.m_Type0.IsInstanceOfType(x) && !x.destroyed)) AddComponent(required.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             Serialization.Prepare(c);

@@ -1,0 +1,10 @@
+// Stand-in for the TouchScript plugin (namespaces TouchScript.Gestures, TouchScript.Hit): BattleManager.4.cs imports them and uses nothing from them.
+namespace TouchScript.Gestures
+{
+    internal static class NamespaceMarker { }
+}
+
+namespace TouchScript.Hit
+{
+    internal static class NamespaceMarker { }
+}
