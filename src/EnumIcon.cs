@@ -9,6 +9,9 @@ using UnityEngine.UI;
 /// </summary>
 public class EnumIcon : MonoBehaviour
 {
+    /// <summary>Sprite indexes of a stage entry's type icon.</summary>
+    public const int Boss = 0, Quest = 1, Lock = 2;
+
     private Image _image;
 
     public List<Sprite> Sprites;

@@ -34,6 +34,11 @@ public class FloatTextCache : MonoBehaviour
         StartCoroutine(Float(text));
     }
 
+    public void ShowNumber(int inNumber, int inType)
+    {
+        ShowText((inNumber > 0 ? "+" : "") + inNumber, TextTemplate.color);
+    }
+
     IEnumerator Float(Text inText)
     {
         Vector3 start = TextTemplate.transform.localPosition;

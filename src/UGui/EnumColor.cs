@@ -9,6 +9,9 @@ namespace UGui
     /// </summary>
     public class EnumColor : MonoBehaviour
     {
+        /// <summary>Indexes into Colors as the prefabs set them up.</summary>
+        public enum ColorType { Cream_White, Cream_Red }
+
         public Graphic Target;
 
         public List<Color> Colors;

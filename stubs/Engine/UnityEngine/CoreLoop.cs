@@ -144,6 +144,18 @@ namespace UnityEngine
             });
         }
 
+        /// <summary>A scene object as a Unity scene would hold it: a placeholder, so that its components' serialized
+        /// references are filled as a complete object's would be (used by the host's scene builders).</summary>
+        public static GameObject ScenePlaceholder(string name, params Type[] components)
+        {
+            var go = new GameObject(name) { placeholder = true };
+            foreach (Type t in components) go.AddComponent(t);
+            return go;
+        }
+
+        /// <summary>The live scene objects, roots first in creation order (for the host's screen).</summary>
+        public static IEnumerable<GameObject> Roots() { return SceneObjects().Where(g => g.transform.parent == null); }
+
         internal static void Register(GameObject go) { sceneObjects.Add(go); }
         internal static IEnumerable<GameObject> SceneObjects() { return sceneObjects.Where(g => !g.destroyed).ToList(); }
 
@@ -272,13 +284,19 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
+        static readonly System.Threading.SemaphoreSlim postedSignal = new System.Threading.SemaphoreSlim(0);
+
         /// <summary>Posts an action from another thread; it runs on the game's thread at the start of the next frame.</summary>
-        public static void Post(Action action) { posted.Enqueue(action); }
+        public static void Post(Action action) { posted.Enqueue(action); postedSignal.Release(); }
 
         /// <summary>Runs one frame: network callbacks, a pending scene load, Start, Update, Invoke, coroutines,
-        /// LateUpdate, end-of-frame coroutines and the destroys that are due. Time advances by one step first.</summary>
+        /// LateUpdate, end-of-frame coroutines and the destroys that are due. Time advances by one step first. While a
+        /// request is in flight and nothing has come back, the frame waits (up to 30 s) for its answer, so a reply always
+        /// arrives in the next frame and runs are the same every time.</summary>
         public static void Frame()
         {
+            if (Busy > 0 && posted.IsEmpty) postedSignal.Wait(30000);
+            while (postedSignal.CurrentCount > 0) postedSignal.Wait(0);
             Time.frameCount++;
             Time.unscaledDeltaTime = Time.FrameStep;
             Time.deltaTime = Time.FrameStep * Time.timeScale;
@@ -354,6 +372,7 @@ namespace UnityEngine
             Time.time = Time.realtimeSinceStartup = 0f; Time.frameCount = 0; Time.timeScale = 1f;
             SceneManager.ResetScenes();
             Resources.ClearCache();
+            PlayerPrefs.Forget();
         }
 
         internal static void LevelLoaded(int index)

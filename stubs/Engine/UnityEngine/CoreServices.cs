@@ -83,7 +83,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
-        /// <summary>Host API (not Unity's): the folder that stands for the game's Resources folders.</summary>
+        /// <summary>Host API (not Unity's): the folders that stand for the game's Resources folders, separated by
+        /// Path.PathSeparator; the first that holds a file wins.</summary>
         public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -97,8 +98,8 @@ namespace UnityEngine
             Object found;
             if (cache.TryGetValue(key, out found) && found) return found;
             string name = path.Substring(path.LastIndexOf('/') + 1);
-            string dir = Path.Combine(Root, Path.GetDirectoryName(path) ?? "");
-            string file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
+            string file = Root.Split(Path.PathSeparator).Select(root => Path.Combine(root, Path.GetDirectoryName(path) ?? ""))
+                .Where(Directory.Exists).SelectMany(dir => Directory.GetFiles(dir, name + ".*")).FirstOrDefault();
             if (file != null && type.IsAssignableFrom(typeof(TextAsset))) found = new TextAsset(File.ReadAllText(file));
             else if (type == typeof(TextAsset)) return null;
             else if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
@@ -179,6 +180,7 @@ namespace UnityEngine
         public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
         public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
+        internal static void Forget() { values = null; }
     }
 
     public static class Debug

@@ -1,0 +1,233 @@
+// Stands in for the Unity player: registers the scene table (the root objects and components that the Unity scenes
+// would hold), loads tsSignIn, runs the frame loop and turns typed commands into what a player's taps would do.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+    public static class Host
+    {
+        /// <summary>Each scene's root objects: a name, then the components it carries (game types by name; a type that
+        /// the build does not hold yet is skipped with a note on standard error).</summary>
+        static readonly string[][][] SceneTable =
+        {
+            new[] // tsSignIn: the managers share one object that ManagerMain keeps across scenes; the canvas keeps itself.
+            {
+                new[] { "GameManager", "ManagerMain", "ManagerConnect", "ManagerData", "ManagerSave", "ManagerBundle", "ManagerUI" },
+                new[] { "Canvas", "UnityEngine.Canvas", "UGui.CanvasControl" },
+                new[] { "Main Camera", "UnityEngine.Camera" },
+                new[] { "SignInEntry", "SignInEntry" },
+            },
+            new[] // tsMainGame
+            {
+                new[] { "Main Camera", "UnityEngine.Camera" },
+                new[] { "MainGameEntry", "MainGameEntry" },
+                new[] { "MainGameBasePanel", "UGui.MainGameBasePanel" },
+                new[] { "RightRoomPanel", "UGui.RightRoomPanel" },
+                new[] { "ToyPlaceManager", "ToyPlaceManager" },
+                new[] { "TeamMembers", "TeamMembers" },
+                new[] { "MainGameRemind", "MainGameRemind" },
+                new[] { "GameBaseMode", "ZalviMex.GameBaseMode" },
+            },
+            new[] // tsMainEvent
+            {
+                new[] { "Main Camera", "UnityEngine.Camera" },
+                new[] { "EventEntry", "EventEntry" },
+                new[] { "EventManager", "EventManager" },
+                new[] { "EventCharacter", "EventCharacter" },
+                new[] { "Panel_EventUI", "Panel_EventUI" },
+            },
+            new[] // tsMainBattle
+            {
+                new[] { "Main Camera", "UnityEngine.Camera", "ZalviMex.BattleCamera" },
+                new[] { "BattleEntry", "BattleEntry" },
+                new[] { "GameBattleMode", "ZalviMex.GameBattleMode", "ZalviMex.CTBSystem", "ZalviMex.BattleViewSystem", "ScoreKeeper" },
+            },
+            new string[0][], // EmptyScene
+        };
+        static readonly string[] SceneNames = { "tsSignIn", "tsMainGame", "tsMainEvent", "tsMainBattle", "EmptyScene" };
+
+        static Type Find(string name)
+        {
+            foreach (Assembly a in new[] { typeof(UGui.BaseUiPanel).Assembly, typeof(GameObject).Assembly })
+            {
+                Type t = a.GetType(name) ?? a.GetTypes().FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
+                if (t != null) return t;
+            }
+            return null;
+        }
+
+        /// <summary>Registers the scene table and loads tsSignIn, as the player does at start.</summary>
+        public static void Start()
+        {
+            for (int i = 0; i < SceneNames.Length; i++)
+            {
+                string[][] roots = SceneTable[i];
+                SceneManager.Register(i, SceneNames[i], () =>
+                {
+                    foreach (string[] root in roots)
+                    {
+                        Type[] types = root.Skip(1).Select(n =>
+                        {
+                            Type t = Find(n);
+                            if (t == null) Console.Error.WriteLine("Player: the build holds no " + n + "; " + root[0] + " goes without it");
+                            return t;
+                        }).Where(t => t != null).ToArray();
+                        EngineHost.ScenePlaceholder(root[0], types);
+                    }
+                });
+            }
+            SceneManager.LoadScene(0);
+            RunUntilIdle();
+        }
+
+        /// <summary>Runs frames until no request has been in flight for a simulated second (at most two minutes).</summary>
+        public static void RunUntilIdle()
+        {
+            float quietSince = Time.realtimeSinceStartup, limit = quietSince + 120f;
+            while (Time.realtimeSinceStartup - quietSince < 1f && Time.realtimeSinceStartup < limit)
+            {
+                EngineHost.Frame();
+                if (EngineHost.Busy > 0) quietSince = Time.realtimeSinceStartup;
+            }
+        }
+
+        /// <summary>Runs one typed command; false for quit.</summary>
+        public static bool Execute(string line, TextWriter output)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return true;
+            string rest = words.Length > 1 ? words[1] : "";
+            try
+            {
+                switch (words[0])
+                {
+                    case "show": Show(output); return true;
+                    case "call": Call(rest, output); break;
+                    case "set": Set(rest, output); break;
+                    case "wait": EngineHost.Run(float.Parse(rest, CultureInfo.InvariantCulture)); break;
+                    case "quit": PlayerPrefs.Save(); return false;
+                    default: output.WriteLine("commands: show | call <Type>[#n].<Method> [args] | set <Type>[#n].<field> <text> | wait <seconds> | quit"); return true;
+                }
+            }
+            catch (Exception e)
+            {
+                output.WriteLine("! " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message);
+            }
+            RunUntilIdle();
+            return true;
+        }
+
+        static bool IsGame(Component c) { return c is MonoBehaviour && c.GetType().Assembly == typeof(UGui.BaseUiPanel).Assembly; }
+
+        static IEnumerable<MethodInfo> Handlers(Type t)
+        {
+            return t.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .Where(m => m.Name.StartsWith("On") && m.DeclaringType.Assembly == t.Assembly && !m.IsSpecialName && m.GetParameters().Length <= 2)
+                .GroupBy(m => m.Name).Select(g => g.First());
+        }
+
+        /// <summary>The components a player sees: the game's components that are panels, sit on a scene root, or carry handlers.</summary>
+        static List<MonoBehaviour> Listed()
+        {
+            return EngineHost.Roots().Where(r => r.activeInHierarchy)
+                .SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>())
+                .Where(c => IsGame(c) && (c is UGui.BaseUiPanel || c.transform.parent == null || Handlers(c.GetType()).Any()))
+                .ToList();
+        }
+
+        /// <summary>The screen: each listed component with the texts shown under it and its public handlers.</summary>
+        public static void Show(TextWriter output)
+        {
+            List<MonoBehaviour> listed = Listed();
+            var owners = new HashSet<GameObject>(listed.Select(c => c.gameObject));
+            var texts = new Dictionary<GameObject, List<string>>();
+            foreach (GameObject root in EngineHost.Roots().Where(r => r.activeInHierarchy))
+                foreach (Transform t in root.GetComponentsInChildren<Transform>())
+                {
+                    string shown = t.GetComponent<UnityEngine.UI.Text>()?.text ?? t.GetComponent<UILabel>()?.text;
+                    if (string.IsNullOrEmpty(shown)) continue;
+                    Transform owner = t;
+                    while (owner != null && !owners.Contains(owner.gameObject)) owner = owner.parent;
+                    if (owner == null) continue;
+                    List<string> list;
+                    if (!texts.TryGetValue(owner.gameObject, out list)) texts[owner.gameObject] = list = new List<string>();
+                    list.Add(t.name + "=\"" + shown.Replace("\n", "\\n") + "\"");
+                }
+            output.WriteLine("scene " + SceneManager.GetActiveScene().name);
+            foreach (IGrouping<Type, MonoBehaviour> group in listed.GroupBy(c => c.GetType()))
+            {
+                int n = 0;
+                foreach (MonoBehaviour c in group)
+                {
+                    output.WriteLine((c is UGui.BaseUiPanel ? "[panel] " : "[scene] ") + c.GetType().Name + (n++ > 0 ? "#" + (n - 1) : ""));
+                    List<string> list;
+                    if (texts.TryGetValue(c.gameObject, out list) && c == c.gameObject.GetComponents<MonoBehaviour>().First(IsGame))
+                        output.WriteLine("  texts: " + string.Join(" ", list));
+                    string handlers = string.Join(" ", Handlers(c.GetType()).Select(m => m.Name + "(" + string.Join(",", m.GetParameters().Select(p => p.ParameterType.Name)) + ")"));
+                    if (handlers.Length > 0) output.WriteLine("  handlers: " + handlers);
+                }
+            }
+        }
+
+        /// <summary>The n-th active instance of the game type named in "Type[#n].member", and the member's name.</summary>
+        static MonoBehaviour Target(string spec, out string member)
+        {
+            int dot = spec.LastIndexOf('.');
+            if (dot < 0) throw new ArgumentException("expected <Type>[#n].<member>");
+            member = spec.Substring(dot + 1);
+            string typeName = spec.Substring(0, dot);
+            int index = 0, hash = typeName.IndexOf('#');
+            if (hash >= 0) { index = int.Parse(typeName.Substring(hash + 1)); typeName = typeName.Substring(0, hash); }
+            List<MonoBehaviour> found = EngineHost.Roots().Where(r => r.activeInHierarchy)
+                .SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>())
+                .Where(c => c.GetType().Name == typeName || c.GetType().FullName == typeName).ToList();
+            if (index >= found.Count) throw new ArgumentException("no active " + typeName + (index > 0 ? " #" + index : ""));
+            return found[index];
+        }
+
+        static object Convert(string text, Type type)
+        {
+            if (type == typeof(string)) return text;
+            if (type.IsEnum) return Enum.Parse(type, text, true);
+            return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+        }
+
+        static void Call(string rest, TextWriter output)
+        {
+            string[] parts = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string name;
+            MonoBehaviour target = Target(parts[0], out name);
+            string[] args = parts.Skip(1).ToArray();
+            MethodInfo method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+                .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length);
+            if (method == null) throw new ArgumentException(target.GetType().Name + " has no " + name + " taking " + args.Length + " argument(s)");
+            ParameterInfo[] ps = method.GetParameters();
+            object result = method.Invoke(target, args.Select((a, i) => Convert(a, ps[i].ParameterType)).ToArray());
+            if (result is System.Collections.IEnumerator routine) target.StartCoroutine(routine);
+        }
+
+        static void Set(string rest, TextWriter output)
+        {
+            string[] parts = rest.Split(new[] { ' ' }, 2);
+            string name, text = parts.Length > 1 ? parts[1] : "";
+            MonoBehaviour target = Target(parts[0], out name);
+            const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+            FieldInfo field = target.GetType().GetField(name, flags);
+            PropertyInfo property = field == null ? target.GetType().GetProperty(name, flags) : null;
+            if (field == null && property == null) throw new ArgumentException(target.GetType().Name + " has no " + name);
+            Type type = field != null ? field.FieldType : property.PropertyType;
+            object current = field != null ? field.GetValue(target) : property.GetValue(target);
+            if (current is UnityEngine.UI.InputField input) input.text = text;
+            else if (current is UnityEngine.UI.Text label) label.text = text;
+            else if (field != null) field.SetValue(target, Convert(text, type));
+            else property.SetValue(target, Convert(text, type));
+        }
+    }
+}
