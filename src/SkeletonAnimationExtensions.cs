@@ -36,7 +36,7 @@ public static class SkeletonAnimationExtensions
         sa.PlayAnim(anim, 1f, true);
     }
 
-    public static void PlayAnim(this SkeletonAnimation sa, string anim, float speed, bool loop)
+    public static void PlayAnim(this SkeletonAnimation sa, string anim, float speed, bool loop = true)
     {
         sa.timeScale = speed;
         Play(sa, anim, loop);

@@ -28,7 +28,7 @@ namespace UGui
         /// Returns without showing or scheduling a close if the skill tree node or its recipe does
         /// not resolve (ID 0).
         /// </summary>
-        public void Refresh(int skilltreeid, float fshowtimecount)
+        public void Refresh(int skilltreeid, float fshowtimecount = 0.1f)
         {
             var showskill = ManagerData.GameData.GetSkillTree(skilltreeid);
             if(showskill.ID == 0)

@@ -10,6 +10,7 @@ namespace ZalviMex
     [RequireComponent(typeof(GameBattleMode))]
     public class CTBSystem : MonoBehaviour
     {
+        public static class E_BattleSide { public const E_Side Blue = E_Side.Player; }
         public eBattleStatus SystemStatus;
         public eBattleStatus LastStatus;
         public int TotalRound;

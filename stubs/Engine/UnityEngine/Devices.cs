@@ -80,7 +80,7 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
-    public class BoxCollider : Collider { }
+    public class BoxCollider : Collider { public Vector3 center { get; set; } public Vector3 size { get; set; } = Vector3.one; }
 
     public class AudioSource : Behaviour
     {
