@@ -44,6 +44,8 @@ namespace GameServer
         /// <summary>The server's clock (local time); tests may move it.</summary>
         public Func<DateTime> Clock = () => DateTime.Now;
         public int PlayerCount { get { return players.Count; } }
+        /// <summary>The seed a new player is made from; tests may change it before the player is made.</summary>
+        public JsonObject Seed { get { return seed; } }
 
         /// <param name="resourcesDir">Where the game's data tables are; default: Resources beside the server.</param>
         public Server(string resourcesDir = null)

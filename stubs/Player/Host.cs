@@ -53,6 +53,38 @@ namespace Player
         };
         static readonly string[] SceneNames = { "tsSignIn", "tsMainGame", "tsMainEvent", "tsMainBattle", "EmptyScene" };
 
+        /// <summary>The lists that the game's prefabs hold and its code indexes: prefab, list field, length (the
+        /// prefabs are not here; their placeholders get that many blank entries).</summary>
+        static readonly string[][] PrefabLists =
+        {
+            new[] { "DockPanel", "NotifyImages", "4" }, new[] { "DockPanel", "NotifyTextCounts", "4" }, // E_DockNotify, daily, invites
+        };
+
+        static void FillLists(GameObject prefab)
+        {
+            foreach (string[] entry in PrefabLists.Where(e => e[0] == prefab.name))
+                foreach (MonoBehaviour c in prefab.GetComponents<MonoBehaviour>())
+                {
+                    FieldInfo field = c.GetType().GetField(entry[1]);
+                    if (field == null) continue;
+                    Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
+                    var items = Enumerable.Range(0, int.Parse(entry[2]))
+                        .Select(i => EngineHost.PlaceholderChild(prefab, entry[1] + i).GetComponent(element)).ToArray();
+                    if (field.FieldType.IsArray)
+                    {
+                        Array array = Array.CreateInstance(element, items.Length);
+                        Array.Copy(items, array, items.Length);
+                        field.SetValue(c, array);
+                    }
+                    else
+                    {
+                        var list = (System.Collections.IList)Activator.CreateInstance(field.FieldType);
+                        foreach (Component item in items) list.Add(item);
+                        field.SetValue(c, list);
+                    }
+                }
+        }
+
         static Type Find(string name)
         {
             foreach (Assembly a in new[] { typeof(UGui.BaseUiPanel).Assembly, typeof(GameObject).Assembly })
@@ -66,6 +98,7 @@ namespace Player
         /// <summary>Registers the scene table and loads tsSignIn, as the player does at start.</summary>
         public static void Start()
         {
+            Resources.PlaceholderMade = FillLists;
             for (int i = 0; i < SceneNames.Length; i++)
             {
                 string[][] roots = SceneTable[i];
@@ -84,6 +117,8 @@ namespace Player
                 });
             }
             SceneManager.LoadScene(0);
+            // Signing in ends with a change of scene; without a server it ends on the game's own message.
+            EngineHost.RunUntil(() => SceneManager.GetActiveScene().buildIndex > 0, 30f);
             RunUntilIdle();
         }
 
@@ -163,13 +198,16 @@ namespace Player
             output.WriteLine("scene " + SceneManager.GetActiveScene().name);
             foreach (IGrouping<Type, MonoBehaviour> group in listed.GroupBy(c => c.GetType()))
             {
-                int n = 0;
+                int n = -1;
                 foreach (MonoBehaviour c in group)
                 {
-                    output.WriteLine((c is UGui.BaseUiPanel ? "[panel] " : "[scene] ") + c.GetType().Name + (n++ > 0 ? "#" + (n - 1) : ""));
-                    List<string> list;
-                    if (texts.TryGetValue(c.gameObject, out list) && c == c.gameObject.GetComponents<MonoBehaviour>().First(IsGame))
-                        output.WriteLine("  texts: " + string.Join(" ", list));
+                    n++;
+                    List<string> shownTexts;
+                    bool first = c == c.gameObject.GetComponents<MonoBehaviour>().First(IsGame);
+                    bool hasTexts = first && texts.TryGetValue(c.gameObject, out shownTexts);
+                    if (!(c is UGui.BaseUiPanel) && !hasTexts && !Handlers(c.GetType()).Any()) continue;
+                    output.WriteLine((c is UGui.BaseUiPanel ? "[panel] " : "[scene] ") + c.GetType().Name + (n > 0 ? "#" + n : ""));
+                    if (hasTexts) output.WriteLine("  texts: " + string.Join(" ", texts[c.gameObject]));
                     string handlers = string.Join(" ", Handlers(c.GetType()).Select(m => m.Name + "(" + string.Join(",", m.GetParameters().Select(p => p.ParameterType.Name)) + ")"));
                     if (handlers.Length > 0) output.WriteLine("  handlers: " + handlers);
                 }

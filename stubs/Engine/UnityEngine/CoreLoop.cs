@@ -153,8 +153,27 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>A blank placeholder child (part of its parent's scene or prefab), for the host's prefab table.</summary>
+        public static GameObject PlaceholderChild(GameObject parent, string name) { return Serialization.BlankChild(parent, name); }
+
         /// <summary>The live scene objects, roots first in creation order (for the host's screen).</summary>
         public static IEnumerable<GameObject> Roots() { return SceneObjects().Where(g => g.transform.parent == null); }
+
+        static List<Component> deferred;
+
+        /// <summary>While a scene is built, its objects' references are filled once every root is there.</summary>
+        internal static bool DeferPrepare(Component c) { if (deferred == null) return false; deferred.Add(c); return true; }
+        internal static void BuildScene(Action build)
+        {
+            deferred = new List<Component>();
+            try { build(); }
+            finally
+            {
+                List<Component> built = deferred;
+                deferred = null;
+                foreach (Component c in built) Serialization.Prepare(c);
+            }
+        }
 
         internal static void Register(GameObject go) { sceneObjects.Add(go); }
         internal static IEnumerable<GameObject> SceneObjects() { return sceneObjects.Where(g => !g.destroyed).ToList(); }

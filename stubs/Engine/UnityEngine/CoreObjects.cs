@@ -186,6 +186,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool keptOnLoad, placeholder, asset;
         internal bool activeSelf_ = true;
+        readonly HashSet<Type> adding = new HashSet<Type>();
         readonly RectTransform rectTransform;
 
         public GameObject() : this("New Game Object") { }
@@ -224,11 +225,15 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (type == typeof(Transform) || type == typeof(RectTransform)) return transform;
+            // Required components come first; a type on its way in counts as there, so two that require each other end.
+            adding.Add(type);
             foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (!components.Any(x => required.m_Type0.IsInstanceOfType(x) && !x.destroyed)) AddComponent(required.m_Type0);
+                if (!adding.Any(required.m_Type0.IsAssignableFrom) && !components.Any(x => required.m_Type0.IsInstanceOfType(x) && !x.destroyed))
+                    AddComponent(required.m_Type0);
+            adding.Remove(type);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
-            Serialization.Prepare(c);
+            if (!EngineHost.DeferPrepare(c)) Serialization.Prepare(c);
             if (c is MonoBehaviour mb && !asset) EngineHost.Added(mb);
             return c;
         }
@@ -378,11 +383,13 @@ namespace UnityEngine
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
                 else if (!owner.placeholder || Depth(owner) > 8) continue;
                 else if (t == typeof(string)) f.SetValue(c, "");
-                else if (t == typeof(GameObject)) f.SetValue(c, BlankChild(owner, f.Name));
+                else if (t == typeof(GameObject)) f.SetValue(c, Blank(owner, f.Name));
                 else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)
                 {
-                    Component existing = Ancestors(owner).SelectMany(g => g.components).FirstOrDefault(t.IsInstanceOfType);
-                    f.SetValue(c, existing ?? BlankChild(owner, f.Name).AddComponent(t));
+                    // A reference to what an ancestor or a scene root carries is that object, as in the complete scene.
+                    Component existing = Ancestors(owner).Concat(t.Assembly == typeof(Object).Assembly ? new GameObject[0] : EngineHost.Roots())
+                        .SelectMany(g => g.components).FirstOrDefault(t.IsInstanceOfType);
+                    f.SetValue(c, existing ?? Blank(owner, f.Name).AddComponent(t));
                 }
                 else if (!t.IsValueType && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
                     f.SetValue(c, Activator.CreateInstance(t));
@@ -394,6 +401,14 @@ namespace UnityEngine
             for (Transform t = g.transform.parent; t != null; t = t.parent) yield return t.gameObject;
         }
         static int Depth(GameObject g) { return Ancestors(g).Count(); }
+
+        /// <summary>A blank child for a reference; one whose name says it is a prefab is a blank prefab asset instead,
+        /// which the code instantiates and which takes no part in the scene.</summary>
+        static GameObject Blank(GameObject owner, string name)
+        {
+            if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) < 0) return BlankChild(owner, name);
+            using (EngineHost.AsAsset(true)) return new GameObject(name) { placeholder = true };
+        }
 
         internal static GameObject BlankChild(GameObject parent, string name)
         {

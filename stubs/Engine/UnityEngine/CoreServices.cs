@@ -56,7 +56,7 @@ namespace UnityEngine.SceneManagement
             EngineHost.UnloadScene();
             KeyValuePair<string, Action> scene = builders[index];
             active = new Scene { name = scene.Key, buildIndex = index };
-            using (EngineHost.Suspend()) scene.Value();
+            using (EngineHost.Suspend()) EngineHost.BuildScene(scene.Value);
             EngineHost.LevelLoaded(index);
             operation.isDone = true;
         }
@@ -86,6 +86,10 @@ namespace UnityEngine
         /// <summary>Host API (not Unity's): the folders that stand for the game's Resources folders, separated by
         /// Path.PathSeparator; the first that holds a file wins.</summary>
         public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        /// <summary>Host API (not Unity's): called with each placeholder prefab once it is made, so that the host can
+        /// give it what the missing prefab would hold.</summary>
+        public static Action<GameObject> PlaceholderMade;
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
@@ -120,6 +124,7 @@ namespace UnityEngine
                 Type script = ScriptTypes().OrderBy(t => t.Name == name ? 0 : 1)
                     .FirstOrDefault(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase));
                 if (script != null) prefab.AddComponent(script);
+                if (PlaceholderMade != null) PlaceholderMade(prefab);
                 return prefab;
             }
         }
