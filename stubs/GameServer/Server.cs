@@ -66,10 +66,23 @@ namespace GameServer
                 ["Info/Info_NotifyTips"] = NotifyTips,
                 ["Info/Info_Friends"] = Friends,
             };
+            // Each job's requests, in that job's own file.
+            AddHomeRoutes(); AddFriendAndGachaRoutes(); AddCharacterRoutes(); AddRecipeRoutes(); AddPetAndToyRoutes();
+            AddMapRoutes(); AddBattleRoutes(); AddTutorialRoutes(); AddBoardRoutes();
             // The other players a new player meets (friends, invites), made once from the same seed.
             foreach (var c in seed["companions"].AsArray())
                 companions.Add(NewPlayer(Str(c["player_name"]), Str(c["relation"])));
         }
+
+        partial void AddHomeRoutes();
+        partial void AddFriendAndGachaRoutes();
+        partial void AddCharacterRoutes();
+        partial void AddRecipeRoutes();
+        partial void AddPetAndToyRoutes();
+        partial void AddMapRoutes();
+        partial void AddBattleRoutes();
+        partial void AddTutorialRoutes();
+        partial void AddBoardRoutes();
 
         /// <summary>Listens on http://127.0.0.1:port/ (0: a free port) and returns the port.</summary>
         public int Start(int port = 5080)

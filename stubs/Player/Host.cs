@@ -53,12 +53,10 @@ namespace Player
         };
         static readonly string[] SceneNames = { "tsSignIn", "tsMainGame", "tsMainEvent", "tsMainBattle", "EmptyScene" };
 
-        /// <summary>The lists that the game's prefabs hold and its code indexes: prefab, list field, length (the
-        /// prefabs are not here; their placeholders get that many blank entries).</summary>
-        static readonly string[][] PrefabLists =
-        {
-            new[] { "DockPanel", "NotifyImages", "4" }, new[] { "DockPanel", "NotifyTextCounts", "4" }, // E_DockNotify, daily, invites
-        };
+        /// <summary>The lists that the game's prefabs hold and its code indexes (PrefabLists.txt beside the Player: prefab,
+        /// list field, length on each line; the prefabs are not here, so their placeholders get that many blank entries).</summary>
+        static readonly string[][] PrefabLists = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "PrefabLists.txt"))
+            .Select(l => l.Split('#')[0].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).Where(l => l.Length == 3).ToArray();
 
         static void FillLists(GameObject prefab)
         {

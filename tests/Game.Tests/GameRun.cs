@@ -60,6 +60,14 @@ public sealed class GameRun : IDisposable
         host.GetMethod("Start").Invoke(null, null);
     }
 
+    /// <summary>Starts a player who has done every tutorial and returns the home screen, for the jobs behind it.</summary>
+    public string StartHome()
+    {
+        Server.Seed["player"]["playerinfo"]["player_teaching_main"] = (1 << 9) - 1;
+        Start();
+        return Do("show");
+    }
+
     /// <summary>Runs one of the Player's commands and returns what it printed.</summary>
     public string Do(string command)
     {
