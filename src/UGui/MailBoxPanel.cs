@@ -36,6 +36,7 @@ namespace UGui
                 // mail count.
                 for (int i = 0; i < MailInfos.Count; ++i)
                 {
+                    MailInfos[i].Panel = this;
                     MailInfos[i].RefreshGeneralMailInfo(mails[i]);
                 }
             }

@@ -37,7 +37,7 @@ namespace GameServer
         readonly List<JsonObject> companions = new List<JsonObject>();
         readonly JsonObject seed;
         readonly string resources;
-        int nextId = 100001;
+        int nextId = 100000001; // nine digits: the game sends only nine-digit player ids (SearchFriendPage, MyFriendPage)
         HttpListener listener;
         Thread thread;
 
@@ -163,7 +163,7 @@ namespace GameServer
             if (request.HttpMethod == "POST")
             {
                 string text = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
-                return string.IsNullOrWhiteSpace(text) ? new JsonObject() : JsonNode.Parse(text).AsObject();
+                return (string.IsNullOrWhiteSpace(text) ? null : JsonNode.Parse(text)) as JsonObject ?? new JsonObject(); // an empty JSONObject prints "null"
             }
             var args = new JsonObject();
             foreach (string key in request.QueryString.AllKeys.Where(k => k != null))
@@ -356,6 +356,7 @@ namespace GameServer
         JsonObject Friends(Call c)
         {
             var p = c.Player;
+            GiftReset(p);
             int action = Int(c.Args["action"]);
             var list = new JsonArray();
             if (action == 0)

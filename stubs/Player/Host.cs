@@ -34,6 +34,7 @@ namespace Player
                 new[] { "TeamMembers", "TeamMembers" },
                 new[] { "MainGameRemind", "MainGameRemind" },
                 new[] { "GameBaseMode", "ZalviMex.GameBaseMode" },
+                new[] { "EventManager", "EventObj", "Button_FormManager" }, // the stage menu's shared EventObj (StageEntryHandler)
             },
             new[] // tsMainEvent
             {
@@ -53,21 +54,38 @@ namespace Player
         };
         static readonly string[] SceneNames = { "tsSignIn", "tsMainGame", "tsMainEvent", "tsMainBattle", "EmptyScene" };
 
-        /// <summary>The lists that the game's prefabs hold and its code indexes (PrefabLists.txt beside the Player: prefab,
-        /// list field, length on each line; the prefabs are not here, so their placeholders get that many blank entries).</summary>
+        /// <summary>The lists that the game's prefabs and scene objects hold and its code indexes (PrefabLists.txt beside the Player: prefab or root,
+        /// list field, length on each line, then the entries' types when the list's own type is abstract; the prefabs are not here, so their placeholders get that many blank entries).</summary>
         static readonly string[][] PrefabLists = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "PrefabLists.txt"))
-            .Select(l => l.Split('#')[0].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).Where(l => l.Length == 3).ToArray();
+            .Select(l => l.Split('#')[0].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).Where(l => l.Length >= 3).ToArray();
 
         static void FillLists(GameObject prefab)
         {
-            foreach (string[] entry in PrefabLists.Where(e => e[0] == prefab.name))
-                foreach (MonoBehaviour c in prefab.GetComponents<MonoBehaviour>())
+            // A child line (path with '/'): the prefab's child at that path carries the component, with its fields set (name=value, lists by commas).
+            foreach (string[] entry in PrefabLists.Where(e => e[0] == prefab.name && e[1].Contains('/')))
+            {
+                Component child = prefab.transform.Find(entry[1].Trim('/')).gameObject.AddComponent(Find(entry[2]));
+                foreach (string[] set in entry.Skip(3).Select(a => a.Split(new[] { '=' }, 2)))
                 {
-                    FieldInfo field = c.GetType().GetField(entry[1]);
+                    FieldInfo f = child.GetType().GetField(set[0]);
+                    if (set[1] == "none") { var made = f.GetValue(child) as Component; if (made != null && made.transform.parent == child.transform) UnityEngine.Object.DestroyImmediate(made.gameObject); f.SetValue(child, null); continue; } // a reference left unset
+                    f.SetValue(child, f.FieldType == typeof(List<string>) ? set[1].Split(',').ToList() : System.Convert.ChangeType(set[1], f.FieldType, CultureInfo.InvariantCulture));
+                }
+            }
+            foreach (string[] entry in PrefabLists.Where(e => e[0] == prefab.name && !e[1].Contains('/')))
+                foreach (MonoBehaviour component in prefab.GetComponents<MonoBehaviour>())
+                {
+                    // A field of a data object the component holds is named by its path, e.g. InitialData.PageButtonData.
+                    object c = component;
+                    string[] path = entry[1].Split('.');
+                    for (int i = 0; i < path.Length - 1 && c != null; i++)
+                        c = c.GetType().GetField(path[i]) == null ? null : c.GetType().GetField(path[i]).GetValue(c);
+                    FieldInfo field = c == null ? null : c.GetType().GetField(path[path.Length - 1]);
                     if (field == null) continue;
+                    if (entry[2] == "none") { field.SetValue(c, null); EngineHost.LeaveUnset(component, entry[1]); continue; } // a reference the prefab or scene leaves unset
                     Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
-                    var items = Enumerable.Range(0, int.Parse(entry[2]))
-                        .Select(i => EngineHost.PlaceholderChild(prefab, entry[1] + i).GetComponent(element)).ToArray();
+                    var items = Enumerable.Range(0, int.Parse(entry[2])).Select(i => typeof(Component).IsAssignableFrom(element)
+                        ? EngineHost.PlaceholderChild(prefab, entry[1] + i).GetComponent(entry.Length > 3 ? Find(entry[3].Split(',')[i]) : element) : NewData(element)).ToArray();
                     if (field.FieldType.IsArray)
                     {
                         Array array = Array.CreateInstance(element, items.Length);
@@ -77,10 +95,18 @@ namespace Player
                     else
                     {
                         var list = (System.Collections.IList)Activator.CreateInstance(field.FieldType);
-                        foreach (Component item in items) list.Add(item);
+                        foreach (object item in items) list.Add(item);
                         field.SetValue(c, list);
                     }
                 }
+        }
+
+        /// <summary>A plain data entry as a prefab holds it: its strings empty.</summary>
+        static object NewData(Type t)
+        {
+            object data = Activator.CreateInstance(t);
+            foreach (FieldInfo f in t.GetFields().Where(f => f.FieldType == typeof(string) && f.GetValue(data) == null)) f.SetValue(data, "");
+            return data;
         }
 
         static Type Find(string name)
@@ -110,7 +136,7 @@ namespace Player
                             if (t == null) Console.Error.WriteLine("Player: the build holds no " + n + "; " + root[0] + " goes without it");
                             return t;
                         }).Where(t => t != null).ToArray();
-                        EngineHost.ScenePlaceholder(root[0], types);
+                        FillLists(EngineHost.ScenePlaceholder(root[0], types));
                     }
                 });
             }
@@ -151,7 +177,9 @@ namespace Player
             }
             catch (Exception e)
             {
-                output.WriteLine("! " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message);
+                Exception shown = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+                output.WriteLine("! " + shown.Message);
+                Console.Error.WriteLine("Player: " + shown); // the stack, in the game's log
             }
             RunUntilIdle();
             return true;
@@ -184,7 +212,7 @@ namespace Player
             foreach (GameObject root in EngineHost.Roots().Where(r => r.activeInHierarchy))
                 foreach (Transform t in root.GetComponentsInChildren<Transform>())
                 {
-                    string shown = t.GetComponent<UnityEngine.UI.Text>()?.text ?? t.GetComponent<UILabel>()?.text;
+                    string shown = t.GetComponents<UnityEngine.UI.Text>().FirstOrDefault()?.text ?? t.GetComponents<UILabel>().FirstOrDefault()?.text;
                     if (string.IsNullOrEmpty(shown)) continue;
                     Transform owner = t;
                     while (owner != null && !owners.Contains(owner.gameObject)) owner = owner.parent;
@@ -232,6 +260,8 @@ namespace Player
         {
             if (type == typeof(string)) return text;
             if (type.IsEnum) return Enum.Parse(type, text, true);
+            string member; // a component argument names the object the prefab wires, e.g. ToyPlaceHolder#1
+            if (typeof(Component).IsAssignableFrom(type)) return Target(text + ".", out member);
             return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 

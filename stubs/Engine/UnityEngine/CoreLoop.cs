@@ -160,6 +160,10 @@ namespace UnityEngine
         public static IEnumerable<GameObject> Roots() { return SceneObjects().Where(g => g.transform.parent == null); }
 
         static List<Component> deferred;
+        internal static readonly HashSet<Tuple<Component, string>> unset = new HashSet<Tuple<Component, string>>();
+
+        /// <summary>Host API (not Unity's): a reference that the scene object being built leaves unset, so it is not filled.</summary>
+        public static void LeaveUnset(Component c, string field) { if (deferred != null) unset.Add(Tuple.Create(c, field)); }
 
         /// <summary>While a scene is built, its objects' references are filled once every root is there.</summary>
         internal static bool DeferPrepare(Component c) { if (deferred == null) return false; deferred.Add(c); return true; }
@@ -172,6 +176,7 @@ namespace UnityEngine
                 List<Component> built = deferred;
                 deferred = null;
                 foreach (Component c in built) Serialization.Prepare(c);
+                unset.Clear();
             }
         }
 

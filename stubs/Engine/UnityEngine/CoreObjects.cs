@@ -370,18 +370,25 @@ namespace UnityEngine
 
         /// <summary>A new component as a prefab would hold it: null arrays and lists empty; on a placeholder, null
         /// references to objects and components filled with blank children carrying that type.</summary>
+        static int nesting; // blank prefab assets restart the depth, so a cycle through them is cut by nesting
         internal static void Prepare(Component c)
+        {
+            nesting++;
+            try { PrepareFields(c); } finally { nesting--; }
+        }
+
+        static void PrepareFields(Component c)
         {
             GameObject owner = c.gameObject;
             bool engine = c.GetType().Assembly == typeof(Object).Assembly;
             foreach (FieldInfo f in Fields(c.GetType()))
             {
                 Type t = f.FieldType;
-                if (f.GetValue(c) != null || !Serializable(t)) continue;
+                if (f.GetValue(c) != null || !Serializable(t) || EngineHost.unset.Contains(Tuple.Create(c, f.Name))) continue;
                 if (engine && !f.IsPublic && !(t.IsArray || t.IsGenericType)) continue;
                 if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
-                else if (!owner.placeholder || Depth(owner) > 8) continue;
+                else if (!owner.placeholder || Depth(owner) > 8 || nesting > 16) continue;
                 else if (t == typeof(string)) f.SetValue(c, "");
                 else if (t == typeof(GameObject)) f.SetValue(c, Blank(owner, f.Name));
                 else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)
@@ -392,7 +399,15 @@ namespace UnityEngine
                     f.SetValue(c, existing ?? Blank(owner, f.Name).AddComponent(t));
                 }
                 else if (!t.IsValueType && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
-                    f.SetValue(c, Activator.CreateInstance(t));
+                {
+                    // As Unity deserializes a plain class: its null strings empty, its null lists and arrays empty.
+                    object data = Activator.CreateInstance(t);
+                    foreach (FieldInfo d in t.GetFields(BindingFlags.Instance | BindingFlags.Public))
+                        if (d.GetValue(data) == null && d.FieldType == typeof(string)) d.SetValue(data, "");
+                        else if (d.GetValue(data) == null && d.FieldType.IsArray) d.SetValue(data, Array.CreateInstance(d.FieldType.GetElementType(), 0));
+                        else if (d.GetValue(data) == null && d.FieldType.IsGenericType && d.FieldType.GetGenericTypeDefinition() == typeof(List<>)) d.SetValue(data, Activator.CreateInstance(d.FieldType));
+                    f.SetValue(c, data);
+                }
             }
         }
 

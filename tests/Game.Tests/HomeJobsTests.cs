@@ -1,0 +1,174 @@
+using System.IO;
+using Xunit;
+
+/// <summary>Jobs D, E, F, G, H and AB: what a player does from the home screen.</summary>
+public class HomeJobsTests
+{
+    static string Home(GameRun run)
+    {
+        run.StartHome();
+        return run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
+    }
+
+    [Fact]
+    public void BiscuitsBoughtWithCrystalsFillTheBar()
+    {
+        using (var run = new GameRun())
+        {
+            Home(run);
+            run.Do("call InspectPanel.OnButtionBiscuitClicked");
+            Assert.Contains("要花費30水晶把體力補滿到10嗎？(目前水晶：100)", run.Do("show"));
+            run.Do("call MessageBox.OnOk");
+            string screen = run.Do("show");
+            Assert.Contains("TextBiscuit=\"10/10\" TextNumber=\"5000\" TextNumber=\"70\"", screen);
+            Assert.Contains("體力已補滿！", screen);
+            run.Do("call MessageBox.OnOk");
+            run.Do("call InspectPanel.OnButtionBiscuitClicked");
+            Assert.Contains("體力已經是滿的。", run.Do("show"));
+        }
+    }
+
+    [Fact]
+    public void TooFewCrystalsBuyNothing()
+    {
+        using (var run = new GameRun())
+        {
+            run.Server.Seed["player"]["playerinfo"]["player_crystal"] = 20;
+            Home(run);
+            run.Do("call InspectPanel.OnButtionBiscuitClicked");
+            run.Do("call MessageBox.OnOk");
+            string screen = run.Do("show");
+            Assert.Contains("水晶不足。", screen);
+            Assert.Contains("TextBiscuit=\"8/10\" TextNumber=\"5000\" TextNumber=\"20\"", screen);
+        }
+    }
+
+    [Fact]
+    public void TakingAMailMovesItsGiftIntoTheBagAndTakingAllEmptiesTheBox()
+    {
+        using (var run = new GameRun())
+        {
+            Home(run);
+            run.Do("call DockPanel.OnButtonMailboxClicked");
+            string screen = run.Do("show");
+            Assert.Contains("MailDescText=\"金幣x1000、回復藥x2\" MailTitleText=\"新手禮\"", screen);
+            Assert.Contains("MailDescText=\"水晶x50、皮盾x1\" MailTitleText=\"營運派送\"", screen);
+            run.Do("call GeneralMailInfo.OnButtonGotMailClicked");
+            screen = run.Do("show");
+            Assert.Contains("TextNumber=\"6000\" TextNumber=\"100\"", screen);
+            Assert.DoesNotContain("新手禮", screen);
+            Assert.Equal(7, Server(run)["items"][0]["item_count"].GetValue<int>());
+            run.Do("call MessageBox.OnOk");
+            run.Do("call MailBoxPanel.OnButtonTakeAllMailClicked");
+            screen = run.Do("show");
+            Assert.Contains("TextNumber=\"6000\" TextNumber=\"150\"", screen);
+            Assert.DoesNotContain("GeneralMailInfo", screen);
+            Assert.Equal(4, Server(run)["equips"].AsArray().Count);
+            run.Do("call MessageBox.OnOk");
+            run.Do("call MailBoxPanel.OnButtonTakeAllMailClicked");
+            Assert.Contains("已無信件", run.Do("show"));
+        }
+    }
+
+    /// <summary>The state the server keeps for the one player who signed in.</summary>
+    static System.Text.Json.Nodes.JsonObject Server(GameRun run)
+    {
+        var f = typeof(GameServer.Server).GetField("players", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var players = (System.Collections.Generic.Dictionary<string, System.Text.Json.Nodes.JsonObject>)f.GetValue(run.Server);
+        return System.Linq.Enumerable.Last(players.Values);
+    }
+
+    [Fact]
+    public void AFinishedAchievementsGiftIsClaimedOnceAndAnUnfinishedOneNot()
+    {
+        using (var run = new GameRun())
+        {
+            Home(run);
+            run.Do("call DockPanel.OnButtonAchievemntClicked");
+            Assert.Contains("AchievementTitle=\"初次勝利\" ProcessStepText=\"1 / 1\"", run.Do("show"));
+            run.Do("call AchievementPanel.OnGotAchievementButtonClick GeneralAchievementInfo");
+            string screen = run.Do("show");
+            Assert.Contains("獲得遊戲幣:500", screen);
+            Assert.Contains("TextNumber=\"5500\"", screen);
+            Assert.DoesNotContain("初次勝利", screen);
+            run.Do("call MessageBox.OnOk");
+            // The first row now is 收藏家, 0 of 5: the server refuses it and nothing is given.
+            run.Do("call AchievementPanel.OnGotAchievementButtonClick GeneralAchievementInfo");
+            screen = run.Do("show");
+            Assert.Contains("achievement not finished or already claimed", screen);
+            Assert.Contains("TextNumber=\"5500\" TextNumber=\"100\"", screen);
+            Assert.Equal(2, Server(run)["flags_achievement"][0]["status"].GetValue<int>());
+        }
+    }
+
+    [Fact]
+    public void AFinishedDailyAchievementGivesItsItem()
+    {
+        using (var run = new GameRun())
+        {
+            run.Server.Seed["player"]["flags_achievement"].AsArray().Add(new System.Text.Json.Nodes.JsonObject { ["id"] = 3, ["count"] = 3, ["status"] = 1 });
+            Home(run);
+            run.Do("call DockPanel.OnButtonDailyAchievemntClicked");
+            Assert.Contains("AchievementTitle=\"每日戰鬥\" ProcessStepText=\"3 / 3\"", run.Do("show"));
+            run.Do("call AchievementPanel.OnGotAchievementButtonClick GeneralAchievementInfo");
+            Assert.Contains("回復藥", run.Do("show"));
+            Assert.Equal(6, Server(run)["items"][0]["item_count"].GetValue<int>());
+        }
+    }
+
+    [Fact]
+    public void TheDailyRewardShowsTodayFromTheTableAndTheDaysLeftInTheWeek()
+    {
+        using (var run = new GameRun())
+        {
+            // Three days taken before: this sign-in is the fourth.
+            run.Server.Seed["player"]["playerinfo"]["player_getdayilynum"] = 3;
+            string screen = run.StartHome();
+            Assert.Contains("DailyCountText=\"第3天\"", screen);
+            Assert.Contains("DailyCountText=\"今天\" DailyRewardCountText=\"X10\" RewardGiftNameText=\"水晶\"", screen);
+            Assert.Contains("獲取最好獎勵還剩3天\" TodayDailyRewardCountText=\"X10\" TodayRewardGiftNameText=\"水晶\"", screen);
+            Assert.DoesNotContain("DailyLoginRewardPanel", run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked"));
+            Assert.DoesNotContain("DailyLoginRewardPanel", run.Do("show"));
+        }
+    }
+
+    [Fact]
+    public void TheBackpackListsTheEquipsAndMarksAFavourite()
+    {
+        using (var run = new GameRun())
+        {
+            Home(run);
+            run.Do("call DockPanel.OnButtonBackpackClicked");
+            string screen = run.Do("show");
+            Assert.Contains("TextName=\"皮盾\"", screen);
+            Assert.Contains("TextName=\"雷電手環\"", screen);
+            Assert.Contains("TextLevel=\"LV.2\" TextName=\"木劍\"", screen);
+            run.Do("call BackpackPanel.OnButtonFavoriteClicked");
+            run.Do("quit");
+            Assert.Contains("\"FEquip\":\"[\\u0022", File.ReadAllText(run.PrefsFile));
+        }
+    }
+
+    /// <summary>The bubbles the mascot shows over two simulated minutes (one every 12 to 15 s, at random among those whose condition holds).</summary>
+    static string Bubbles(GameRun run)
+    {
+        Home(run);
+        string seen = "";
+        for (int i = 0; i < 10; i++) { seen += run.Do("show"); run.Do("wait 12"); }
+        return seen;
+    }
+
+    [Fact]
+    public void TheMascotRemindsOfNewMailOnlyWhileThereIsSome()
+    {
+        using (var run = new GameRun())
+            Assert.Matches("TextChat=\"(有新的信件喔！|信箱裡有禮物，快去看看！)\"", Bubbles(run));
+        using (var run = new GameRun())
+        {
+            run.Server.Seed["player"]["mails"].AsArray().Clear();
+            string seen = Bubbles(run);
+            Assert.Contains("TextChat=", seen);
+            Assert.DoesNotMatch("有新的信件喔！|信箱裡有禮物", seen);
+        }
+    }
+}

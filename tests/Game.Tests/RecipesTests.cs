@@ -1,0 +1,101 @@
+using System.Linq;
+using System.Text.Json.Nodes;
+using Xunit;
+
+/// <summary>Jobs M (learn a recipe with creative points) and N (mix items by a learned recipe).</summary>
+public class RecipesTests
+{
+    static void Learned(GameRun run, params int[] mixIds)
+    {
+        var flags = new JsonArray();
+        foreach (int id in mixIds) flags.Add(new JsonObject { ["flags_mixtable_id"] = id });
+        run.Server.Seed["player"]["flags_mixtable"] = flags;
+    }
+
+    [Fact]
+    public void LearningARecipeSpendsItsPointsAndMarksItLearned()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            run.Do("call MainGameBasePanel.OnButtonRecipeClicked");
+            // The panel opens on the Fire page: the bomb recipe, 5 of the player's 10 points.
+            Assert.Contains("TextName=\"炸彈\"", run.Do("show"));
+            Assert.Contains("TextCp=\"/10\" TextCpCost=\"5\" TextLearn=\"可以學習\"", run.Do("show"));
+            run.Do("call RecipesPanel.OnButtonRecipeLearnClicked");
+            Assert.Contains("TextCp=\"/5\" TextCpCost=\"0\" TextLearn=\"已學會\"", run.Do("show"));
+            Assert.DoesNotContain(run.Exceptions.Cast<object>(), e => e.ToString().Contains("Recipe"));
+        }
+    }
+
+    [Fact]
+    public void ARecipeWhosePrerequisiteIsNotLearnedIsNotLearned()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            run.Do("call MainGameBasePanel.OnButtonRecipeClicked");
+            // The Earth page: the strong potion (10 points) needs the potion recipe first.
+            run.Do("call MainBoardUI.OnPageButtonClicked PageButton#0");
+            run.Do("call MainBoardUI.OnChangePageShakeFinished");
+            run.Do("call RecipesPanel.OnIconClicked RecipeIcon#1");
+            Assert.Contains("TextName=\"高級回復藥\"", run.Do("show"));
+            run.Do("call RecipesPanel.OnButtonRecipeLearnClicked");
+            Assert.Contains("TextCp=\"/10\" TextCpCost=\"10\" TextLearn=\"尚未學會\"", run.Do("show"));
+        }
+    }
+
+    [Fact]
+    public void WithTooFewPointsARecipeIsNotLearned()
+    {
+        using (var run = new GameRun())
+        {
+            run.Server.Seed["player"]["playerinfo"]["player_creative_points"] = 3;
+            run.StartHome();
+            run.Do("call MainGameBasePanel.OnButtonRecipeClicked");
+            run.Do("call RecipesPanel.OnButtonRecipeLearnClicked");
+            Assert.Contains("TextCp=\"/3\" TextCpCost=\"5\" TextLearn=\"可以學習\" TextRecipeLearn=\"創意點數不足\"", run.Do("show"));
+        }
+    }
+
+    [Fact]
+    public void MixingByALearnedRecipeSpendsItsMaterialsAndCoinsAndGivesTheProduct()
+    {
+        using (var run = new GameRun())
+        {
+            Learned(run, 1);
+            run.StartHome();
+            run.Do("call MainGameBasePanel.OnButtonMixClicked");
+            // The potion: 2 of the player's 3 herbs and 50 coins.
+            Assert.Contains("TextName=\"回復藥\" LabelProperty=\"攻擊\" TextDesc=\"回復一名同伴30%生命。\" MatName1=\"藥草\" MatCostCount1=\"2/3\"", run.Do("show"));
+            run.Do("call MixItemPanel.OnButtonMakeItemClick");
+            Assert.Contains("TextMessage=\"藥草X2\\n花費金幣：50\\n製作：回復藥 X 1\"", run.Do("show"));
+            run.Do("call MessageBox.OnOk");
+            string screen = run.Do("show");
+            Assert.Contains("TextMessage=\"<color=#ff0000>回復藥×1</color>\\n合成完成！\"", screen);
+            Assert.Contains("MatCostCount1=\"2/1\"", screen);
+            Assert.Contains("TextNowOwnCoin=\" / 4950\"", screen);
+            Assert.Contains("TextCount=\"6\" TextName=\"回復藥\"", screen);
+        }
+    }
+
+    [Fact]
+    public void MissingMaterialsAreShownAndNothingIsMixed()
+    {
+        using (var run = new GameRun())
+        {
+            Learned(run, 2);
+            run.StartHome();
+            run.Do("call MainGameBasePanel.OnButtonMixClicked");
+            // The bomb: 2 gears (10 held) and an energy stone (none held).
+            Assert.Contains("MatName1=\"齒輪\" MatName2=\"能量石\" MatCostCount1=\"2/10\" MatCostCount2=\"1/0\"", run.Do("show"));
+            // Sent anyway, the server refuses it and the bag and coins stay as they were.
+            run.Do("call MixItemPanel.OnButtonMakeItemClick");
+            run.Do("call MessageBox.OnOk");
+            string screen = run.Do("show");
+            Assert.Contains("MatCostCount1=\"2/10\" MatCostCount2=\"1/0\"", screen);
+            Assert.Contains("TextNowOwnCoin=\" / 5000\"", screen);
+            Assert.DoesNotContain("合成完成", screen);
+        }
+    }
+}

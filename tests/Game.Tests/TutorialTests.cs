@@ -1,0 +1,66 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>Job AA: the main tutorial on a new player's first home screen, and its flag saved through revision/teaching.</summary>
+public class TutorialTests
+{
+    [Fact]
+    public void ANewPlayerTalksThenReadsTheMessageThenIsLedIntoTheTutorialBattle()
+    {
+        using (var run = new GameRun())
+        {
+            run.Start();
+            Assert.Contains("TalkText=\"Newcomer，歡迎加入我們！\"", run.Do("show"));
+
+            run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("wait 3");
+
+            // The message step waits for a tap on the tutorial panel; only then does the battle step change the scene.
+            string screen = run.Do("show");
+            Assert.DoesNotContain("[panel] TalkPanel", screen);
+            Assert.Contains("LeftMessage=\"歡迎來到喵喵鎮！", screen);
+            Assert.StartsWith("scene tsMainGame", screen);
+            run.Do("call TutorialPanel.OnTutorialButtonClicked");
+            run.Do("wait 3");
+            Assert.StartsWith("scene tsMainBattle", run.Do("show"));
+        }
+    }
+
+    /// <summary>A player back home after the tutorial battle: the checkpoint that step 9 saves (PlayerPrefs).</summary>
+    static void AfterTheBattle(GameRun run)
+    {
+        File.WriteAllText(run.PrefsFile, "{\"TutorialId_Main\":9}");
+        run.Start();
+    }
+
+    [Fact]
+    public void AfterTheBattleATapOnTheHighlightedButtonThenATimerFinishTheTutorialAndTheServerKeepsItsFlag()
+    {
+        using (var run = new GameRun())
+        {
+            AfterTheBattle(run);
+            run.Do("wait 3");
+            Assert.Contains("LeftMessage=\"點擊這裡打開選單", run.Do("show"));
+
+            run.Do("call TutorialPanel.OnTutorialButtonClicked");
+            // The wait step holds the end for its two seconds: nothing saved, no daily reward yet.
+            Assert.DoesNotContain("DailyLoginRewardPanel", run.Do("show"));
+            run.Do("wait 2");
+            Assert.Contains("[panel] DailyLoginRewardPanel", run.Do("show"));
+            run.Do("quit");
+
+            // The next sign-in shows no tutorial, even without the client's own record: the server's flag says done.
+            string prefs = File.ReadAllText(run.PrefsFile);
+            Assert.Contains("\"TutorialId_Main\":999", prefs);
+            File.WriteAllText(run.PrefsFile, Regex.Replace(prefs, "\"TutorialId_Main\":999,?", ""));
+            run.Start();
+            run.Do("wait 3");
+            string screen = run.Do("show");
+            Assert.DoesNotContain("[panel] TutorialPanel", screen);
+            Assert.DoesNotContain("[panel] TalkPanel", screen);
+        }
+    }
+}
