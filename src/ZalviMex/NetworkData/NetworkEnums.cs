@@ -6,10 +6,11 @@ namespace ZalviMex.NetworkData
         Award, Feed, Walk,
     }
 
-    /// <summary>Computed by the client from a toy's buff, never sent.</summary>
+    /// <summary>Computed by the client from a toy's buff (BuffData.ToyStatus), never sent. The callers name the same
+    /// states twice: a used-up toy is one to collect, and an idle one is one that can be set going again.</summary>
     public enum E_ToyStatus
     {
-        Idle, Working, Used, Collect, IdleToTime,
+        Idle, Working, Used, Collect = Used, IdleToTime = Idle,
     }
 
     /// <summary>buff_kind: 3 is a daily mission buff, 4 an item buff.</summary>
