@@ -83,6 +83,8 @@ public struct baseEvent
     /// <summary>章節編號 and 關卡編號, as text ("1", "2"...)</summary>
     public string CharterIndex { get; set; }
     public string StageIndex { get; set; }
+    /// <summary>StageIndex as a number (the stage menu sorts by it)</summary>
+    public int nStageIndex { get { return int.Parse(StageIndex); } }
     public string ChapterTitle { get; set; }
     public string ChapterName { get; set; }
     public string ChapterBackGround { get; set; }

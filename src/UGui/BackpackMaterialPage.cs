@@ -14,8 +14,7 @@ namespace UGui
         {
             Materials = ManagerSave.Player.Materials;
             Refresh(Materials);
-            // Uses the equipment sort set.
-            SortUi.Initial(ESortType.SortEquip);
+            SortUi.Initial(ESortType.SortMaterial);
             SortUi.OnSortCallback = OnSortClicked;
             SortUi.gameObject.SetActive(true);
             ButtonFunc.onClick.RemoveAllListeners();

@@ -40,9 +40,13 @@ namespace Player
             {
                 new[] { "Main Camera", "UnityEngine.Camera" },
                 new[] { "EventEntry", "EventEntry" },
-                new[] { "EventManager", "EventManager" },
-                new[] { "EventCharacter", "EventCharacter" },
-                new[] { "Panel_EventUI", "Panel_EventUI" },
+                new[] { "EventManager", "EventManager", "Button_FormManager" },
+                new[] { "EventCharacter", "EventCharacter", "SourceLoader" },
+                new[] { "EventScrollController", "EventScrollController" },
+                new[] { "Panel_EventUI", "Panel_EventUI", "UIPanel", "TweenAlpha" },
+                new[] { "_controller", "UnityEngine.BoxCollider" },
+                new[] { "EventInput", "UIPanel" },
+                new[] { "Panel_ChapterTitle", "Panel_ChapterTitle", "TweenAlpha", "CS_TweenPlayer" },
             },
             new[] // tsMainBattle
             {
@@ -272,10 +276,10 @@ namespace Player
             MonoBehaviour target = Target(parts[0], out name);
             string[] args = parts.Skip(1).ToArray();
             MethodInfo method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-                .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length);
+                .FirstOrDefault(m => m.Name == name && m.GetParameters().Length >= args.Length && m.GetParameters().Skip(args.Length).All(p => p.IsOptional));
             if (method == null) throw new ArgumentException(target.GetType().Name + " has no " + name + " taking " + args.Length + " argument(s)");
-            ParameterInfo[] ps = method.GetParameters();
-            object result = method.Invoke(target, args.Select((a, i) => Convert(a, ps[i].ParameterType)).ToArray());
+            ParameterInfo[] ps = method.GetParameters(); // optional parameters left out take their defaults, as a button's call does
+            object result = method.Invoke(target, ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray());
             if (result is System.Collections.IEnumerator routine) target.StartCoroutine(routine);
         }
 

@@ -132,18 +132,53 @@ public class HomeJobsTests
         }
     }
 
+    /// <summary>The names the open lists show, in their order on screen (the detail of the focused icon last).</summary>
+    static string Names(string screen)
+    {
+        return string.Join(",", System.Linq.Enumerable.Select(System.Text.RegularExpressions.Regex.Matches(screen, "TextName=\"([^\"]*)\""), m => m.Groups[1].Value));
+    }
+
+    /// <summary>A tap on a page button (eBackpackPage: 0 shop items, 1 materials, 2 items, 3 equips), then the animation event that shows the page.</summary>
+    static void Page(GameRun run, int page)
+    {
+        run.Do("call MainBoardUI.OnPageButtonClicked PageButton#" + page);
+        run.Do("call MainBoardUI.OnChangePageShakeFinished");
+    }
+
     [Fact]
-    public void TheBackpackListsTheEquipsAndMarksAFavourite()
+    public void TheBackpackListsEachPageSortsAndMarksAFavourite()
     {
         using (var run = new GameRun())
         {
+            run.Server.Seed["player"]["materials"].AsArray().Add(new System.Text.Json.Nodes.JsonObject { ["material_id"] = 51003, ["material_count"] = 1 });
             Home(run);
             run.Do("call DockPanel.OnButtonBackpackClicked");
+            // Equips by star, ascending (then by exp): 皮盾 and 木劍 have one star, 雷電手環 two; 木劍, the first owned, is focused.
             string screen = run.Do("show");
-            Assert.Contains("TextName=\"皮盾\"", screen);
-            Assert.Contains("TextName=\"雷電手環\"", screen);
+            Assert.Contains("TextSortName=\"星級\"", screen);
+            Assert.Contains("皮盾,木劍,雷電手環,木劍", Names(screen));
             Assert.Contains("TextLevel=\"LV.2\" TextName=\"木劍\"", screen);
+            // SortUI#1 is the page's sort bar (SortUI, the panel's own SortUi, is wired to nothing).
+            run.Do("call SortUI#1.OnSortButtonAscClicked");
+            Assert.Contains("雷電手環,木劍,皮盾", Names(run.Do("show")));
             run.Do("call BackpackPanel.OnButtonFavoriteClicked");
+            run.Do("call SortUI#1.OnSortButtonClicked");
+            screen = run.Do("show");
+            Assert.Contains("TextSortName=\"最愛\"", screen);
+            Assert.Contains("木劍,雷電手環,皮盾", Names(screen));
+            Page(run, 2);
+            screen = run.Do("show");
+            Assert.Contains("TextCount=\"5\" TextName=\"回復藥\"", screen);
+            Assert.Contains("TextCount=\"2\" TextName=\"炸彈\"", screen);
+            Page(run, 1);
+            Assert.Contains("齒輪,藥草,能量石", Names(run.Do("show")));
+            run.Do("call SortUI#1.OnSortButtonAscClicked");
+            Assert.Contains("能量石,齒輪,藥草", Names(run.Do("show")));
+            Page(run, 0);
+            screen = run.Do("show");
+            Assert.Contains("TextName=\"招財貓擺飾\"", screen);
+            Assert.DoesNotContain("TextSortName", screen);
+            Assert.Empty(run.Exceptions);
             run.Do("quit");
             Assert.Contains("\"FEquip\":\"[\\u0022", File.ReadAllText(run.PrefsFile));
         }

@@ -145,10 +145,11 @@ namespace UnityEngine
         }
 
         /// <summary>A scene object as a Unity scene would hold it: a placeholder, so that its components' serialized
-        /// references are filled as a complete object's would be (used by the host's scene builders).</summary>
+        /// references are filled as a complete object's would be, whose own components are those listed (used by the
+        /// host's scene builders).</summary>
         public static GameObject ScenePlaceholder(string name, params Type[] components)
         {
-            var go = new GameObject(name) { placeholder = true };
+            var go = new GameObject(name) { placeholder = true, listed = true };
             foreach (Type t in components) go.AddComponent(t);
             return go;
         }

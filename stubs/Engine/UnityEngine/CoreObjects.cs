@@ -184,7 +184,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool keptOnLoad, placeholder, asset;
+        internal bool keptOnLoad, placeholder, asset, listed;
         internal bool activeSelf_ = true;
         readonly HashSet<Type> adding = new HashSet<Type>();
         readonly RectTransform rectTransform;
@@ -242,7 +242,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             Component found = components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
-            if (found == null && placeholder && CanAdd(type)) found = AddComponent(type);
+            if (found == null && placeholder && !listed && CanAdd(type)) found = AddComponent(type);
             return found;
         }
         public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
@@ -253,7 +253,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             T found = Descendants(includeInactive).SelectMany(g => g.components).Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
-            if (found == null && placeholder && CanAdd(typeof(T))) found = (T)(object)AddComponent(typeof(T));
+            if (found == null && placeholder && !listed && CanAdd(typeof(T))) found = (T)(object)AddComponent(typeof(T));
             return found;
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -384,31 +384,45 @@ namespace UnityEngine
             foreach (FieldInfo f in Fields(c.GetType()))
             {
                 Type t = f.FieldType;
-                if (f.GetValue(c) != null || !Serializable(t) || EngineHost.unset.Contains(Tuple.Create(c, f.Name))) continue;
+                if (!Serializable(t) || EngineHost.unset.Contains(Tuple.Create(c, f.Name))) continue;
                 if (engine && !f.IsPublic && !(t.IsArray || t.IsGenericType)) continue;
-                if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
-                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
-                else if (!owner.placeholder || Depth(owner) > 8 || nesting > 16) continue;
-                else if (t == typeof(string)) f.SetValue(c, "");
-                else if (t == typeof(GameObject)) f.SetValue(c, Blank(owner, f.Name));
-                else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract)
+                object value = f.GetValue(c), completed = Complete(value, t, f.Name, owner, 0);
+                if (completed != value) f.SetValue(c, completed);
+            }
+        }
+
+        /// <summary>What a complete prefab holds where a serialized field is null: an empty array or list; on a
+        /// placeholder also an empty string, a blank child for an object or component (or the ancestor's or scene root's
+        /// one), and a plain class deserialized with its own fields completed the same way.</summary>
+        static object Complete(object value, Type t, string name, GameObject owner, int depth)
+        {
+            if (value == null)
+            {
+                if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+                if (!owner.placeholder || Depth(owner) > 8 || nesting > 16) return null;
+                if (t == typeof(string)) return "";
+                if (t == typeof(GameObject)) return Blank(owner, name);
+                if (typeof(Component).IsAssignableFrom(t))
                 {
+                    if (t.IsAbstract) return null;
                     // A reference to what an ancestor or a scene root carries is that object, as in the complete scene.
                     Component existing = Ancestors(owner).Concat(t.Assembly == typeof(Object).Assembly ? new GameObject[0] : EngineHost.Roots())
                         .SelectMany(g => g.components).FirstOrDefault(t.IsInstanceOfType);
-                    f.SetValue(c, existing ?? Blank(owner, f.Name).AddComponent(t));
+                    return existing ?? Blank(owner, name).AddComponent(t);
                 }
-                else if (!t.IsValueType && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
-                {
-                    // As Unity deserializes a plain class: its null strings empty, its null lists and arrays empty.
-                    object data = Activator.CreateInstance(t);
-                    foreach (FieldInfo d in t.GetFields(BindingFlags.Instance | BindingFlags.Public))
-                        if (d.GetValue(data) == null && d.FieldType == typeof(string)) d.SetValue(data, "");
-                        else if (d.GetValue(data) == null && d.FieldType.IsArray) d.SetValue(data, Array.CreateInstance(d.FieldType.GetElementType(), 0));
-                        else if (d.GetValue(data) == null && d.FieldType.IsGenericType && d.FieldType.GetGenericTypeDefinition() == typeof(List<>)) d.SetValue(data, Activator.CreateInstance(d.FieldType));
-                    f.SetValue(c, data);
-                }
+                if (t.IsValueType || typeof(Object).IsAssignableFrom(t) || t.GetConstructor(Type.EmptyTypes) == null) return null;
+                value = Activator.CreateInstance(t);
             }
+            bool plain = !t.IsValueType && !t.IsArray && !t.IsGenericType && t != typeof(string) && !typeof(Object).IsAssignableFrom(t);
+            if (plain && owner.placeholder && depth < 3)
+                foreach (FieldInfo d in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+                    if (!d.IsInitOnly && Serializable(d.FieldType))
+                    {
+                        object inner = d.GetValue(value), completed = Complete(inner, d.FieldType, d.Name, owner, depth + 1);
+                        if (completed != inner) d.SetValue(value, completed);
+                    }
+            return value;
         }
 
         static IEnumerable<GameObject> Ancestors(GameObject g)

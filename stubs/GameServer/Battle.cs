@@ -1,0 +1,166 @@
+// Stands in for the game's server: the battle requests (preparation, waves, continue, end, gift-box lottery).
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public partial class Server
+    {
+        partial void AddBattleRoutes()
+        {
+            routes["Revision/Revision_UseItem"] = UseItem;
+            routes["Item/Item_SupplyReload"] = SupplyReload;
+            routes["Friendly/Friendly_GetBattles"] = c => new JsonObject { ["battleinfo"] = new JsonArray() };
+            routes["Battle/Battle_Begin"] = BattleBegin;
+            routes["Battle/Battle_SetWave"] = c => new JsonObject();
+            routes["Battle/Battle_Lazarus"] = BattleLazarus;
+            routes["Battle/Battle_End"] = BattleEnd;
+            routes["Battle/Battle_Lottery"] = BattleLottery;
+        }
+
+        /// <summary>The five item ids the player carries into battle (ManagerSave.SetUseItem).</summary>
+        JsonObject UseItem(Call c)
+        {
+            var ids = new JsonArray();
+            foreach (var id in c.Args["useitems"].AsArray()) ids.Add(Int(id));
+            c.Player["useitems"] = ids;
+            return new JsonObject { ["useitems"] = ids.DeepClone() };
+        }
+
+        /// <summary>
+        /// Fills the listed items up to their MaxCounts; the price, as PrepareItemPanel shows it, is the materials their
+        /// recipe would take for the missing ones over Parameter SupplyReloadCost, rounded.
+        /// </summary>
+        JsonObject SupplyReload(Call c)
+        {
+            var p = c.Player; var info = p["playerinfo"];
+            if (Int(info["player_supply_count"]) >= (int)Param("SupplyTimesPerDay")) throw new ServerError("no reload left today");
+            var fill = new System.Collections.Generic.List<Tuple<JsonNode, int>>();
+            double materials = 0;
+            foreach (var id in c.Args["list"].AsArray())
+            {
+                var row = Table("Items").AsArray().FirstOrDefault(x => Int(x["ID"]) == Int(id));
+                if (row == null) continue;
+                var item = p["items"].AsArray().FirstOrDefault(x => Int(x["item_id"]) == Int(id));
+                if (item == null) p["items"].AsArray().Add(item = new JsonObject { ["item_id"] = Int(id), ["item_uuid"] = Uuid(), ["item_count"] = 0 });
+                var mix = Table("Mix")["mix"].AsArray().FirstOrDefault(m => Int(m["ID"]) == Int(id));
+                int missing = Math.Max(0, Int(row["MaxCounts"]) - Int(item["item_count"]));
+                if (mix != null) materials += missing * mix["Materials"].AsArray().Where(m => Int(m["Kind"]) == 4 && Int(m["DataID"]) > 0).Sum(m => Int(m["CheckValue"]));
+                fill.Add(Tuple.Create((JsonNode)item, Int(row["MaxCounts"])));
+            }
+            int price = (int)Math.Round(materials / Param("SupplyReloadCost"), MidpointRounding.ToEven), crystal = Int(info["player_crystal"]);
+            if (crystal < price) throw new ServerError("not enough crystals");
+            info["player_crystal"] = crystal -= price;
+            var list = new JsonArray();
+            foreach (var f in fill) { f.Item1["item_count"] = f.Item2; list.Add(f.Item1.DeepClone()); }
+            info["player_supply_count"] = Int(info["player_supply_count"]) + 1;
+            return new JsonObject { ["price"] = price, ["crystal"] = crystal, ["list"] = list,
+                ["player_supply_time"] = Str(info["player_supply_time"]), ["player_supply_count"] = Int(info["player_supply_count"]) };
+        }
+
+        JsonObject BattleRow(int id)
+        {
+            var row = Table("Battles").AsArray().FirstOrDefault(b => Int(b["ID"]) == id);
+            if (row == null) throw new ServerError("unknown battle " + id);
+            return row.AsObject();
+        }
+
+        /// <summary>Spends the battle's biscuits and remembers the battle; one gift box to draw, the battle's drops.</summary>
+        JsonObject BattleBegin(Call c)
+        {
+            var p = c.Player; var info = p["playerinfo"];
+            var row = BattleRow(Int(c.Args["battleid"]));
+            Recover(p);
+            int biscuit = Int(info["player_biscuit"]), cost = Int(row["Biscuit"]);
+            if (biscuit < cost) throw new ServerError("not enough biscuits");
+            info["player_biscuit"] = biscuit - cost;
+            p["battle"] = new JsonObject { ["battleid"] = Int(row["ID"]), ["eventid"] = Int(c.Args["eventid"]), ["lottery"] = 1 };
+            var gifts = new JsonArray();
+            foreach (var g in row["Gift"].AsArray().Where(g => Int(g["GiftID"]) != 0)) gifts.Add(new JsonArray(Int(g["GiftKind"]), Int(g["GiftID"])));
+            return new JsonObject { ["reward_count"] = 1, ["give_info"] = gifts, ["battle_lottery"] = new JsonArray(), ["friend_give"] = new JsonArray() };
+        }
+
+        /// <summary>Continuing after the team falls costs Parameter CrystalToContinue crystals.</summary>
+        JsonObject BattleLazarus(Call c)
+        {
+            var info = c.Player["playerinfo"];
+            int price = (int)Param("CrystalToContinue"), crystal = Int(info["player_crystal"]);
+            if (crystal < price) throw new ServerError("not enough crystals");
+            info["player_crystal"] = crystal - price;
+            return new JsonObject();
+        }
+
+        /// <summary>
+        /// A won battle: the battle's coin and creative points, one crystal per new star (starreward), its stars kept
+        /// (flags_battle), the items used spent, the team's characters given the battle's Exp.
+        /// </summary>
+        JsonObject BattleEnd(Call c)
+        {
+            var p = c.Player; var info = p["playerinfo"];
+            var row = BattleRow(Int(c.Args["battleid"]));
+            var usage = c.Args["itemusage"] == null ? new JsonArray() : c.Args["itemusage"].AsArray();
+            var useitems = p["useitems"].AsArray();
+            var usingitem = new JsonArray();
+            for (int i = 0; i < 5; i++)
+            {
+                int id = i < useitems.Count ? Int(useitems[i]) : 0, used = i < usage.Count ? Int(usage[i]) : 0;
+                var item = p["items"].AsArray().FirstOrDefault(x => Int(x["item_id"]) == id);
+                if (item != null) item["item_count"] = Math.Max(0, Int(item["item_count"]) - used);
+                usingitem.Add(item == null ? 0 : Int(item["item_count"]));
+            }
+            var reply = new JsonObject { ["usingitem"] = usingitem };
+            if (c.Args["battlewin"] == null || !c.Args["battlewin"].GetValue<bool>()) return reply;
+            var stars = c.Args["battlestar"].AsArray().Select(s => s.GetValue<bool>()).ToArray();
+            var flags = p["flags_battle"].AsArray();
+            var flag = flags.FirstOrDefault(f => Int(f["flags_battle_id"]) == Int(row["ID"]));
+            string old = flag == null ? "000" : Str(flag["flags_battle_star"]).PadLeft(3, '0');
+            string now = new string(stars.Select((s, i) => s || old[i] == '1' ? '1' : '0').ToArray());
+            int starreward = now.Count(ch => ch == '1') - old.Count(ch => ch == '1');
+            if (flag == null) flags.Add(flag = new JsonObject { ["flags_battle_id"] = Int(row["ID"]) });
+            flag["flags_battle_star"] = int.Parse(now);
+            int coin = Int(row["Coin"]), points = Int(row["CreativePoint"]);
+            info["player_coin"] = Int(info["player_coin"]) + coin;
+            info["player_crystal"] = Int(info["player_crystal"]) + starreward;
+            info["player_creative_points"] = Int(info["player_creative_points"]) + points;
+            var team = p["teams"]["battle_teams"][Int(c.Args["teamidx"]) % 3];
+            var characters = new JsonArray();
+            foreach (var ch in p["characters"].AsArray().Where(x => team["members"].AsArray().Any(m => Int(m) == Int(x["character_id"]))))
+            {
+                ch["character_exp"] = Int(ch["character_exp"]) + Int(row["Exp"]);
+                ch["character_allexp"] = Int(ch["character_allexp"]) + Int(row["Exp"]);
+                characters.Add(ch.DeepClone());
+            }
+            reply["player_creative_point"] = points;
+            reply["starreward"] = starreward;
+            reply["coin"] = coin;
+            reply["characters"] = characters;
+            reply["reward"] = new JsonObject { ["equips"] = new JsonArray(), ["items"] = new JsonArray(), ["materials"] = new JsonArray(), ["info"] = new JsonArray() };
+            return reply;
+        }
+
+        /// <summary>One gift box of the battle begun: a Gift row of the battle drawn by its Chances (kind 3 item, 4 material).</summary>
+        JsonObject BattleLottery(Call c)
+        {
+            var p = c.Player;
+            if (p["battle"] == null || Int(p["battle"]["lottery"]) <= 0) throw new ServerError("no gift box to open");
+            p["battle"]["lottery"] = Int(p["battle"]["lottery"]) - 1;
+            var gifts = BattleRow(Int(p["battle"]["battleid"]))["Gift"].AsArray().Where(g => Int(g["Chances"]) > 0).ToList();
+            int roll = new Random().Next(Math.Max(1, gifts.Sum(g => Int(g["Chances"])))), kind = 0, id = 0, count = 0;
+            foreach (var g in gifts)
+                if ((roll -= Int(g["Chances"])) < 0) { kind = Int(g["GiftKind"]); id = Int(g["GiftID"]); count = Int(g["GiftCount"]); break; }
+            var reward = new JsonObject { ["equips"] = new JsonArray(), ["items"] = new JsonArray(), ["materials"] = new JsonArray() };
+            string name = kind == 3 ? "item" : kind == 4 ? "material" : null;
+            if (name != null)
+            {
+                var list = p[name + "s"].AsArray();
+                var own = list.FirstOrDefault(x => Int(x[name + "_id"]) == id);
+                if (own == null) list.Add(own = new JsonObject { [name + "_id"] = id, [name + "_uuid"] = Uuid(), [name + "_count"] = 0 });
+                own[name + "_count"] = Int(own[name + "_count"]) + count;
+                var shown = own.DeepClone(); shown["addcount"] = count;
+                reward[name + "s"].AsArray().Add(shown);
+            }
+            return new JsonObject { ["reward"] = reward };
+        }
+    }
+}
