@@ -107,7 +107,7 @@ namespace GameServer
                 int id = i < useitems.Count ? Int(useitems[i]) : 0, used = i < usage.Count ? Int(usage[i]) : 0;
                 var item = p["items"].AsArray().FirstOrDefault(x => Int(x["item_id"]) == id);
                 if (item != null) item["item_count"] = Math.Max(0, Int(item["item_count"]) - used);
-                usingitem.Add(item == null ? 0 : Int(item["item_count"]));
+                usingitem.Add(item == null ? -1 : Int(item["item_count"])); // -1: an empty slot the game leaves unchanged
             }
             var reply = new JsonObject { ["usingitem"] = usingitem };
             if (c.Args["battlewin"] == null || !c.Args["battlewin"].GetValue<bool>()) return reply;

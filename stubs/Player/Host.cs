@@ -35,6 +35,20 @@ namespace Player
                 new[] { "MainGameRemind", "MainGameRemind" },
                 new[] { "GameBaseMode", "ZalviMex.GameBaseMode" },
                 new[] { "EventManager", "EventObj", "Button_FormManager" }, // the stage menu's shared EventObj (StageEntryHandler)
+                // The older NGUI board that ManagerUI.Init finds by name (its forms found with GetComponentInChildren).
+                new[] { "Panel_Down", "Button_Fine" },
+                new[] { "Panel_BoardBackground" },
+                new[] { "IemBox" }, // the item slots Containt_UseItem finds by name
+                new[] { "Panel_Inspect", "Panel_Inspect" },
+                new[] { "Panel_Bian", "MainBoad", "Button_Fine" },
+                new[] { "PageContainer", "Container_OptionSet", "Containt_Characters", "Containt_TeamNew", "Containt_EquipFitOut", "Container_Readiness",
+                    "Container_Reinforce", "Container_Evolution", "Containt_MissionAbout", "Containt_ChooseFriend", "Containt_UseItem",
+                    "Container_Mix", "Container_DayMission", "Container_Bag", "Container_Album", "Container_Daily",
+                    "Containt_Chapter", "Containt_Skilltree", "Containt_Mails", "Containt_Achievement", "Containt_Map" },
+                new[] { "Panel_JumpWindow", "Button_Fine" },
+                new[] { "Panel_JumpWindow_2" },
+                new[] { "Panel_JumpWindow_3", "JumpShow_Character" },
+                new[] { "Panel_TipsWindow", "Tips", "GetTips", "SimpleGetTip", "TipsScrollbar", "TipsMix", "TipMessage" },
             },
             new[] // tsMainEvent
             {
@@ -65,15 +79,16 @@ namespace Player
 
         static void FillLists(GameObject prefab)
         {
-            // A child line (path with '/'): the prefab's child at that path carries the component, with its fields set (name=value, lists by commas).
+            // A child line (path with '/', a space in a name as %20): the prefab's child at that path carries the component, with its fields set (name=value, lists by commas).
             foreach (string[] entry in PrefabLists.Where(e => e[0] == prefab.name && e[1].Contains('/')))
             {
-                Component child = prefab.transform.Find(entry[1].Trim('/')).gameObject.AddComponent(Find(entry[2]));
+                GameObject at = prefab.transform.Find(Uri.UnescapeDataString(entry[1].Trim('/'))).gameObject;
+                Component child = at.GetComponent(Find(entry[2])) ?? at.AddComponent(Find(entry[2])); // a later line sets more fields of the same component
                 foreach (string[] set in entry.Skip(3).Select(a => a.Split(new[] { '=' }, 2)))
                 {
                     FieldInfo f = child.GetType().GetField(set[0]);
                     if (set[1] == "none") { var made = f.GetValue(child) as Component; if (made != null && made.transform.parent == child.transform) UnityEngine.Object.DestroyImmediate(made.gameObject); f.SetValue(child, null); continue; } // a reference left unset
-                    f.SetValue(child, f.FieldType == typeof(List<string>) ? set[1].Split(',').ToList() : System.Convert.ChangeType(set[1], f.FieldType, CultureInfo.InvariantCulture));
+                    f.SetValue(child, f.FieldType == typeof(List<string>) ? set[1].Split(',').ToList() : f.FieldType.IsEnum ? Enum.Parse(f.FieldType, set[1]) : System.Convert.ChangeType(set[1], f.FieldType, CultureInfo.InvariantCulture));
                 }
             }
             foreach (string[] entry in PrefabLists.Where(e => e[0] == prefab.name && !e[1].Contains('/')))
@@ -83,7 +98,13 @@ namespace Player
                     object c = component;
                     string[] path = entry[1].Split('.');
                     for (int i = 0; i < path.Length - 1 && c != null; i++)
-                        c = c.GetType().GetField(path[i]) == null ? null : c.GetType().GetField(path[i]).GetValue(c);
+                    {
+                        FieldInfo f = c.GetType().GetField(path[i]);
+                        object next = f == null ? null : f.GetValue(c);
+                        // A scene root is filled once the scene is built: the blank child or data it will hold is made now.
+                        if (f != null && next == null) f.SetValue(c, next = typeof(Component).IsAssignableFrom(f.FieldType) ? EngineHost.PlaceholderChild(prefab, path[i]).AddComponent(f.FieldType) : NewData(f.FieldType));
+                        c = next;
+                    }
                     FieldInfo field = c == null ? null : c.GetType().GetField(path[path.Length - 1]);
                     if (field == null) continue;
                     if (entry[2] == "none") { field.SetValue(c, null); EngineHost.LeaveUnset(component, entry[1]); continue; } // a reference the prefab or scene leaves unset
@@ -296,6 +317,7 @@ namespace Player
             object current = field != null ? field.GetValue(target) : property.GetValue(target);
             if (current is UnityEngine.UI.InputField input) input.text = text;
             else if (current is UnityEngine.UI.Text label) label.text = text;
+            else if (current is UILabel nguiLabel) nguiLabel.text = text; // an NGUI input writes its label
             else if (field != null) field.SetValue(target, Convert(text, type));
             else property.SetValue(target, Convert(text, type));
         }

@@ -28,6 +28,30 @@ public class BattleTests
         }
     }
 
+    // The first battle (one wave of slimes, a talk before it): the fighters act over simulated time until it is won.
+    [Fact]
+    public void TheFightIsWonAndTheVictoryPageShowsItsReward()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            Prepare(run);
+            run.Do("call PrepareMissionPage.OnFightingClick");
+            run.Do("call MessageBox.OnOk");
+            run.Do("call PrepareFriendPanel.OnOkClick");
+            run.Do("wait 8");
+            Assert.Contains("TalkText=\"準備戰鬥！\"", run.Do("show"));
+            run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("wait 60");
+            string screen = run.Do("show");
+            Assert.Contains("WaveText=\"1/1\"", screen);
+            // Battle 101001's coin, creative points and Exp, and a crystal for each of the three new stars.
+            Assert.Contains("CoinText=\"100\" CrystalText=\"3\" PointText=\"2\" ExpText=\"50\"", screen);
+            run.Do("call VictoryPage.OnNextClick");
+            Assert.Contains("[scene] RewardPage", run.Do("show"));
+        }
+    }
+
     [Fact]
     public void TooFewBiscuitsShowsTheGamesMessage()
     {

@@ -314,7 +314,9 @@ namespace UnityEngine
         /// <summary>Posts an action from another thread; it runs on the game's thread at the start of the next frame.</summary>
         public static void Post(Action action) { posted.Enqueue(action); postedSignal.Release(); }
 
-        /// <summary>Runs one frame: network callbacks, a pending scene load, Start, Update, Invoke, coroutines,
+        static float fixedTime;
+
+        /// <summary>Runs one frame: network callbacks, a pending scene load, Start, FixedUpdate, Update, Invoke, coroutines,
         /// LateUpdate, end-of-frame coroutines and the destroys that are due. Time advances by one step first. While a
         /// request is in flight and nothing has come back, the frame waits (up to 30 s) for its answer, so a reply always
         /// arrives in the next frame and runs are the same every time.</summary>
@@ -337,6 +339,7 @@ namespace UnityEngine
 
             foreach (MonoBehaviour mb in behaviours.ToList())
                 if (!mb.started && !mb.destroyed && mb.awoken && mb.isActiveAndEnabled) { mb.started = true; Message(mb, "Start"); }
+            for (; fixedTime + 0.02f <= Time.time; fixedTime += 0.02f) Each("FixedUpdate"); // Unity's fixed step of 0.02 s of game time
             Each("Update");
             foreach (Invocation i in invocations.ToList())
             {
@@ -394,7 +397,7 @@ namespace UnityEngine
             sceneObjects.Clear(); behaviours.Clear(); coroutines.Clear(); invocations.Clear(); doomed.Clear();
             while (posted.TryDequeue(out _)) { }
             Busy = 0;
-            Time.time = Time.realtimeSinceStartup = 0f; Time.frameCount = 0; Time.timeScale = 1f;
+            Time.time = Time.realtimeSinceStartup = fixedTime = 0f; Time.frameCount = 0; Time.timeScale = 1f;
             SceneManager.ResetScenes();
             Resources.ClearCache();
             PlayerPrefs.Forget();

@@ -435,6 +435,8 @@ namespace UnityEngine
         /// which the code instantiates and which takes no part in the scene.</summary>
         static GameObject Blank(GameObject owner, string name)
         {
+            // A child of that name that the host's scene builder already gave the object is the one referenced.
+            for (int i = 0; i < owner.transform.childCount; i++) if (owner.transform.GetChild(i).name == name) return owner.transform.GetChild(i).gameObject;
             if (name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) < 0) return BlankChild(owner, name);
             using (EngineHost.AsAsset(true)) return new GameObject(name) { placeholder = true };
         }
