@@ -66,7 +66,7 @@ namespace GameServer
             return row.AsObject();
         }
 
-        /// <summary>Spends the battle's biscuits and remembers the battle; one gift box to draw, the battle's drops.</summary>
+        /// <summary>Spends the battle's biscuits and remembers the battle; the battle's drops, a gift box for each of its gifts.</summary>
         JsonObject BattleBegin(Call c)
         {
             var p = c.Player; var info = p["playerinfo"];
@@ -75,10 +75,14 @@ namespace GameServer
             int biscuit = Int(info["player_biscuit"]), cost = Int(row["Biscuit"]);
             if (biscuit < cost) throw new ServerError("not enough biscuits");
             info["player_biscuit"] = biscuit - cost;
-            p["battle"] = new JsonObject { ["battleid"] = Int(row["ID"]), ["eventid"] = Int(c.Args["eventid"]), ["lottery"] = 1 };
-            var gifts = new JsonArray();
-            foreach (var g in row["Gift"].AsArray().Where(g => Int(g["GiftID"]) != 0)) gifts.Add(new JsonArray(Int(g["GiftKind"]), Int(g["GiftID"])));
-            return new JsonObject { ["reward_count"] = 1, ["give_info"] = gifts, ["battle_lottery"] = new JsonArray(), ["friend_give"] = new JsonArray() };
+            var gifts = new JsonArray(); var boxes = new JsonArray();
+            foreach (var g in row["Gift"].AsArray().Where(g => Int(g["GiftID"]) != 0))
+            {
+                gifts.Add(new JsonArray(Int(g["GiftKind"]), Int(g["GiftID"])));
+                boxes.Add(new JsonObject { ["lotterykind"] = Int(g["GiftKind"]), ["lotteryid"] = Int(g["GiftID"]), ["lotterycount"] = Int(g["GiftCount"]) });
+            }
+            p["battle"] = new JsonObject { ["battleid"] = Int(row["ID"]), ["eventid"] = Int(c.Args["eventid"]), ["lottery"] = boxes.Count, ["drawn"] = 0 };
+            return new JsonObject { ["reward_count"] = 1, ["give_info"] = gifts, ["battle_lottery"] = boxes, ["friend_give"] = new JsonArray() };
         }
 
         /// <summary>Continuing after the team falls costs Parameter CrystalToContinue crystals.</summary>
@@ -139,12 +143,15 @@ namespace GameServer
             return reply;
         }
 
-        /// <summary>One gift box of the battle begun: a Gift row of the battle drawn by its Chances (kind 3 item, 4 material).</summary>
+        /// <summary>One gift box of the battle begun, the first free, then Parameter BattleLotteryCrystal1.. crystals: a Gift row drawn by its Chances (kind 3 item, 4 material).</summary>
         JsonObject BattleLottery(Call c)
         {
             var p = c.Player;
             if (p["battle"] == null || Int(p["battle"]["lottery"]) <= 0) throw new ServerError("no gift box to open");
-            p["battle"]["lottery"] = Int(p["battle"]["lottery"]) - 1;
+            int drawn = Int(p["battle"]["drawn"]), price = drawn == 0 ? 0 : (int)Param("BattleLotteryCrystal" + drawn), crystal = Int(p["playerinfo"]["player_crystal"]);
+            if (crystal < price) throw new ServerError("not enough crystals");
+            p["playerinfo"]["player_crystal"] = crystal - price;
+            p["battle"]["lottery"] = Int(p["battle"]["lottery"]) - 1; p["battle"]["drawn"] = drawn + 1;
             var gifts = BattleRow(Int(p["battle"]["battleid"]))["Gift"].AsArray().Where(g => Int(g["Chances"]) > 0).ToList();
             int roll = new Random().Next(Math.Max(1, gifts.Sum(g => Int(g["Chances"])))), kind = 0, id = 0, count = 0;
             foreach (var g in gifts)

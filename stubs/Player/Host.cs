@@ -67,6 +67,7 @@ namespace Player
                 new[] { "Main Camera", "UnityEngine.Camera", "ZalviMex.BattleCamera" },
                 new[] { "BattleEntry", "BattleEntry" },
                 new[] { "GameBattleMode", "ZalviMex.GameBattleMode", "ZalviMex.CTBSystem", "ZalviMex.BattleViewSystem", "ScoreKeeper" },
+                new[] { "CheckIfContinue", "UnityEngine.BoxCollider" }, // the full-screen collider a lost battle enables (GameOver)
             },
             new string[0][], // EmptyScene
         };

@@ -48,7 +48,7 @@ public class BattleTests
             // Battle 101001's coin, creative points and Exp, and a crystal for each of the three new stars.
             Assert.Contains("CoinText=\"100\" CrystalText=\"3\" PointText=\"2\" ExpText=\"50\"", screen);
             run.Do("call VictoryPage.OnNextClick");
-            Assert.Contains("[scene] RewardPage", run.Do("show"));
+            Assert.Contains("[scene] DrawingGiftPage", run.Do("show")); // the gift boxes and the way home: BattleRewardTests
         }
     }
 

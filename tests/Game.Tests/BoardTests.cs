@@ -1,6 +1,7 @@
 using Xunit;
 
-/// <summary>Job L2 of the older NGUI board: renaming the player in the options form (Container_OptionSet).</summary>
+/// <summary>Jobs L1 and L2 of the older NGUI board: selling from the bag (Container_Bag) and renaming the player in the
+/// options form (Container_OptionSet).</summary>
 public class BoardTests
 {
     [Fact]
@@ -34,6 +35,69 @@ public class BoardTests
             run.Do("call Tips.OnButtonClicked 0");
             run.Do("call Container_OptionSet.FormInit");
             Assert.Contains("Label_TeamName=\"Newcomer\"", run.Do("show"));
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // The bag's cards as the Player finds them (UIToggle#n, in the lists' order): the equips tab sorts 17 雷電手環, 19 木劍
+    // (worn), 21 皮盾; the items come next (回復藥 x5, 炸彈 x2). The count dialog's slider is UISlider#1.
+
+    [Fact]
+    public void SellingAnEquipAndTwoOfAStackLeavesTheBagAndPaysTheItemsPrice()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
+            run.Do("call Container_Bag.ChangeList 1");
+            run.Do("set UIToggle#21.value True");
+            run.Do("call Container_Bag.SetUUID UIToggle#21");
+            run.Do("call Container_Bag.SellEquip");
+            string screen = run.Do("show");
+            Assert.Contains("LabelContent=\"已販賣\"", screen);
+            Assert.DoesNotContain("皮盾", screen);
+            Assert.Contains("TextNumber=\"5000\"", screen); // the Equips table gives no price
+            run.Do("call Tips.OnButtonClicked 0");
+            run.Do("call Container_Bag.ChangeList 2");
+            run.Do("set UIToggle#21.value True"); // 回復藥, now that the equips show two cards
+            run.Do("call Container_Bag.SetUUID UIToggle#21");
+            run.Do("call Container_Bag.SetSellCount");
+            run.Do("set UISlider#1.value 0.25");
+            run.Do("call TipsScrollbar.OnSliderChanged");
+            Assert.Contains("LabelNum=\"2\"", run.Do("show"));
+            run.Do("call TipsScrollbar.OnButtonClicked 0");
+            screen = run.Do("show");
+            Assert.Contains("Label=\"3\" Label_Name=\"回復藥\"", screen);
+            Assert.Contains("TextNumber=\"5100\"", screen); // 2 x the Items table's Price 50
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void AWholeStackSellsForItsPriceTimesCountAndAWornEquipIsKept()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
+            run.Do("call Container_Bag.ChangeList 2");
+            run.Do("set UIToggle#23.value True"); // 回復藥 x5, after the three equips
+            run.Do("call Container_Bag.SetUUID UIToggle#23");
+            run.Do("call Container_Bag.SetSellCount");
+            run.Do("set UISlider#1.value 1");
+            run.Do("call TipsScrollbar.OnSliderChanged");
+            run.Do("call TipsScrollbar.OnButtonClicked 0");
+            string screen = run.Do("show");
+            Assert.DoesNotContain("回復藥", screen);
+            Assert.Contains("TextNumber=\"5250\"", screen); // 5 x Price 50
+            run.Do("call Tips.OnButtonClicked 0");
+            run.Do("call Container_Bag.ChangeList 1");
+            run.Do("set UIToggle#19.value True");
+            run.Do("call Container_Bag.SetUUID UIToggle#19");
+            run.Do("call Container_Bag.SellEquip");
+            screen = run.Do("show");
+            Assert.Contains("LabelContent=\"物品裝備中\"", screen);
+            Assert.Contains("Label_Name=\"木劍\"", screen);
             Assert.Empty(run.Exceptions);
         }
     }

@@ -29,6 +29,40 @@ public class TutorialTests
         }
     }
 
+    /// <summary>Steps 4-9: the battle starts, pauses on full rage until the tap launches the leader's skill, is won
+    /// (Battle_End answered locally, Main unfinished) and leads home to step 10, past the checkpoint of step 9.</summary>
+    [Fact]
+    public void TheTutorialBattleWaitsForTheTapOnTheLeaderThenIsWonAndLeadsHome()
+    {
+        using (var run = new GameRun())
+        {
+            run.Start();
+            for (int i = 0; i < 3; i++) run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("wait 3");
+            run.Do("call TutorialPanel.OnTutorialButtonClicked");
+            run.Do("wait 10");
+            Assert.Contains("TalkText=\"準備戰鬥！\"", run.Do("show"));
+            run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("wait 20");
+            string screen = run.Do("show");
+            Assert.Contains("LeftMessage=\"怒氣滿了！點擊畫面讓隊長施放必殺技。\"", screen);
+            Assert.Contains("RoundText=\"1\"", screen);
+            Assert.DoesNotContain("VictoryPage", screen);
+
+            run.Do("call TutorialPanel.OnTutorialButtonClicked");
+            run.Do("wait 30");
+            Assert.Contains("[scene] VictoryPage", run.Do("show"));
+            run.Do("call VictoryPage.OnNextClick");
+            run.Do("wait 3");
+            screen = run.Do("show");
+            Assert.StartsWith("scene tsMainGame", screen);
+            Assert.Contains("LeftMessage=\"點擊這裡打開選單", screen);
+            Assert.Empty(run.Exceptions);
+            run.Do("quit");
+            Assert.Contains("\"TutorialId_Main\":9", File.ReadAllText(run.PrefsFile));
+        }
+    }
+
     /// <summary>A player back home after the tutorial battle: the checkpoint that step 9 saves (PlayerPrefs).</summary>
     static void AfterTheBattle(GameRun run)
     {
