@@ -59,12 +59,7 @@ namespace GameServer
                 ["player_supply_time"] = Str(info["player_supply_time"]), ["player_supply_count"] = Int(info["player_supply_count"]) };
         }
 
-        JsonObject BattleRow(int id)
-        {
-            var row = Table("Battles").AsArray().FirstOrDefault(b => Int(b["ID"]) == id);
-            if (row == null) throw new ServerError("unknown battle " + id);
-            return row.AsObject();
-        }
+        JsonObject BattleRow(int id) { return Row("Battles", id).AsObject(); }
 
         /// <summary>Spends the battle's biscuits and remembers the battle; the battle's drops, a gift box for each of its gifts.</summary>
         JsonObject BattleBegin(Call c)

@@ -32,12 +32,7 @@ namespace GameServer
         }
 
         /// <summary>The table row of an equip id.</summary>
-        JsonNode EquipRow(int id)
-        {
-            var row = Table("Equips").AsArray().FirstOrDefault(r => Int(r["ID"]) == id);
-            if (row == null) throw new ServerError("no equip data " + id);
-            return row;
-        }
+        JsonNode EquipRow(int id) { return Row("Equips", id); }
 
         /// <summary>Whether the player has finished a tutorial (E_TutorialFlag value; bit flag - 1 of player_teaching_main).</summary>
         static bool TutorialDone(JsonObject p, int flag) { return (Int(p["playerinfo"]["player_teaching_main"]) & (1 << (flag - 1))) != 0; }

@@ -86,7 +86,7 @@ namespace GameServer
             {
                 var mission = Mission(p, missionId);
                 if (mission == null) throw new ServerError("mission not taken");
-                var row = Table("Missions")["mission"].AsArray().First(m => Int(m["ID"]) == missionId); // the table keys its rows "mission"
+                var row = Row("Missions", missionId);
                 r["take"] = new JsonArray();
                 if (kind == 11) r["take"].AsArray().Add(Take(p, Int(ev["TaskKind"]), Int(row["Specialty"]), Int(row["MissionRequestCount"])));
                 mission["flags_mission_step"] = Int(mission["flags_mission_step"]) + 1;

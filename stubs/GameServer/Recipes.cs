@@ -12,14 +12,6 @@ namespace GameServer
             routes["Item/Item_MakerMix"] = MakerMix;
         }
 
-        JsonNode Row(string table, int id)
-        {
-            var rows = Table(table) is JsonArray a ? a : Table(table)[table.ToLowerInvariant()].AsArray();
-            var row = rows.FirstOrDefault(r => Int(r["ID"]) == id);
-            if (row == null) throw new ServerError("no " + table + " " + id);
-            return row;
-        }
-
         static bool Learned(JsonObject p, int mixId)
         {
             return p["flags_mixtable"].AsArray().Any(f => Int(f["flags_mixtable_id"]) == mixId);

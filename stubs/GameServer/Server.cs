@@ -217,6 +217,15 @@ namespace GameServer
             return t;
         }
 
+        /// <summary>The row of a data table with that ID (a table wrapped in one key, as Missions and Mix are, by its rows).</summary>
+        public JsonNode Row(string table, int id)
+        {
+            var rows = Table(table) is JsonArray a ? a : ((JsonObject)Table(table)).First().Value.AsArray();
+            var row = rows.FirstOrDefault(r => Int(r["ID"]) == id);
+            if (row == null) throw new ServerError("no " + table + " " + id);
+            return row;
+        }
+
         /// <summary>A Parameter table value (ParaKey/ParaValue), else the seed's default.</summary>
         public float Param(string key)
         {
