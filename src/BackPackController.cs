@@ -178,7 +178,7 @@ public class BackPackController : MonoBehaviour
             }
             else
             {
-                _itemData = ManagerSave.Player.FindItem(_items[i]);
+                _itemData = ManagerSave.Player.FindItem(int.Parse(_items[i])); // UsingItems holds data ids (ManagerSave.SetUseItem)
                 int _ownCount = _itemData.OwnerCount > _itemData.MaxCounts ? _itemData.MaxCounts : _itemData.OwnerCount;
 
                 // With a battle cache the remaining uses come from that slot's recorded usage,

@@ -41,7 +41,11 @@ public class BattleCache
 		public Dictionary<E_SkillEffectType, Dictionary<string, List<SkillEffect>>> SkillEffect = new Dictionary<E_SkillEffectType, Dictionary<string, List<SkillEffect>>>();
 	}
 
-	public int EventID, BattleID, PreSceneIdx, RewardCount;
+	/// <summary>The battle being fought is the one its begin wrote into NewBattleCache, whose BattleID BattleManager.Init reads too.</summary>
+	public int EventID { get { return ManagerTempInfo.Temp.NewBattleCache.EventID; } }
+	public int BattleID { get { return ManagerTempInfo.Temp.NewBattleCache.BattleID; } }
+	public int PreSceneIdx { get { return ManagerTempInfo.Temp.NewBattleCache.PreSceneIdx; } }
+	public int RewardCount { get { return ManagerTempInfo.Temp.NewBattleCache.RewardCount; } }
 	public bool TalkDone, FailedTalkDone;
 	public List<CharacterCache> PlayerSide = new List<CharacterCache>();
 	public List<CharacterCache> EnemySide = new List<CharacterCache>();
@@ -80,9 +84,9 @@ public class BattleCache
 	{
 		BattleStatus.Wave = _wave;
 		BattleStatus.SkillEffect = _effects;
-		// An empty slot (null) has used nothing.
+		// An empty slot (null) has used nothing; a carried one, the uses it began with less those left.
 		for (int i = 0; i < BattleStatus.ItemUsage.Length; i++)
-			BattleStatus.ItemUsage[i] = i < _items.Count && _items[i] != null ? _items[i].MaxCounts - _items[i].UseCount : 0;
+			BattleStatus.ItemUsage[i] = i < _items.Count && _items[i] != null ? _items[i].OriCount - _items[i].UseCount : 0;
 	}
 
 	public void SetReinforcementFriAvatar(FightCharacter _fc)

@@ -415,10 +415,10 @@ public partial class BattleManager : MonoBehaviour {
 				// leaves the item alone, 0 removes it, and a positive value sets its new count.
 				if (_callback["usingitem"][i].IntNum < 0) continue;
 				if (_callback["usingitem"][i].IntNum == 0) {
-					ManagerSave.GameSave.DecItem(ManagerSave.Player.UsingItems[i]);
+					ManagerSave.GameSave.DecItemByDataID(ManagerSave.Player.UsingItems[i]);
 				}
 				else {
-					ManagerSave.GameSave.UpdateItem(ManagerSave.Player.UsingItems[i], _callback["usingitem"][i].IntNum);
+					ManagerSave.GameSave.UpdateItem(int.Parse(ManagerSave.Player.UsingItems[i]), _callback["usingitem"][i].IntNum);
 				}
 			}
 			if (_callback.HasField("map_info"))

@@ -15,6 +15,7 @@ public class Button_Skilltree : MonoBehaviour
 	
 	public void SetSkill()
 	{
+		SkillTree = ManagerData.GameData.GetSkillTree(SkillID);
 	}
 	
 	/// <summary>

@@ -44,65 +44,85 @@ public class ConnectTool : MonoBehaviour
 
 	public void AddCharacter (JSONObject _json,Action<JSONObject> _callback)
 	{
-		
-		
-		
+		serverConnect.JsonConnect(E_ConnectKind.Tool, E_ConnectChoose.Tool_AddCharacter, E_ConnectType.Post, _json,
+		                          (JSONObject _value) =>
+		                          {
+		                              _callback(_value);
+		                          }, true);
 	}
 	
 	public void AddEquip (JSONObject _json,Action<JSONObject> _callback)
 	{
-		
-		
-		
+		serverConnect.JsonConnect(E_ConnectKind.Tool, E_ConnectChoose.Tool_AddEquip, E_ConnectType.Post, _json,
+		                          (JSONObject _value) =>
+		                          {
+		                              _callback(_value);
+		                          }, true);
 	}
 	
 	public void AddItem (JSONObject _json,Action<JSONObject> _callback)
 	{
-	
-	
-		
+		serverConnect.JsonConnect(E_ConnectKind.Tool, E_ConnectChoose.Tool_AddItem, E_ConnectType.Post, _json,
+		                          (JSONObject _value) =>
+		                          {
+		                              _callback(_value);
+		                          }, true);
 	}
 	
 	public void AddMaterial (JSONObject _json,Action<JSONObject> _callback)
 	{
-
-		
-
+		serverConnect.JsonConnect(E_ConnectKind.Tool, E_ConnectChoose.Tool_AddMaterial, E_ConnectType.Post, _json,
+		                          (JSONObject _value) =>
+		                          {
+		                              _callback(_value);
+		                          }, true);
 	}
 	
 	public void AddCoin (JSONObject _json,Action<JSONObject> _callback)
 	{
-
-
-		
+		serverConnect.JsonConnect(E_ConnectKind.Tool, E_ConnectChoose.Tool_AddCoin, E_ConnectType.Post, _json,
+		                          (JSONObject _value) =>
+		                          {
+		                              _callback(_value);
+		                          }, true);
 	}
 	
 	public void AddCrystal (JSONObject _json,Action<JSONObject> _callback)
 	{
-
-	
-
+		serverConnect.JsonConnect(E_ConnectKind.Tool, E_ConnectChoose.Tool_AddCrystal, E_ConnectType.Post, _json,
+		                          (JSONObject _value) =>
+		                          {
+		                              _callback(_value);
+		                          }, true);
 	}
 	
 	public void AddExp (JSONObject _json,Action<JSONObject> _callback)
 	{
-
-
-		
+		serverConnect.JsonConnect(E_ConnectKind.Tool, E_ConnectChoose.Tool_AddExp, E_ConnectType.Post, _json,
+		                          (JSONObject _value) =>
+		                          {
+		                              _callback(_value);
+		                          }, true);
 	}
 
 	public void AddMail(JSONObject _json, Action<JSONObject> _callback)
 	{
-
-
-
+		serverConnect.JsonConnect(E_ConnectKind.Tool, E_ConnectChoose.Tool_AddMail, E_ConnectType.Post, _json,
+		                          (JSONObject _value) =>
+		                          {
+		                              _callback(_value);
+		                          }, true);
 	}
 
 
 	public void AddEvent(JSONObject _json, Action<JSONObject> _callback)
 	{
-
-		
+		// No Tool_AddEvent value exists; the chapter and stage indexes sent name a main-story stage to skip.
+		serverConnect.JsonConnect(E_ConnectKind.Tool, E_ConnectChoose.Tool_SkipMainBattle, E_ConnectType.Post, _json,
+		                          (JSONObject _value) =>
+		                          {
+		                              _callback(_value);
+		                          }, true);
 	}
 
 }

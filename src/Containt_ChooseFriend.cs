@@ -127,6 +127,7 @@ public class Containt_ChooseFriend : MonoBehaviour
 					temps.Add("LoginTime", json["playerinfo"]["player_logintime"].str);
 					temps.Add("Character", character);
 					temps.Add("Equip", equip);
+					temps.Add("FriendType", (int)ZalviMex.eFriendType.STRANGER); // unitPlayer sorts the helpers by it
 
 					battles.Add(temps);
 				}

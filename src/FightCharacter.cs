@@ -154,7 +154,7 @@ public class FightCharacter : MonoBehaviour
 		foreach (baseSkill _skill in BaseInfo.Talents)
 		{
 			if (_skill.LaunchCondition.Timing == _timing && SkillUtility.Skill_ConditionCheck(_skill.LaunchCondition, this, _target, _damage))
-				BattleManager.battleManager.AssignSkillEffect(_skill, BattleManager.battleManager.SelectTargets(_target, _skill), true);
+				BattleManager.battleManager.AssignSkillEffect(_skill, BattleManager.battleManager.SelectTargets(_target ?? this, _skill), true);
 		}
 	}
 
@@ -175,10 +175,43 @@ public class FightCharacter : MonoBehaviour
 			foreach (int _id in _rule.Skills)
 			{
 				baseSkill _skill = ManagerData.GameData.GetSkill(_id);
-				BattleManager.battleManager.AssignSkillEffect(_skill, BattleManager.battleManager.SelectTargets(_target, _skill), true);
+				BattleManager.battleManager.AssignSkillEffect(_skill, BattleManager.battleManager.SelectTargets(_target ?? this, _skill), true);
 			}
 			break;
 		}
+	}
+
+	float _atb;
+
+	/// <summary>
+	/// The turns: while the wave's fight is on and no one else acts, the bar fills with the fighter's speed (100 is
+	/// full); then it strikes the target AttackTarget picks (CalDamage), gains its mana, and the effects on it run a
+	/// round. A full mana bar readies the equip skill: the player's skill button, an enemy's next strike.
+	/// </summary>
+	void FixedUpdate()
+	{
+		BattleManager _bm = BattleManager.battleManager;
+		if (_bm == null || !_bm.WaveBegin || !_bm.FightBegin || _bm.GameOver || _bm.IsMoving || isDead || IsEmpty || isAttacking || _bm.IsSomeoneAttacking)
+			return;
+		_atb += ATBSpeed * _bm.ATBDamp * Time.deltaTime;
+		if (_atb < 100)
+			return;
+		_atb = 0;
+		BattleRound++;
+		if (SkillAttack && Side == E_Side.Enemy)
+		{
+			SkillAttackPort();
+			return;
+		}
+		FightCharacter _target = _bm.AttackTarget(this);
+		if (_target == null)
+			return;
+		bool _isCritical;
+		_target.ApplyDamage(BattleManager.CalDamage(this, new List<FightCharacter> { _target }, out _isCritical)[0], false, _isCritical);
+		ApplyMana(MpSpeed);
+		if (SkillAttack && Side == E_Side.Player && SkillBtnManager.SBManager != null)
+			SkillBtnManager.SBManager.SkillReady(this);
+		_bm.ApplySkillEffect(this, E_SkillEffectTime.AfterAtk, _buff => { });
 	}
 
 	public void Running(bool _run) { IsRunning = _run; }

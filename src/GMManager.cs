@@ -268,7 +268,7 @@ public class GMManager : MonoBehaviour
     [SerializeField]private Text MGiftID, MGiftCount;   //mail gifts
     [SerializeField]private Text MsgText;
     [SerializeField]private Text Text_playerid, Text_token;
-    Dropdown MGiftKind;
+    [SerializeField]private Dropdown MGiftKind;
 
     public void AddMail(){
         JSONObject tempJson = new JSONObject();

@@ -1,13 +1,11 @@
 /// <summary>
 /// Spine animation names. ManagerInfo.Animation indexes ManagerInfo.AnimName with the value, so the
-/// members up to Win follow AnimName exactly; ToString() is played as the animation name.
+/// members follow AnimName exactly; ToString() is played as the animation name.
 /// </summary>
 public enum E_Anim
 {
     Atk, Atk2, Buff, Charge, Daze1, Daze2, Debuff, Die, Dig, Hit, Hit2, Idle, Jump, Raise, Run, Sit,
-    Sitting, Skill_01, Skill_02, Skill_03, Skill_04, Skill_05, Walk, Weak, Win,
-    /// <summary>Past the end of AnimName: only usable by name.</summary>
-    Daze3, Jump_Strong,
+    Sitting, Skill_01, Skill_02, Skill_03, Skill_04, Skill_05, Walk, Weak, Win, Daze3, Jump_Strong,
 }
 
 /// <summary>

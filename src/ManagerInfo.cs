@@ -141,7 +141,7 @@ public class ManagerInfo
         /// </summary>
         public static string[] AnimName = new string[]{"Atk","Atk2","Buff","Charge","Daze1","Daze2","Debuff","Die",
             "Dig","Hit","Hit2","Idle","Jump","Raise","Run","Sit","Sitting","Skill_01","Skill_02",
-            "Skill_03","Skill_04","Skill_05","Walk","Weak","Win"};
+            "Skill_03","Skill_04","Skill_05","Walk","Weak","Win","Daze3","Jump_Strong"};
 
         /// <summary>
         ///     抓出animation名稱
@@ -149,7 +149,7 @@ public class ManagerInfo
         public static string Animation(E_Anim _anim)
         {
             // The enum value is used directly as an index, so E_Anim must list names in the same
-            // order as AnimName, and a value past the last entry throws.
+            // order as AnimName.
             string res = AnimName[(int)_anim];
             return res;
         }

@@ -118,6 +118,7 @@ public class Panel_BattleResult : MonoBehaviour {
             }
         }
         myTween.PlayReverse();
+        ManagerTempInfo.Temp.BattleCache.ClearCache(); // the battle is over: the next one starts afresh
         FindObjectOfType<BattleManager>().BattleEndChangeScene();
     }
 }

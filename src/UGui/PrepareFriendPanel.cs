@@ -84,6 +84,7 @@ namespace UGui
                 unitCharacter character = new unitCharacter();
                 character.Character_SetInfo(characterID);
                 character.Level = json["character"]["character_level"].IntNum;
+                character.MoodValue = json["character"].GetIntValue("character_mood"); // the friendship shown, carried into battle
                 unitEquip equip = new unitEquip();
                 equip.Equip_SetInfo(json["equip"]["equip_id"].IntNum);
 

@@ -52,9 +52,10 @@ namespace UGui
                 if (fighter == null || fighter.BaseInfo == null || fighter.IsEmpty)
                     continue;
                 int id = fighter.BaseInfo.DataID;
-                int oldLevel = GetSavedLevel(id, fighter.BaseInfo.Level);
+                // The helper friend is not the player's: it keeps its own level.
+                int oldLevel = fighter.IsFriend ? fighter.BaseInfo.Level : GetSavedLevel(id, fighter.BaseInfo.Level);
                 int newLevel = oldLevel;
-                for (int j = 0; characters != null && j < characters.Count; j++)
+                for (int j = 0; !fighter.IsFriend && characters != null && j < characters.Count; j++)
                 {
                     if (characters[j]["character_id"].IntNum == id)
                         newLevel = characters[j]["character_level"].IntNum;

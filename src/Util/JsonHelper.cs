@@ -8,9 +8,10 @@ namespace Util
     /// </summary>
     public static class JsonHelper
     {
+        /// <summary>A node that is not an object (e.g. the older teams array) fails the cast, as a failed parse.</summary>
         public static JsonObject JSONObjectToJsonObject(JSONObject inJson)
         {
-            return inJson == null ? null : SimpleJson.SimpleJson.DeserializeObject(inJson.ToString()) as JsonObject;
+            return inJson == null ? null : (JsonObject)SimpleJson.SimpleJson.DeserializeObject(inJson.ToString());
         }
 
         /// <summary>A missing node gives the type's default.</summary>

@@ -208,8 +208,8 @@ namespace ZalviMex
                 case E_SkillKind_Target.Damage:
                     if (inLauncher != null)
                         t.UpdateHitPoint(DamageFormula(inLauncher, t, value, false));
-                    else
-                        t.UpdateHitPoint(ItemDamage(TransferValueAmount(t.TempTotalHP, value, eAmount), inProperty, t));
+                    else // no attacker (an item, an enemy AI rule): the skill's value as it stands, as SkillUtility.Aft_Dmg reads it
+                        t.UpdateHitPoint(ItemDamage(value, inProperty, t));
                     return;
                 case E_SkillKind_Target.HP:
                 case E_SkillKind_Target.TotalHP:

@@ -11,7 +11,7 @@ namespace GameServer
         {
             routes["Revision/Revision_UseItem"] = UseItem;
             routes["Item/Item_SupplyReload"] = SupplyReload;
-            routes["Friendly/Friendly_GetBattles"] = c => new JsonObject { ["battleinfo"] = new JsonArray() };
+            routes["Friendly/Friendly_GetBattles"] = GetBattles;
             routes["Battle/Battle_Begin"] = BattleBegin;
             routes["Battle/Battle_SetWave"] = c => new JsonObject();
             routes["Battle/Battle_Lazarus"] = BattleLazarus;
@@ -57,6 +57,16 @@ namespace GameServer
             info["player_supply_count"] = Int(info["player_supply_count"]) + 1;
             return new JsonObject { ["price"] = price, ["crystal"] = crystal, ["list"] = list,
                 ["player_supply_time"] = Str(info["player_supply_time"]), ["player_supply_count"] = Int(info["player_supply_count"]) };
+        }
+
+        /// <summary>Up to battlecount other players met in battle who are not friends (the helpers PrepareFriendPanel lists as strangers).</summary>
+        JsonObject GetBattles(Call c)
+        {
+            var p = c.Player; var list = new JsonArray();
+            foreach (var o in players.Values.Where(o => o != p && FriendOf(p, Str(o["PlayerID"])) == null).Take(Int(c.Args["battlecount"])))
+                AddCard(list, Str(o["PlayerID"]), 0);
+            foreach (var card in list) { card["player_id"] = Str(card["friend_id"]); card.AsObject().Remove("friend_id"); }
+            return new JsonObject { ["battleinfo"] = list };
         }
 
         JsonObject BattleRow(int id) { return Row("Battles", id).AsObject(); }
@@ -110,6 +120,8 @@ namespace GameServer
             }
             var reply = new JsonObject { ["usingitem"] = usingitem };
             if (c.Args["battlewin"] == null || !c.Args["battlewin"].GetValue<bool>()) return reply;
+            int ev = Int(c.Args["eventid"]); // the battle's event is done (the game refreshes flags_event next)
+            if (ev != 0 && !Done(p, ev)) p["flags_event"].AsArray().Add(new JsonObject { ["flags_event_id"] = ev });
             var stars = c.Args["battlestar"].AsArray().Select(s => s.GetValue<bool>()).ToArray();
             var flags = p["flags_battle"].AsArray();
             var flag = flags.FirstOrDefault(f => Int(f["flags_battle_id"]) == Int(row["ID"]));
@@ -138,7 +150,7 @@ namespace GameServer
             return reply;
         }
 
-        /// <summary>One gift box of the battle begun, the first free, then Parameter BattleLotteryCrystal1.. crystals: a Gift row drawn by its Chances (kind 3 item, 4 material).</summary>
+        /// <summary>One gift box of the battle begun, the first free, then Parameter BattleLotteryCrystal1.. crystals: a Gift row drawn by its Chances (kind 2 equip, 3 item, 4 material).</summary>
         JsonObject BattleLottery(Call c)
         {
             var p = c.Player;
@@ -151,7 +163,9 @@ namespace GameServer
             int roll = new Random().Next(Math.Max(1, gifts.Sum(g => Int(g["Chances"])))), kind = 0, id = 0, count = 0;
             foreach (var g in gifts)
                 if ((roll -= Int(g["Chances"])) < 0) { kind = Int(g["GiftKind"]); id = Int(g["GiftID"]); count = Int(g["GiftCount"]); break; }
-            var reward = new JsonObject { ["equips"] = new JsonArray(), ["items"] = new JsonArray(), ["materials"] = new JsonArray() };
+            // DrawingGiftPage reads equips, items, materials, then coin, crystal and points, in that order.
+            var reward = new JsonObject { ["equips"] = new JsonArray(), ["items"] = new JsonArray(), ["materials"] = new JsonArray(), ["coin"] = 0, ["crystal"] = 0, ["points"] = 0 };
+            if (kind == 2) Give(p, kind, id, count, reward, new JsonArray());
             string name = kind == 3 ? "item" : kind == 4 ? "material" : null;
             if (name != null)
             {

@@ -1,4 +1,6 @@
-// Stands in for the game's server: the older NGUI board's requests (renaming the player, selling from the bag).
+// Stands in for the game's server: the older NGUI board's requests (renaming the player, selling from the bag, the skill tree,
+// and what its mail and achievement forms read of the replies the current UI gets too).
+using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -12,6 +14,51 @@ namespace GameServer
             routes["Item/Item_SellEquip"] = c => Sell(c, "equip");
             routes["Item/Item_SellItem"] = c => Sell(c, "item");
             routes["Item/Item_SellMaterial"] = c => Sell(c, "material");
+            var learn = routes["Revision/Revision_Skilltree"]; // the current UI's recipes send {id}
+            routes["Revision/Revision_Skilltree"] = c => c.Args["skilltrees"] != null ? SkillTree(c) : learn(c);
+            // Containt_Mails reads the coin, crystal and points totals always; Containt_Achievement reads the totals after a
+            // gift as finished.{coin, crystal, points}, and each flag also as flags_achievement_id and flags_achievement_gift.
+            Extend("Mail/Mail_GetGift", (c, r) => Totals(c.Player, r));
+            Extend("Revision/Revision_GetAchiGift", (c, r) => r["finished"] = Totals(c.Player, new JsonObject()));
+            Extend("Info/Info_Flags_Achievement", (c, r) =>
+            {
+                foreach (var f in r["flags_achievement"].AsArray()) { f["flags_achievement_id"] = Int(f["id"]); f["flags_achievement_gift"] = Int(f["status"]) > 1; }
+            });
+        }
+
+        void Extend(string route, Action<Call, JsonObject> more)
+        {
+            var answer = routes[route];
+            routes[route] = c => { var r = answer(c); more(c, r); return r; };
+        }
+
+        static JsonObject Totals(JsonObject p, JsonObject r)
+        {
+            var info = p["playerinfo"];
+            r["coin"] = Int(info["player_coin"]); r["crystal"] = Int(info["player_crystal"]); r["points"] = Int(info["player_creative_points"]);
+            return r;
+        }
+
+        /// <summary>The older board's skill tree (Containt_Skilltree.UpGradeSkillTree): skilltrees [{skilltree_id, skilltree_value}],
+        /// each a Skilltree row whose recipe is not learned yet and whose PreSkills' recipes are, for skilltree_value creative points (the
+        /// form takes one point off per node). The row joins the player's skilltree list and its mix flags_mixtable. Replies
+        /// skilltrees: the list, [{skilltree_id}], as the sign-in carries it.</summary>
+        JsonObject SkillTree(Call c)
+        {
+            var p = c.Player; var info = p["playerinfo"]; var tree = p["skilltree"].AsArray();
+            foreach (var s in c.Args["skilltrees"].AsArray())
+            {
+                var row = Row("Skilltree", Int(s["skilltree_id"]));
+                int mix = Int(row["MixId"]), cost = Int(s["skilltree_value"]), cp = Int(info["player_creative_points"]);
+                if (Learned(p, mix)) throw new ServerError("recipe already learned");
+                if (row["PreSkills"].AsArray().Any(id => Int(id) > 0 && !Learned(p, Int(Row("Skilltree", Int(id))["MixId"]))))
+                    throw new ServerError("prerequisite recipes not learned");
+                if (cost < 1 || cost > cp) throw new ServerError("not enough creative points");
+                info["player_creative_points"] = cp - cost;
+                tree.Add(new JsonObject { ["skilltree_id"] = Int(row["ID"]) });
+                p["flags_mixtable"].AsArray().Add(new JsonObject { ["flags_mixtable_id"] = mix });
+            }
+            return new JsonObject { ["skilltrees"] = tree.DeepClone() };
         }
 
         /// <summary>Renames the player to playerinfo.new_name, trimmed; a blank or unchanged name is refused, as

@@ -68,7 +68,7 @@ namespace GameServer
             var eq = EquipOf(p, Str(c.Args["equip"]["equip_uuid"]));
             int unique = Int(EquipRow(Int(eq["equip_id"]))["UniqueID"]);
             if (unique > 0 && unique != Int(ch["character_id"])) throw new ServerError("equip is for another character");
-            var reply = new JsonObject();
+            var reply = new JsonObject { ["oldequipuuid"] = null }; // EquipBack reads it always (null: nothing was swapped out)
             string old = Str(ch["character_equip"]);
             if (old != "" && old != Str(eq["equip_uuid"]))
             {

@@ -123,10 +123,11 @@ namespace GameServer
             int cost = Int(row["RechargeCoin"]);
             if (Int(info["player_coin"]) < cost) throw new ServerError("not enough coins");
             info["player_coin"] = Int(info["player_coin"]) - cost;
-            // buff_kind is the toy's effect kind (4, ExpRate, is not collected), buff_type 4 an item buff.
+            // buff_kind and buff_type are the toy's effect kind: the game collects neither kind nor type 4 (ExpRate), and
+            // sends buff_type back as the effect kind.
             var buff = new JsonObject
             {
-                ["buff_kind"] = Int(row["EffectKind"]), ["buff_type"] = 4,
+                ["buff_kind"] = Int(row["EffectKind"]), ["buff_type"] = Int(row["EffectKind"]),
                 ["buff_effect"] = new JsonObject { ["time"] = Ms(Clock().AddSeconds(Int(row["ShopTime"]))), ["value"] = Int(row["EffectValue"]), ["shopitem_id"] = Int(row["ID"]), ["toyplace"] = index + 3 },
             };
             info["player_toy_buffs"][index] = buff;

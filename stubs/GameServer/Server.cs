@@ -68,7 +68,7 @@ namespace GameServer
             };
             // Each job's requests, in that job's own file.
             AddHomeRoutes(); AddFriendAndGachaRoutes(); AddCharacterRoutes(); AddRecipeRoutes(); AddPetAndToyRoutes();
-            AddMapRoutes(); AddBattleRoutes(); AddTutorialRoutes(); AddBoardRoutes();
+            AddMapRoutes(); AddBattleRoutes(); AddTutorialRoutes(); AddBoardRoutes(); AddBoardFormRoutes(); AddToolRoutes(); AddOldBattleRoutes();
             // The other players a new player meets (friends, invites), made once from the same seed.
             foreach (var c in seed["companions"].AsArray())
                 companions.Add(NewPlayer(Str(c["player_name"]), Str(c["relation"])));
@@ -83,6 +83,9 @@ namespace GameServer
         partial void AddBattleRoutes();
         partial void AddTutorialRoutes();
         partial void AddBoardRoutes();
+        partial void AddBoardFormRoutes();
+        partial void AddToolRoutes();
+        partial void AddOldBattleRoutes();
 
         /// <summary>Listens on http://127.0.0.1:port/ (0: a free port) and returns the port.</summary>
         public int Start(int port = 5080)

@@ -19,7 +19,7 @@ namespace Player
         {
             new[] // tsSignIn: the managers share one object that ManagerMain keeps across scenes; the canvas keeps itself.
             {
-                new[] { "GameManager", "ManagerMain", "ManagerConnect", "ManagerData", "ManagerSave", "ManagerBundle", "ManagerUI" },
+                new[] { "GameManager", "ManagerMain", "ManagerConnect", "ManagerData", "ManagerSave", "ManagerBundle", "ManagerUI", "GMManager" },
                 new[] { "Canvas", "UnityEngine.Canvas", "UGui.CanvasControl" },
                 new[] { "Main Camera", "UnityEngine.Camera" },
                 new[] { "SignInEntry", "SignInEntry" },
@@ -36,15 +36,14 @@ namespace Player
                 new[] { "GameBaseMode", "ZalviMex.GameBaseMode" },
                 new[] { "EventManager", "EventObj", "Button_FormManager" }, // the stage menu's shared EventObj (StageEntryHandler)
                 // The older NGUI board that ManagerUI.Init finds by name (its forms found with GetComponentInChildren).
-                new[] { "Panel_Down", "Button_Fine" },
+                new[] { "Panel_Down", "Button_Fine", "UIButton" },
                 new[] { "Panel_BoardBackground" },
                 new[] { "IemBox" }, // the item slots Containt_UseItem finds by name
                 new[] { "Panel_Inspect", "Panel_Inspect" },
                 new[] { "Panel_Bian", "MainBoad", "Button_Fine" },
-                new[] { "PageContainer", "Container_OptionSet", "Containt_Characters", "Containt_TeamNew", "Containt_EquipFitOut", "Container_Readiness",
-                    "Container_Reinforce", "Container_Evolution", "Containt_MissionAbout", "Containt_ChooseFriend", "Containt_UseItem",
-                    "Container_Mix", "Container_DayMission", "Container_Bag", "Container_Album", "Container_Daily",
-                    "Containt_Chapter", "Containt_Skilltree", "Containt_Mails", "Containt_Achievement", "Containt_Map" },
+                new[] { "PageContainer", "Container_OptionSet",
+                    "Container_Evolution", "Containt_MissionAbout",
+                    "Container_Mix", "Container_DayMission", "Container_Bag", "Container_Daily" }, // and its children named after their forms (PrefabLists.txt)
                 new[] { "Panel_JumpWindow", "Button_Fine" },
                 new[] { "Panel_JumpWindow_2" },
                 new[] { "Panel_JumpWindow_3", "JumpShow_Character" },
@@ -66,10 +65,28 @@ namespace Player
             {
                 new[] { "Main Camera", "UnityEngine.Camera", "ZalviMex.BattleCamera" },
                 new[] { "BattleEntry", "BattleEntry" },
-                new[] { "GameBattleMode", "ZalviMex.GameBattleMode", "ZalviMex.CTBSystem", "ZalviMex.BattleViewSystem", "ScoreKeeper" },
+                new[] { "GameBattleMode", "ZalviMex.GameBattleMode", "ScoreKeeper" }, // its [RequireComponent]s add one BattleViewSystem and one CTBSystem
                 new[] { "CheckIfContinue", "UnityEngine.BoxCollider" }, // the full-screen collider a lost battle enables (GameOver)
+                // Played with no sign-in (no ManagerMain, e.g. PLAYER_SCENE=tsMainBattle): the standalone setting with the managers and canvas it brings.
+                new[] { "MyManager", "UnityEngine.Canvas", "UGui.CanvasControl", "ManagerMain", "ManagerConnect", "ManagerData", "ManagerSave", "ManagerBundle", "ManagerUI", "ZalviMex.BattleStandaloneSetting" },
             },
             new string[0][], // EmptyScene
+        };
+        /// <summary>tsMainBattle as the older NGUI build held it, with the older controller BattleManager in place of GameBattleMode
+        /// (nothing in the code says which one the scene holds; PLAYER_BATTLE=BattleManager picks this one).</summary>
+        static readonly string[][] OlderBattleScene =
+        {
+            new[] { "Main Camera", "UnityEngine.Camera", "CameraController" },
+            new[] { "BattleManager", "BattleManager" },
+            new[] { "ActionUI", "ActionUI" },
+            new[] { "BackPack", "BackPackController" },
+            new[] { "SkillBtnManager", "SkillBtnManager" },
+            new[] { "AddFunc", "AddFuncController" }, // the little games, children named after them
+            new[] { "UI Root" },
+            new[] { "CheckIfContinue", "UnityEngine.BoxCollider" },
+            new[] { "Panel_BattleResult", "Panel_BattleResult", "TweenScale" },
+            new[] { "Panel_TipsWindow", "Tips" },
+            new[] { "Panel_Pause" }, // the pause menu on its child (PrefabLists.txt)
         };
         static readonly string[] SceneNames = { "tsSignIn", "tsMainGame", "tsMainEvent", "tsMainBattle", "EmptyScene" };
 
@@ -84,12 +101,17 @@ namespace Player
             foreach (string[] entry in PrefabLists.Where(e => e[0] == prefab.name && e[1].Contains('/')))
             {
                 GameObject at = prefab.transform.Find(Uri.UnescapeDataString(entry[1].Trim('/'))).gameObject;
-                Component child = at.GetComponent(Find(entry[2])) ?? at.AddComponent(Find(entry[2])); // a later line sets more fields of the same component
+                Type type = Find(entry[2].TrimEnd('+')); // a later line sets more fields of the same component; "Type+" adds one more of that type
+                Component child = entry[2].EndsWith("+") ? at.AddComponent(type) : at.GetComponent(type) ?? at.AddComponent(type);
                 foreach (string[] set in entry.Skip(3).Select(a => a.Split(new[] { '=' }, 2)))
                 {
-                    FieldInfo f = child.GetType().GetField(set[0]);
-                    if (set[1] == "none") { var made = f.GetValue(child) as Component; if (made != null && made.transform.parent == child.transform) UnityEngine.Object.DestroyImmediate(made.gameObject); f.SetValue(child, null); continue; } // a reference left unset
-                    f.SetValue(child, f.FieldType == typeof(List<string>) ? set[1].Split(',').ToList() : f.FieldType.IsEnum ? Enum.Parse(f.FieldType, set[1]) : System.Convert.ChangeType(set[1], f.FieldType, CultureInfo.InvariantCulture));
+                    object data = child; // a field of a data object the component holds is named by its path, e.g. BattleInfo.CurWave, Groups.0.Members.0.Type
+                    string[] names = set[0].Split('.');
+                    foreach (string n in names.Take(names.Length - 1)) data = Step(data, n);
+                    FieldInfo f = data.GetType().GetField(names.Last(), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                    if (set[1] == "none") { var made = f.GetValue(child) as Component; if (made != null && made.transform.parent == child.transform) UnityEngine.Object.DestroyImmediate(made.gameObject); f.SetValue(child, null); EngineHost.LeaveUnset(child, set[0]); continue; } // a reference left unset
+                    f.SetValue(data, set[1].StartsWith("@") ? prefab.transform.Find(set[1].Substring(1)).GetComponent(f.FieldType) // a reference to the component at that path
+                        : f.FieldType == typeof(List<string>) ? set[1].Split(',').ToList() : f.FieldType.IsEnum ? Enum.Parse(f.FieldType, set[1]) : System.Convert.ChangeType(set[1], f.FieldType, CultureInfo.InvariantCulture));
                 }
             }
             foreach (string[] entry in PrefabLists.Where(e => e[0] == prefab.name && !e[1].Contains('/')))
@@ -106,12 +128,12 @@ namespace Player
                         if (f != null && next == null) f.SetValue(c, next = typeof(Component).IsAssignableFrom(f.FieldType) ? EngineHost.PlaceholderChild(prefab, path[i]).AddComponent(f.FieldType) : NewData(f.FieldType));
                         c = next;
                     }
-                    FieldInfo field = c == null ? null : c.GetType().GetField(path[path.Length - 1]);
+                    FieldInfo field = c == null ? null : c.GetType().GetField(path[path.Length - 1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance); // a [SerializeField] too
                     if (field == null) continue;
                     if (entry[2] == "none") { field.SetValue(c, null); EngineHost.LeaveUnset(component, entry[1]); continue; } // a reference the prefab or scene leaves unset
                     Type element = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
-                    var items = Enumerable.Range(0, int.Parse(entry[2])).Select(i => typeof(Component).IsAssignableFrom(element)
-                        ? EngineHost.PlaceholderChild(prefab, entry[1] + i).GetComponent(entry.Length > 3 ? Find(entry[3].Split(',')[i]) : element) : NewData(element)).ToArray();
+                    var items = Enumerable.Range(0, int.Parse(entry[2])).Select(i => typeof(Component).IsAssignableFrom(element) // an entry a child line made is that child
+                        ? prefab.transform.Find(entry[1] + i).GetComponent(entry.Length > 3 ? Find(entry[3].Split(',')[i]) : element) : NewData(element)).ToArray();
                     if (field.FieldType.IsArray)
                     {
                         Array array = Array.CreateInstance(element, items.Length);
@@ -125,6 +147,17 @@ namespace Player
                         field.SetValue(c, list);
                     }
                 }
+        }
+
+        /// <summary>The field n of a data object, or its entry n if it is a list (made, with the ones before it, where the list is shorter).</summary>
+        static object Step(object data, string n)
+        {
+            int i;
+            if (!int.TryParse(n, out i)) { FieldInfo f = data.GetType().GetField(n); object v = f.GetValue(data); if (v == null) f.SetValue(data, v = NewData(f.FieldType)); return v; }
+            var list = (System.Collections.IList)data;
+            Type element = list.GetType().IsArray ? list.GetType().GetElementType() : list.GetType().GetGenericArguments()[0];
+            while (list.Count <= i) list.Add(NewData(element));
+            return list[i] ?? (list[i] = NewData(element)); // an array entry its field initializer left null (Unity makes each one)
         }
 
         /// <summary>A plain data entry as a prefab holds it: its strings empty.</summary>
@@ -149,6 +182,7 @@ namespace Player
         public static void Start()
         {
             Resources.PlaceholderMade = FillLists;
+            if (Environment.GetEnvironmentVariable("PLAYER_BATTLE") == "BattleManager") SceneTable[3] = OlderBattleScene;
             for (int i = 0; i < SceneNames.Length; i++)
             {
                 string[][] roots = SceneTable[i];
@@ -156,6 +190,7 @@ namespace Player
                 {
                     foreach (string[] root in roots)
                     {
+                        if (root[0] == "MyManager" && ManagerMain.GameMain != null) continue;
                         Type[] types = root.Skip(1).Select(n =>
                         {
                             Type t = Find(n);
@@ -166,7 +201,7 @@ namespace Player
                     }
                 });
             }
-            SceneManager.LoadScene(0);
+            SceneManager.LoadScene(Environment.GetEnvironmentVariable("PLAYER_SCENE") ?? "tsSignIn"); // the scene the editor plays; a build starts on tsSignIn
             // Signing in ends with a change of scene; without a server it ends on the game's own message.
             EngineHost.RunUntil(() => SceneManager.GetActiveScene().buildIndex > 0, 30f);
             RunUntilIdle();
@@ -198,7 +233,7 @@ namespace Player
                     case "set": Set(rest, output); break;
                     case "wait": EngineHost.Run(float.Parse(rest, CultureInfo.InvariantCulture)); break;
                     case "quit": PlayerPrefs.Save(); return false;
-                    default: output.WriteLine("commands: show | call <Type>[#n].<Method> [args] | set <Type>[#n].<field> <text> | wait <seconds> | quit"); return true;
+                    default: output.WriteLine("commands: show | call [<object>/]<Type>[#n].<Method> [args] | set [<object>/]<Type>[#n].<field> <text> | wait <seconds> | quit"); return true;
                 }
             }
             catch (Exception e)
@@ -275,9 +310,13 @@ namespace Player
             string typeName = spec.Substring(0, dot);
             int index = 0, hash = typeName.IndexOf('#');
             if (hash >= 0) { index = int.Parse(typeName.Substring(hash + 1)); typeName = typeName.Substring(0, hash); }
+            int slash = typeName.LastIndexOf('/'); // "<object>/<Type>": the instances under the object of that name
+            string under = slash < 0 ? null : typeName.Substring(0, slash);
+            typeName = typeName.Substring(slash + 1);
             List<MonoBehaviour> found = EngineHost.Roots().Where(r => r.activeInHierarchy)
                 .SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>())
-                .Where(c => c.GetType().Name == typeName || c.GetType().FullName == typeName).ToList();
+                .Where(c => c.GetType().Name == typeName || c.GetType().FullName == typeName)
+                .Where(c => { Transform t = c.transform; while (under != null && t != null && t.name != under) t = t.parent; return t != null; }).ToList();
             if (index >= found.Count) throw new ArgumentException("no active " + typeName + (index > 0 ? " #" + index : ""));
             return found[index];
         }
@@ -286,6 +325,7 @@ namespace Player
         {
             if (type == typeof(string)) return text;
             if (type.IsEnum) return Enum.Parse(type, text, true);
+            if (type == typeof(Transform)) return GameObject.Find(text).transform; // a transform argument names its object by path, e.g. BackPack/Obj
             string member; // a component argument names the object the prefab wires, e.g. ToyPlaceHolder#1
             if (typeof(Component).IsAssignableFrom(type)) return Target(text + ".", out member);
             return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);

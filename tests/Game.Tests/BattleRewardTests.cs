@@ -64,9 +64,10 @@ public class BattleRewardTests
         }
     }
 
-    // Battle 102002 (two waves, advised level 7) is lost by the new player's team: tapping the screen offers to continue.
+    // Battle 102002 (two waves, advised level 7) is lost by the new player's team at level 1: tapping the screen offers to continue.
     static string LoseAndTapToContinue(GameRun run)
     {
+        foreach (var ch in run.Server.Seed["player"]["characters"].AsArray()) ch["character_level"] = 1;
         run.StartHome();
         run.Do("set Button_FormManager.Form PrepareBattle_Mission");
         run.Do("call EventObj.SetEventID 102002");
@@ -76,7 +77,7 @@ public class BattleRewardTests
         run.Do("call MessageBox.OnOk");
         run.Do("call PrepareFriendPanel.OnOkClick");
         run.Do("wait 8");
-        run.Do("wait 90");
+        run.Do("wait 130");
         run.Do("call GameBattleMode.CheckIfContinue");
         return run.Do("show");
     }
@@ -100,10 +101,10 @@ public class BattleRewardTests
     {
         using (var run = new GameRun())
         {
-            Assert.Contains("RoundText=\"3\"", LoseAndTapToContinue(run));
+            Assert.Contains("RoundText=\"6\"", LoseAndTapToContinue(run));
             run.Do("call MessageBox.OnOk");
             run.Do("wait 2");
-            Assert.Contains("RoundText=\"4\"", run.Do("show"));
+            Assert.Contains("RoundText=\"7\"", run.Do("show"));
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 public class BattleTests
@@ -10,6 +11,16 @@ public class BattleTests
         run.Do("call EventObj.DynamicAction");
         for (int i = 0; i < 5; i++) run.Do("call TalkNormalUI.OnNextClick");
         return run.Do("show");
+    }
+
+    // Fights the stage prepared, with the helper the friend panel focuses (default: the first, friend Mira).
+    static void Fight(GameRun run, string helper = null)
+    {
+        run.Do("call PrepareMissionPage.OnFightingClick");
+        run.Do("call MessageBox.OnOk");
+        if (helper != null) run.Do("call PrepareFriendPanel.OnFriendIconClick " + helper);
+        run.Do("call PrepareFriendPanel.OnOkClick");
+        run.Do("wait 8");
     }
 
     [Fact]
@@ -36,10 +47,7 @@ public class BattleTests
         {
             run.StartHome();
             Prepare(run);
-            run.Do("call PrepareMissionPage.OnFightingClick");
-            run.Do("call MessageBox.OnOk");
-            run.Do("call PrepareFriendPanel.OnOkClick");
-            run.Do("wait 8");
+            Fight(run);
             Assert.Contains("TalkText=\"準備戰鬥！\"", run.Do("show"));
             run.Do("call TalkNormalUI.OnNextClick");
             run.Do("wait 60");
@@ -49,6 +57,88 @@ public class BattleTests
             Assert.Contains("CoinText=\"100\" CrystalText=\"3\" PointText=\"2\" ExpText=\"50\"", screen);
             run.Do("call VictoryPage.OnNextClick");
             Assert.Contains("[scene] DrawingGiftPage", run.Do("show")); // the gift boxes and the way home: BattleRewardTests
+        }
+    }
+
+    // Battle 101002: two slimes, then the next wave's three (Battle_SetWave between them); won only after the last.
+    // Critical hits land on the way (UpdateHitPoint plays Jump_Strong) and throw nothing.
+    [Fact]
+    public void ABattleOfTwoWavesIsWonOnlyAfterTheLast()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            run.Do("set Button_FormManager.Form PrepareBattle_Mission");
+            run.Do("call EventObj.SetEventID 101002");
+            run.Do("call EventObj.DynamicAction");
+            run.Do("call TalkNormalUI.OnNextClick");
+            Fight(run);
+            Assert.Contains("WaveText=\"1/2\"", run.Do("show"));
+            run.Do("wait 40");
+            string screen = run.Do("show");
+            Assert.Contains("WaveText=\"2/2\"", screen);
+            Assert.DoesNotContain("VictoryPage", screen);
+            run.Do("wait 80");
+            Assert.Contains("CoinText=\"120\" CrystalText=\"3\" PointText=\"2\" ExpText=\"60\"", run.Do("show"));
+            Assert.DoesNotContain(run.Exceptions.Cast<object>(), e => e.ToString().Contains("UpdateHitPoint"));
+        }
+    }
+
+    // The friend chosen fights in the helper's slot after the team, with its own level (Mira's leader, Lv.5, beside the
+    // player's Lv.9 one); a friend gets no friend offer: the reward page leads home.
+    [Fact]
+    public void TheChosenFriendFightsAsTheHelper()
+    {
+        using (var run = new GameRun())
+        {
+            run.Server.Seed["player"]["characters"][0]["character_level"] = 9;
+            run.StartHome();
+            Prepare(run);
+            run.Do("call PrepareMissionPage.OnFriendClick");
+            Assert.Contains("TextName=\"Mira\" TextLevel=\"5\" TextFriendship=\"5/10\"", run.Do("show"));
+            run.Do("call PrepareFriendPanel.OnOkClick");
+            Fight(run);
+            run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("wait 60");
+            string screen = run.Do("show");
+            Assert.Contains("LevelTexts0=\"Lv.9\" VictoryUI.LevelTexts1=\"Lv.3\" VictoryUI.LevelTexts2=\"Lv.1\" VictoryUI.LevelTexts3=\"Lv.5\"", screen);
+            run.Do("call VictoryPage.OnNextClick");
+            run.Do("call DrawingGiftPage.OnOkClick");
+            run.Do("call RewardPage.OnOkClick");
+            run.Do("wait 5");
+            Assert.Contains("TalkText=\"贏了！咪拉，妳沒事吧？\"", run.Do("show"));
+        }
+    }
+
+    // A stranger helper (another player, listed by Friendly_GetBattles after Mira and Toto) is offered as a friend after
+    // the win; yes sends Friend_Ask, and that player finds the invite on the next start.
+    [Fact]
+    public void AStrangerHelperIsAskedToBeAFriendAndSeesTheInvite()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            run.Do("quit");
+            string first = run.PrefsFile;
+            run.PrefsFile = first + ".second";
+            run.Server.Seed["player"]["playerinfo"]["player_name"] = "Helped";
+            run.Start();
+            Prepare(run);
+            Fight(run, "FriendIcon#2");
+            run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("wait 60");
+            run.Do("call VictoryPage.OnNextClick");
+            run.Do("call DrawingGiftPage.OnOkClick");
+            run.Do("call RewardPage.OnOkClick");
+            Assert.Contains("TextMessage=\"要加Newcomer為好友嗎？\"", run.Do("show"));
+            run.Do("call MessageBox.OnOk");
+            run.Do("wait 5");
+            run.Do("quit");
+
+            run.PrefsFile = first;
+            run.Start();
+            run.Do("call DockPanel.OnButtonFriendsClicked");
+            Assert.Contains("TextPlayerName=\"Helped\"", run.Do("show"));
         }
     }
 

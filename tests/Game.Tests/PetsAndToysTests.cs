@@ -102,6 +102,26 @@ public class PetsAndToysTests
     }
 
     [Fact]
+    public void AToyWhoseTimeRunsOutIsCollected()
+    {
+        using (var run = new GameRun())
+        {
+            Home(run);
+            PlaceTheToy(run);
+            Option(run);
+            run.Do("call MessageBox.OnOk");
+            run.Server.Clock = () => DateTime.Now.AddMinutes(11);
+            run.Do("wait 601");
+            run.Do("call ToyPlaceManager.OnToyStatusClicked ToyPlaceHolder#0");
+            run.Do("wait 3");
+            string screen = run.Do("show");
+            Assert.Contains("TextNumber=\"5050\" TextNumber=\"100\"", screen);
+            Assert.DoesNotContain("[panel] ToyOptionPanel", screen);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
     public void TooFewCoinsOrCrystalsGiveTheGamesMessageAndSpendNothing()
     {
         using (var run = new GameRun())

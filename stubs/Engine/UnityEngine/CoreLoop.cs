@@ -411,6 +411,8 @@ namespace UnityEngine
 
         internal static void UnloadScene()
         {
+            // What the frame that asked for the load destroyed is gone before it, as in Unity (destroyed at that frame's end, loaded in the next).
+            foreach (var pair in doomed.Where(p => p.Value <= Time.time).ToList()) { doomed.Remove(pair); DestroyNow(pair.Key); }
             foreach (GameObject go in sceneObjects.Where(g => g.transform.parent == null && !g.keptOnLoad).ToList()) DestroyNow(go);
         }
     }

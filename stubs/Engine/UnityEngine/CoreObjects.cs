@@ -233,7 +233,7 @@ namespace UnityEngine
             adding.Remove(type);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
-            if (!EngineHost.DeferPrepare(c)) Serialization.Prepare(c);
+            if (!EngineHost.DeferPrepare(c)) Serialization.Prepare(c, listed); // on a built scene object: the game's code adds it
             if (c is MonoBehaviour mb && !asset) EngineHost.Added(mb);
             return c;
         }
@@ -371,10 +371,11 @@ namespace UnityEngine
         /// <summary>A new component as a prefab would hold it: null arrays and lists empty; on a placeholder, null
         /// references to objects and components filled with blank children carrying that type.</summary>
         static int nesting; // blank prefab assets restart the depth, so a cycle through them is cut by nesting
-        internal static void Prepare(Component c)
+        static bool byCode; // a component the game's code adds to a built scene object gets no blank children, as in Unity
+        internal static void Prepare(Component c, bool addedByCode = false)
         {
-            nesting++;
-            try { PrepareFields(c); } finally { nesting--; }
+            nesting++; bool outer = byCode; byCode = addedByCode;
+            try { PrepareFields(c); } finally { nesting--; byCode = outer; }
         }
 
         static void PrepareFields(Component c)
@@ -387,7 +388,7 @@ namespace UnityEngine
                 if (!Serializable(t) || EngineHost.unset.Contains(Tuple.Create(c, f.Name))) continue;
                 if (engine && !f.IsPublic && !(t.IsArray || t.IsGenericType)) continue;
                 object value = f.GetValue(c), completed = Complete(value, t, f.Name, owner, 0);
-                if (completed != value) f.SetValue(c, completed);
+                if (completed != value || t.IsValueType) f.SetValue(c, completed);
             }
         }
 
@@ -400,7 +401,7 @@ namespace UnityEngine
             {
                 if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
                 if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
-                if (!owner.placeholder || Depth(owner) > 8 || nesting > 16) return null;
+                if (!owner.placeholder || byCode || Depth(owner) > 8 || nesting > 16) return null;
                 if (t == typeof(string)) return "";
                 if (t == typeof(GameObject)) return Blank(owner, name);
                 if (typeof(Component).IsAssignableFrom(t))
@@ -409,20 +410,32 @@ namespace UnityEngine
                     // A reference to what an ancestor or a scene root carries is that object, as in the complete scene.
                     Component existing = Ancestors(owner).Concat(t.Assembly == typeof(Object).Assembly ? new GameObject[0] : EngineHost.Roots())
                         .SelectMany(g => g.components).FirstOrDefault(t.IsInstanceOfType);
-                    return existing ?? Blank(owner, name).AddComponent(t);
+                    if (existing != null) return existing;
+                    GameObject blank = Blank(owner, name);
+                    return blank.GetComponent(t) ?? blank.AddComponent(t); // a child of that name carrying it already is the one
                 }
                 if (t.IsValueType || typeof(Object).IsAssignableFrom(t) || t.GetConstructor(Type.EmptyTypes) == null) return null;
                 value = Activator.CreateInstance(t);
             }
-            bool plain = !t.IsValueType && !t.IsArray && !t.IsGenericType && t != typeof(string) && !typeof(Object).IsAssignableFrom(t);
-            if (plain && owner.placeholder && depth < 3)
+            if (Plain(t) && owner.placeholder && depth < 3)
                 foreach (FieldInfo d in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
                     if (!d.IsInitOnly && Serializable(d.FieldType))
                     {
                         object inner = d.GetValue(value), completed = Complete(inner, d.FieldType, d.Name, owner, depth + 1);
-                        if (completed != inner) d.SetValue(value, completed);
+                        if (completed != inner || d.FieldType.IsValueType) d.SetValue(value, completed);
                     }
+            // The entries of a serialized array or list of a plain class are never null either (Unity makes each one).
+            Type e = t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : null;
+            if (e != null && value is IList list && owner.placeholder && depth < 3 && Plain(e))
+                for (int i = 0; i < list.Count; i++) list[i] = Complete(list[i], e, name, owner, depth);
             return value;
+        }
+
+        /// <summary>A plain class, or a serializable struct of the game's (e.g. one of tween references): completed field by field.</summary>
+        static bool Plain(Type t)
+        {
+            return (!t.IsValueType || !t.IsPrimitive && !t.IsEnum && t.IsDefined(typeof(SerializableAttribute), false)) && !t.IsArray && !t.IsGenericType
+                && t != typeof(string) && !typeof(Object).IsAssignableFrom(t);
         }
 
         static IEnumerable<GameObject> Ancestors(GameObject g)
