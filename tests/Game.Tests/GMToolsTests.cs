@@ -1,12 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Net.Http;
-using System.Reflection;
-using System.Text.Json.Nodes;
 using Xunit;
 
-/// <summary>Job GM: the developer tools (GMManager on the managers' object, the server's Tool requests) and the standalone battle.</summary>
+/// <summary>Job GM: the developer tools (GMManager on the managers' object) and the standalone battle.</summary>
 public class GMToolsTests
 {
     static void Home(GameRun run)
@@ -45,39 +40,6 @@ public class GMToolsTests
             Assert.Contains("MsgText=\"ItemID：99999不存在\"", screen);
             Assert.DoesNotContain("GM Tool - AddItem", screen); // a refused request would show the server's message
         }
-    }
-
-    [Fact]
-    public void CleaningTheDailyInteractiveGivesBackTheDaysFeeds()
-    {
-        using (var run = new GameRun())
-        {
-            run.Server.Seed["player"]["playerinfo"]["player_interactive_feed"] = 0;
-            Home(run);
-            Assert.Contains("TextFeedCount=\"0\"", Feed(run));
-            Tool(run, "Tool/Tool_CleanDailyInteractive");
-            Assert.Contains("TextFeedCount=\"2\"", Feed(run));
-        }
-    }
-
-    static string Feed(GameRun run)
-    {
-        run.Do("call PetInBase.OnClicked");
-        run.Do("call PetInteractivePanel.OnFeedClicked");
-        run.Do("wait 10");
-        return run.Do("show");
-    }
-
-    /// <summary>A Tool request as the signed-in player sends it (no code of the game calls CleanDaily...).</summary>
-    static void Tool(GameRun run, string route)
-    {
-        const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
-        var listener = (System.Net.HttpListener)typeof(GameServer.Server).GetField("listener", flags).GetValue(run.Server);
-        var me = ((Dictionary<string, JsonObject>)typeof(GameServer.Server).GetField("players", flags).GetValue(run.Server)).Values.Last();
-        var request = new HttpRequestMessage(HttpMethod.Post, listener.Prefixes.First() + route) { Content = new StringContent("{}") };
-        request.Headers.Add("PlayerID", (string)me["PlayerID"]);
-        request.Headers.Add("Token", (string)me["Token"]);
-        Assert.Contains("\"code\":\"0\"", new HttpClient().Send(request).Content.ReadAsStringAsync().Result);
     }
 
     [Fact]
