@@ -4,9 +4,9 @@ using UnityEngine;
 namespace UGui
 {
     /// <summary>
-    /// The UGui canvas that every panel is shown on. It is kept across scene loads, so the panels
-    /// under it (loading screen, dock, header) stay open while the scene changes. Panels are
-    /// loaded from Resources once and then hidden and shown again.
+    /// The UGui canvas that every panel is shown on. Each scene has its own, so the panels under it
+    /// go with their scene and each scene's entry opens its own (loading screen, dock, header).
+    /// Panels are loaded from Resources once a scene and then hidden and shown again.
     /// </summary>
     public class CanvasControl : MonoBehaviour
     {
@@ -32,14 +32,8 @@ namespace UGui
 
         void Awake()
         {
-            // The first canvas wins; the one a reloaded sign-in scene brings is removed.
-            if (Instance != null && Instance != this)
-            {
-                Destroy(gameObject);
-                return;
-            }
+            // The scene's own canvas; the one before went with its scene.
             Instance = this;
-            DontDestroyOnLoad(gameObject);
         }
 
         /// <summary>

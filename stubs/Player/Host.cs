@@ -17,7 +17,7 @@ namespace Player
         /// the build does not hold yet is skipped with a note on standard error).</summary>
         static readonly string[][][] SceneTable =
         {
-            new[] // tsSignIn: the managers share one object that ManagerMain keeps across scenes; the canvas keeps itself.
+            new[] // tsSignIn: the managers share one object that ManagerMain keeps across scenes; each scene has its own canvas.
             {
                 new[] { "GameManager", "ManagerMain", "ManagerConnect", "ManagerData", "ManagerSave", "ManagerBundle", "ManagerUI", "GMManager" },
                 new[] { "Canvas", "UnityEngine.Canvas", "UGui.CanvasControl" },
@@ -26,6 +26,7 @@ namespace Player
             },
             new[] // tsMainGame
             {
+                new[] { "Canvas", "UnityEngine.Canvas", "UGui.CanvasControl" },
                 new[] { "Main Camera", "UnityEngine.Camera" },
                 new[] { "MainGameEntry", "MainGameEntry" },
                 new[] { "MainGameBasePanel", "UGui.MainGameBasePanel" },
@@ -51,6 +52,7 @@ namespace Player
             },
             new[] // tsMainEvent
             {
+                new[] { "Canvas", "UnityEngine.Canvas", "UGui.CanvasControl" },
                 new[] { "Main Camera", "UnityEngine.Camera" },
                 new[] { "EventEntry", "EventEntry" },
                 new[] { "EventManager", "EventManager", "Button_FormManager" },
@@ -63,19 +65,21 @@ namespace Player
             },
             new[] // tsMainBattle
             {
+                new[] { "Canvas", "UnityEngine.Canvas", "UGui.CanvasControl" },
                 new[] { "Main Camera", "UnityEngine.Camera", "ZalviMex.BattleCamera" },
                 new[] { "BattleEntry", "BattleEntry" },
                 new[] { "GameBattleMode", "ZalviMex.GameBattleMode", "ScoreKeeper" }, // its [RequireComponent]s add one BattleViewSystem and one CTBSystem
                 new[] { "CheckIfContinue", "UnityEngine.BoxCollider" }, // the full-screen collider a lost battle enables (GameOver)
-                // Played with no sign-in (no ManagerMain, e.g. PLAYER_SCENE=tsMainBattle): the standalone setting with the managers and canvas it brings.
-                new[] { "MyManager", "UnityEngine.Canvas", "UGui.CanvasControl", "ManagerMain", "ManagerConnect", "ManagerData", "ManagerSave", "ManagerBundle", "ManagerUI", "ZalviMex.BattleStandaloneSetting" },
+                // Played with no sign-in (no ManagerMain, e.g. PLAYER_SCENE=tsMainBattle): the standalone setting with the managers it brings.
+                new[] { "MyManager", "ManagerMain", "ManagerConnect", "ManagerData", "ManagerSave", "ManagerBundle", "ManagerUI", "ZalviMex.BattleStandaloneSetting" },
             },
-            new string[0][], // EmptyScene
+            new[] { new[] { "Canvas", "UnityEngine.Canvas", "UGui.CanvasControl" } }, // EmptyScene
         };
         /// <summary>tsMainBattle as the older NGUI build held it, with the older controller BattleManager in place of GameBattleMode
         /// (nothing in the code says which one the scene holds; PLAYER_BATTLE=BattleManager picks this one).</summary>
         static readonly string[][] OlderBattleScene =
         {
+            new[] { "Canvas", "UnityEngine.Canvas", "UGui.CanvasControl" },
             new[] { "Main Camera", "UnityEngine.Camera", "CameraController" },
             new[] { "BattleManager", "BattleManager" },
             new[] { "ActionUI", "ActionUI" },

@@ -71,11 +71,14 @@ public class ReturnFromBattleTests
             Assert.Contains("StageBattleName=\"森林入口\" StageBattleName=\"森林深處\"", screen);
             run.Do("wait 3");
             Assert.DoesNotContain("[panel] MapOpenResultPanel", run.Do("show"));
+            run.Do("set Button_FormManager.Form PrepareBattle_Mission"); // the new home scene's, as the scene holds it
             run.Do("call MainBattleStageUI.OnButtonMainBattleStageUIClicked StageEntryHandler#1");
             run.Do("call MainBattleStageUI.OnButtonMainBattleStageLaunchClicked");
             screen = WinAndGoHome(run, 0, 0);
             Assert.Contains("TextNumber=\"5500\"", screen); // both wins' coin (5000 + 2 x 250)
             Assert.Contains("[panel] BattleMenuPanel", screen);
+            Assert.Contains("StageBattleName=\"森林入口\" StageBattleName=\"森林深處\"", screen); // the new scene's menu, at the stage page
+            Assert.DoesNotContain("[panel] BattleVictoryPanel", screen); // the battle's panels went with its scene
             Assert.DoesNotContain("[panel] TalkPanel", screen);
             Assert.DoesNotContain("[panel] MapOpenResultPanel", screen);
         }
