@@ -121,7 +121,7 @@ namespace GameServer
             var reply = new JsonObject { ["usingitem"] = usingitem };
             if (c.Args["battlewin"] == null || !c.Args["battlewin"].GetValue<bool>()) return reply;
             int ev = Int(c.Args["eventid"]); // the battle's event is done (the game refreshes flags_event next)
-            if (ev != 0 && !Done(p, ev)) p["flags_event"].AsArray().Add(new JsonObject { ["flags_event_id"] = ev });
+            if (ev != 0) MarkDone(p, ev);
             var stars = c.Args["battlestar"].AsArray().Select(s => s.GetValue<bool>()).ToArray();
             var flags = p["flags_battle"].AsArray();
             var flag = flags.FirstOrDefault(f => Int(f["flags_battle_id"]) == Int(row["ID"]));
@@ -165,17 +165,8 @@ namespace GameServer
                 if ((roll -= Int(g["Chances"])) < 0) { kind = Int(g["GiftKind"]); id = Int(g["GiftID"]); count = Int(g["GiftCount"]); break; }
             // DrawingGiftPage reads equips, items, materials, then coin, crystal and points, in that order.
             var reward = new JsonObject { ["equips"] = new JsonArray(), ["items"] = new JsonArray(), ["materials"] = new JsonArray(), ["coin"] = 0, ["crystal"] = 0, ["points"] = 0 };
-            if (kind == 2) Give(p, kind, id, count, reward, new JsonArray());
-            string name = kind == 3 ? "item" : kind == 4 ? "material" : null;
-            if (name != null)
-            {
-                var list = p[name + "s"].AsArray();
-                var own = list.FirstOrDefault(x => Int(x[name + "_id"]) == id);
-                if (own == null) list.Add(own = new JsonObject { [name + "_id"] = id, [name + "_uuid"] = Uuid(), [name + "_count"] = 0 });
-                own[name + "_count"] = Int(own[name + "_count"]) + count;
-                var shown = own.DeepClone(); shown["addcount"] = count;
-                reward[name + "s"].AsArray().Add(shown);
-            }
+            if (kind >= 2 && kind <= 4) Give(p, kind, id, count, reward, new JsonArray());
+            if (kind == 3 || kind == 4) reward[kind == 3 ? "items" : "materials"][0]["addcount"] = count;
             return new JsonObject { ["reward"] = reward };
         }
     }

@@ -61,6 +61,7 @@ namespace GameServer
 
         static JsonNode Mission(JsonObject p, int id) { return p["flags_mission"].AsArray().FirstOrDefault(m => Int(m["flags_mission_id"]) == id); }
         static bool Done(JsonObject p, int ev) { return p["flags_event"].AsArray().Any(e => Int(e["flags_event_id"]) == ev); }
+        static void MarkDone(JsonObject p, int ev) { if (!Done(p, ev)) p["flags_event"].AsArray().Add(new JsonObject { ["flags_event_id"] = ev }); }
 
         /// <summary>eventkind (E_EventKind), eventid (an Events row; the area for the lottery). Each kind's answer as EventObj reads it.</summary>
         JsonObject EventTrigger(Call c)

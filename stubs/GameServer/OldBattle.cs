@@ -10,7 +10,7 @@ namespace GameServer
         partial void AddOldBattleRoutes()
         {
             routes["Info/Info_PlayierInfo"] = c => { Recover(c.Player); return Pick(c.Player, "playerinfo", "activity_battle_score"); };
-            routes["Info/Info_FlagBattle"] = c => Pick(c.Player, "flags_battle");
+            routes["Info/Info_FlagBattle"] = c => Pick(c.Player, "flags_battle"); // also after GMManager.AddEvent
             routes["Revision/Revision_Achievement"] = Achievement;
         }
 

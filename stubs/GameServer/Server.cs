@@ -68,7 +68,7 @@ namespace GameServer
             };
             // Each job's requests, in that job's own file.
             AddHomeRoutes(); AddFriendAndGachaRoutes(); AddCharacterRoutes(); AddRecipeRoutes(); AddPetAndToyRoutes();
-            AddMapRoutes(); AddBattleRoutes(); AddTutorialRoutes(); AddBoardRoutes(); AddBoardFormRoutes(); AddToolRoutes(); AddOldBattleRoutes();
+            AddMapRoutes(); AddBattleRoutes(); AddTutorialRoutes(); AddBoardRoutes(); AddToolRoutes(); AddOldBattleRoutes();
             // The other players a new player meets (friends, invites), made once from the same seed.
             foreach (var c in seed["companions"].AsArray())
                 companions.Add(NewPlayer(Str(c["player_name"]), Str(c["relation"])));
@@ -83,7 +83,6 @@ namespace GameServer
         partial void AddBattleRoutes();
         partial void AddTutorialRoutes();
         partial void AddBoardRoutes();
-        partial void AddBoardFormRoutes();
         partial void AddToolRoutes();
         partial void AddOldBattleRoutes();
 

@@ -17,7 +17,6 @@ namespace GameServer
             routes["Tool/Tool_AddExp"] = AddExp;
             routes["Tool/Tool_AddMail"] = AddMail;
             routes["Tool/Tool_SkipMainBattle"] = SkipMainBattle;
-            routes["Info/Info_FlagBattle"] = c => Pick(c.Player, "flags_battle"); // the battle flags' refresh after it
             // The day's area draws (Map.cs Lottery) and pet feeds and walks (PetsAndToys.cs Interactive) start again.
             routes["Tool/Tool_CleanDailyEvent"] = c => { c.Player["map_lottery"] = new JsonObject(); return new JsonObject(); };
             routes["Tool/Tool_CleanDailyInteractive"] = c =>
@@ -74,7 +73,7 @@ namespace GameServer
             var p = c.Player;
             var ev = Table("Events").AsArray().FirstOrDefault(e => Int(e["Kind"]) == 1 && Int(e["CharterIndex"]) == Int(c.Args["cindex"]) && Int(e["StageIndex"]) == Int(c.Args["sindex"]));
             if (ev == null) throw new ServerError("no main stage " + Int(c.Args["cindex"]) + "-" + Int(c.Args["sindex"]));
-            if (!Done(p, Int(ev["ID"]))) p["flags_event"].AsArray().Add(new JsonObject { ["flags_event_id"] = Int(ev["ID"]) });
+            MarkDone(p, Int(ev["ID"]));
             int battle = Int(ev["BattleID"]);
             if (battle != 0 && !p["flags_battle"].AsArray().Any(b => Int(b["flags_battle_id"]) == battle))
                 p["flags_battle"].AsArray().Add(new JsonObject { ["flags_battle_id"] = battle, ["flags_battle_star"] = 0 });
