@@ -7,7 +7,6 @@ public class BattleRewardTests
     static string WinAndOpenTheGiftBoxes(GameRun run)
     {
         run.StartHome();
-        run.Do("set Button_FormManager.Form PrepareBattle_Mission");
         run.Do("call EventObj.SetEventID 101001");
         run.Do("call EventObj.DynamicAction");
         for (int i = 0; i < 5; i++) run.Do("call TalkNormalUI.OnNextClick");
@@ -69,7 +68,6 @@ public class BattleRewardTests
     {
         foreach (var ch in run.Server.Seed["player"]["characters"].AsArray()) ch["character_level"] = 1;
         run.StartHome();
-        run.Do("set Button_FormManager.Form PrepareBattle_Mission");
         run.Do("call EventObj.SetEventID 102002");
         run.Do("call EventObj.DynamicAction");
         run.Do("call TalkNormalUI.OnNextClick");

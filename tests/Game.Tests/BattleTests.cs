@@ -3,10 +3,9 @@ using Xunit;
 
 public class BattleTests
 {
-    // The stage's shared EventObj opens the prepare panel (the Button_FormManager's form is set in the scene).
+    // The stage's shared EventObj opens the prepare panel (the scene sets its Button_FormManager's form).
     static string Prepare(GameRun run)
     {
-        run.Do("set Button_FormManager.Form PrepareBattle_Mission");
         run.Do("call EventObj.SetEventID 101001");
         run.Do("call EventObj.DynamicAction");
         for (int i = 0; i < 5; i++) run.Do("call TalkNormalUI.OnNextClick");
@@ -68,7 +67,6 @@ public class BattleTests
         using (var run = new GameRun())
         {
             run.StartHome();
-            run.Do("set Button_FormManager.Form PrepareBattle_Mission");
             run.Do("call EventObj.SetEventID 101002");
             run.Do("call EventObj.DynamicAction");
             run.Do("call TalkNormalUI.OnNextClick");

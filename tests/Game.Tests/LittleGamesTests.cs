@@ -21,7 +21,6 @@ public class LittleGamesTests
         if (carried) run.Server.Seed["player"]["useitems"] = JsonNode.Parse("[34001,34002,34003,34004,0]");
         run.StartHome();
         run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
-        run.Do("set Button_FormManager.Form PrepareBattle_Mission");
         run.Do("call EventObj.SetEventID 101001");
         run.Do("call EventObj.DynamicAction");
         for (int i = 0; i < 5; i++) run.Do("call TalkNormalUI.OnNextClick");

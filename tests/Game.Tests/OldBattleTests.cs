@@ -13,7 +13,6 @@ public class OldBattleTests
         Environment.SetEnvironmentVariable("PLAYER_BATTLE", "BattleManager");
         try { run.StartHome(); } finally { Environment.SetEnvironmentVariable("PLAYER_BATTLE", null); }
         run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
-        run.Do("set Button_FormManager.Form PrepareBattle_Mission");
         run.Do("call EventObj.SetEventID " + stage);
         run.Do("call EventObj.DynamicAction");
         for (int i = 0; i < 2; i++) run.Do("call TalkNormalUI.OnNextClick");

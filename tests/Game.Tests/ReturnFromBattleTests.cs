@@ -10,7 +10,6 @@ public class ReturnFromBattleTests
         foreach (var ch in run.Server.Seed["player"]["characters"].AsArray()) ch["character_level"] = 20;
         run.StartHome();
         run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
-        run.Do("set Button_FormManager.Form PrepareBattle_Mission");
     }
 
     // The stage's event from its opening talk to home again, the gift boxes left shut; returns the screen at home.
@@ -71,7 +70,6 @@ public class ReturnFromBattleTests
             Assert.Contains("StageBattleName=\"森林入口\" StageBattleName=\"森林深處\"", screen);
             run.Do("wait 3");
             Assert.DoesNotContain("[panel] MapOpenResultPanel", run.Do("show"));
-            run.Do("set Button_FormManager.Form PrepareBattle_Mission"); // the new home scene's, as the scene holds it
             run.Do("call MainBattleStageUI.OnButtonMainBattleStageUIClicked StageEntryHandler#1");
             run.Do("call MainBattleStageUI.OnButtonMainBattleStageLaunchClicked");
             screen = WinAndGoHome(run, 0, 0);
