@@ -319,10 +319,11 @@ public class BattleTeamPage : MonoBehaviour
                             inIcon.Selected = true;
 
                             this.TeamUi.LeaderUI.Refresh(inIcon.Character);
+                            this.TeamInfoUi.Refresh(TempTeam.CurrentTeam);
                         });
 
-                    // The confirmation runs later, so this branch returns now and the team info is
-                    // not refreshed here.
+                    // The confirmation runs later, so this branch returns now and the callback
+                    // refreshes the team info.
                     return;
                 }
                 else

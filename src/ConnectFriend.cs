@@ -74,9 +74,9 @@ public class ConnectFriend : MonoBehaviour {
     {
         JSONObject _value = new JSONObject();
 
-        // With at least one id, only the first is sent, with action 0. An empty list sends action
-        // 1 and no id.
-        if (friendList.Count > 0)
+        // A single id is sent with action 0. Any other count sends action 1 and no id, which
+        // rejects every invite.
+        if (friendList.Count == 1)
         {
             _value.AddField("action", 0);
             _value.AddField("id", friendList[0]);

@@ -42,6 +42,7 @@ public class NoticeFriendPage : MonoBehaviour
         MaxCount = (int)ManagerData.GameData.GetParameterValue("FriendMax", MaxCount);
         InviteMaxCount = (int)ManagerData.GameData.GetParameterValue("FriendInviteMax", InviteMaxCount);
 
+        RefreshInviteCount();
     }
 
     private void OnEnable()

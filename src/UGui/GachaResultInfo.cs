@@ -85,6 +85,16 @@ namespace UGui
 				}
 
 				break;
+			case E_OwnerKind.Character:
+				baseCharacter characterdata = ManagerData.GameData.GetCharacter (resultinfo [1].IntNum);
+
+				if (characterdata.ID != 0) {
+					ManagerBundle.GameBundle.GetSpriteAsync (characterdata.IconID, E_BundleKind.Icon_Characters, GachaResulticon, true);
+
+					GachaResultInfoNameText.text = characterdata.Name;
+				}
+
+				break;
 			default:
 				break;
 			}

@@ -199,17 +199,17 @@ namespace UGui
                     break;
                 }
             }
-            // Only slots 0 to 2 have UI fields; entries past the third are ignored by the branches
-            // below.
+            // Only slots 0 to 2 have UI fields, so entries past the third are ignored; a slot the
+            // recipe does not use is hidden.
             int count = FocusMixTable.Materials.Length;
-            for(int i = 0; i < count; i++)
+            for(int i = 0; i < 3; i++)
             {
-                if(FocusMixTable.Materials[i].Kind == E_OwnerKind.Material)
+                if(i < count && FocusMixTable.Materials[i].Kind == E_OwnerKind.Material)
                 {
                     baseMaterial materialtable = ManagerData.GameData.GetMaterial(FocusMixTable.Materials[i].DataID);
                     RefreshMatData(materialtable, i);
                 }
-                else if(FocusMixTable.Materials[i].Kind == E_OwnerKind.Item)
+                else if(i < count && FocusMixTable.Materials[i].Kind == E_OwnerKind.Item)
                 {
                     baseItem itemtable = ManagerData.GameData.GetItem(FocusMixTable.Materials[i].DataID);
                     RefreshMatData(itemtable, i);

@@ -129,7 +129,7 @@ namespace UGui
 
       //--------------------------------------------------------------------------
       // 技能描述設置顯示
-      UIHelper.SetText(TextSkillDesc, Data.Description);
+      UIHelper.SetText(TextSkillDesc, Data.ShowDescription);
     }
 
     #endregion 對應角色專屬技能模組

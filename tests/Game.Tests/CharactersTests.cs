@@ -35,7 +35,7 @@ public class CharactersTests
             Assert.Contains("TextName=\"安迪\" TextFeature=\"攻擊型\" TextMold=\"衝動\" TextLevel=\"Lv.5\" TextHp=\"169\" TextAtk=\"52\" TextDef=\"26\"", run.Do("show"));
             run.Do("call CharacterPage.OnButtonDetailClicked");
             string detail = run.Do("show");
-            Assert.Contains("TextName=\"熱血衝擊\"", detail);
+            Assert.Contains("TextName=\"熱血衝擊\" TextSkillDesc=\"對全體敵人造成150%傷害。\"", detail);
             Assert.Contains("TextName=\"鬥志\"", detail);
             Assert.Contains("SkillName=\"熱血隊長\" SkillText=\"戰鬥獲得的經驗值提升10%。\"", detail);
             Assert.DoesNotContain(run.Exceptions.Cast<object>(), e => e.ToString().Contains("Character") || e.ToString().Contains("Team"));
@@ -57,6 +57,22 @@ public class CharactersTests
             run.Start();
             run.Do("call InspectPanel.OnButtonHeadClicked");
             Assert.Contains("SkillName=\"溫柔守護\" SkillText=\"同類型的同伴防禦力提升15%。\"", run.Do("show"));
+        }
+    }
+
+    [Fact]
+    public void ConfirmingANewLeaderRefreshesTheTeamTotals()
+    {
+        using (var run = new GameRun())
+        {
+            run.Server.Seed["player"]["characters"].AsArray().Add(new JsonObject { ["character_id"] = 11004, ["character_level"] = 1, ["character_exp"] = 0, ["character_allexp"] = 0, ["character_mood"] = 5, ["character_appetite"] = 0, ["character_equip"] = "" });
+            run.StartHome();
+            run.Do("call InspectPanel.OnButtonHeadClicked");
+            run.Do("call BattleTeamPage.OnSlotUiClicked TeamSlotUI#0");
+            run.Do("call BattleTeamPage.OnCharacterIconClicked " + Last(run.Do("show"), "CharacterIcon", "菲菲"));
+            run.Do("call MessageBox.OnOk");
+            // Fifi (level 1) leads in Andy's place: the totals lose Andy's 169 HP and gain her 110.
+            Assert.Contains("TextTotalHp=\"384\" TextTotalAtk=\"80\" TextTotalDef=\"57\"", run.Do("show"));
         }
     }
 

@@ -32,7 +32,9 @@ public class FriendsAndGachaTests
         using (var run = new GameRun())
         {
             run.StartHome();
-            Assert.Contains("TextPlayerName=\"Toto\"", FriendPage(run, 0));
+            string invites = FriendPage(run, 0);
+            Assert.Contains("TextPlayerName=\"Toto\"", invites);
+            Assert.Contains("TextInviteCount=\"1/20\"", invites);
             run.Do("call GeneralFriendInfo.OnButtonDetailClick");
             run.Do("call FriendInfoPanel.OnPanelClose");
             string friends = FriendPage(run, 2);
@@ -90,6 +92,36 @@ public class FriendsAndGachaTests
     }
 
     [Fact]
+    public void RejectingAllInvitesRejectsEachOfThem()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            string first = Regex.Match(FriendPage(run, 1), "TextPlayerID=\"(\\d{9})\"").Groups[1].Value;
+            run.Do("quit");
+            string firstPrefs = run.PrefsFile;
+
+            run.PrefsFile = firstPrefs + ".second";
+            run.Start();
+            FriendPage(run, 1);
+            run.Do("set SearchFriendPage.TextSearchID " + first);
+            run.Do("call SearchFriendPage.OnInputTextEditOver");
+            run.Do("call GeneralFriendInfo.OnButtonDetailClick");
+            run.Do("quit");
+
+            run.PrefsFile = firstPrefs;
+            run.Start();
+            Assert.Contains("TextPlayerName=\"Newcomer\"", FriendPage(run, 0));
+            run.Do("call NoticeFriendPage.OnButtonAllReject");
+            run.Do("quit");
+            run.Start();
+            string invites = FriendPage(run, 0);
+            Assert.DoesNotContain("TextPlayerName=\"Newcomer\"", invites);
+            Assert.DoesNotContain("TextPlayerName=\"Toto\"", invites);
+        }
+    }
+
+    [Fact]
     public void FindingAnIdThatDoesNotExistShowsTheGamesMessage()
     {
         using (var run = new GameRun())
@@ -137,8 +169,8 @@ public class FriendsAndGachaTests
             run.Do("wait 3");
             string screen = run.Do("show");
             Assert.Contains("TextNumber=\"100\" TextNumber=\"100\"", screen);
-            // Ten results: an equip, item or material shows its name; a character opens its detail panel.
-            Assert.Equal(10, Regex.Matches(screen, "GachaResultInfoNameText=").Count + Regex.Matches(screen, "\\[panel\\] CharacterDetailPanel").Count);
+            // Ten results, each showing its name (a character also opens its detail panel).
+            Assert.Equal(10, Regex.Matches(screen, "GachaResultInfoNameText=").Count);
 
             run.Do("call GachaResultPanel.OnButtonCloseClicked");
             run.Do("call GachaPanel.OnSelectGachaButtonClicked GachKindInfo#1");

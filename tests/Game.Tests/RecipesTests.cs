@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>Jobs M (learn a recipe with creative points) and N (mix items by a learned recipe).</summary>
@@ -88,14 +89,39 @@ public class RecipesTests
             run.StartHome();
             run.Do("call MainGameBasePanel.OnButtonMixClicked");
             // The bomb: 2 gears (10 held) and an energy stone (none held).
-            Assert.Contains("MatName1=\"齒輪\" MatName2=\"能量石\" MatCostCount1=\"2/10\" MatCostCount2=\"1/0\"", run.Do("show"));
+            Assert.Contains("MatName1=\"齒輪\" MatCostCount1=\"2/10\" MatName2=\"能量石\" MatCostCount2=\"1/0\"", run.Do("show"));
             // Sent anyway, the server refuses it and the bag and coins stay as they were.
             run.Do("call MixItemPanel.OnButtonMakeItemClick");
             run.Do("call MessageBox.OnOk");
             string screen = run.Do("show");
-            Assert.Contains("MatCostCount1=\"2/10\" MatCostCount2=\"1/0\"", screen);
+            Assert.Contains("MatCostCount1=\"2/10\" MatName2=\"能量石\" MatCostCount2=\"1/0\"", screen);
             Assert.Contains("TextNowOwnCoin=\" / 5000\"", screen);
             Assert.DoesNotContain("合成完成", screen);
+        }
+    }
+
+    [Fact]
+    public void ARecipeWithOneMaterialShowsNoSecondSlot()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            // The bomb (two materials) on the Fire page, then the potion (one) on the Earth page.
+            run.Do("call MainGameBasePanel.OnButtonRecipeClicked");
+            run.Do("call RecipesPanel.OnButtonRecipeLearnClicked");
+            run.Do("call MainBoardUI.OnPageButtonClicked PageButton#0");
+            run.Do("call MainBoardUI.OnChangePageShakeFinished");
+            run.Do("call RecipesPanel.OnIconClicked RecipeIcon#0");
+            run.Do("call RecipesPanel.OnButtonRecipeLearnClicked");
+            run.Do("call MainBoardUI.OnButtonCloseClicked");
+            run.Do("call MainGameBasePanel.OnButtonMixClicked");
+            var icons = Regex.Matches(run.Do("show"), "\\[scene\\] (GeneralIcon(#\\d+)?)\\s+texts: TextCount=\"\\d+\" TextName=\"(炸彈|回復藥)\"");
+            run.Do("call MixItemPanel.OnIconClicked " + icons.Last(m => m.Groups[3].Value == "炸彈").Groups[1].Value);
+            Assert.Contains("MatName2=\"能量石\"", run.Do("show"));
+            run.Do("call MixItemPanel.OnIconClicked " + icons.Last(m => m.Groups[3].Value == "回復藥").Groups[1].Value);
+            string screen = run.Do("show");
+            Assert.Contains("MatName1=\"藥草\"", screen);
+            Assert.DoesNotContain("MatName2=", screen);
         }
     }
 }
