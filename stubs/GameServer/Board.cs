@@ -75,8 +75,8 @@ namespace GameServer
     
         /// <summary>Sells args.&lt;kind&gt;s[0] = {uuid, count}: an equip (always one; one worn by a character is refused, as
         /// Container_Bag.SellEquip refuses it) or count of an item/material stack (1..held). The price comes from the table row's
-        /// Price (the Items table has one; Equips and Materials have none, so they sell for 0) times the count. The reply holds
-        /// &lt;kind&gt;s[0].{uuid, surplusNum} (0 when the stack is gone) and the player's coin total.</summary>
+        /// Price times the count. The reply holds &lt;kind&gt;s[0].{uuid, surplusNum} (0 when the stack is gone) and the player's
+        /// coin total.</summary>
         JsonObject Sell(Call c, string kind)
         {
             var p = c.Player; var info = p["playerinfo"];

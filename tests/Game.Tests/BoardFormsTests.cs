@@ -141,6 +141,41 @@ public class BoardFormsTests
         }
     }
 
+    // The older board counts activity chapters from 0 (the current menu from 1): its first row is activity 201011.
+    [Fact]
+    public void TheActivityChapterOpensOnItsStage()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
+            run.Do("call Containt_Chapter.SetChapters Activity");
+            Assert.Contains("Chapter=\"南瓜祭前夜\"", run.Do("show"));
+            run.Do("call Button_Chapter.Show_Stage");
+            string screen = run.Do("show");
+            Assert.Contains("TitleBoxLab=\"活動關卡\"", screen);
+            Assert.Contains("Stage1=\"初級\" Label=\"城鎮廣場\" Title=\"南瓜祭前夜\"", screen);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // The album's event page holds a row per battle chapter, filled by the activities; the item shop names its goods.
+    [Fact]
+    public void TheAlbumListsTheActivitiesAndTheItemShopNamesItsGoods()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
+            run.Do("call Container_Album.ChangeList 2");
+            run.Do("wait 2");
+            Assert.Contains("Title=\"南瓜祭\" Chapter=\"南瓜祭\"", run.Do("show"));
+            run.Do("call Containt_ShopItem/Container_Shop.InitShop");
+            Assert.Contains("ShopName=\"招財貓擺飾\" Label_Cost=\"20\" ShopName=\"美味罐頭\" Label_Cost=\"5\"", run.Do("show"));
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
     [Fact]
     public void TheOldHeadersBiscuitButtonFillsTheBiscuitsForCrystals()
     {

@@ -47,7 +47,8 @@ public class BoardTests
     }
 
     // The bag's cards are named by GridManager: the equips tab sorts Equip_01 雷電手環, Equip_02 木劍 (worn), Equip_03 皮盾;
-    // the items tab Item_01 回復藥 x5, Item_02 炸彈 x2. The count dialog's slider is Panel_TipsWindow's.
+    // the items tab Item_01 回復藥 x5, Item_02 炸彈 x2; the materials tab Material_01 齒輪 x10. The count dialog's slider is
+    // Panel_TipsWindow's.
 
     [Fact]
     public void SellingAnEquipAndTwoOfAStackLeavesTheBagAndPaysTheItemsPrice()
@@ -63,7 +64,7 @@ public class BoardTests
             string screen = run.Do("show");
             Assert.Contains("LabelContent=\"已販賣\"", screen);
             Assert.DoesNotContain("皮盾", screen);
-            Assert.Contains("TextNumber=\"5000\"", screen); // the Equips table gives no price
+            Assert.Contains("TextNumber=\"5100\"", screen); // the Equips table's Price 100
             run.Do("call Tips.OnButtonClicked 0");
             run.Do("call Container_Bag.ChangeList 2");
             run.Do("set Item_01/UIToggle.value True");
@@ -75,7 +76,7 @@ public class BoardTests
             run.Do("call TipsScrollbar.OnButtonClicked 0");
             screen = run.Do("show");
             Assert.Contains("Label=\"3\" Label_Name=\"回復藥\"", screen);
-            Assert.Contains("TextNumber=\"5100\"", screen); // 2 x the Items table's Price 50
+            Assert.Contains("TextNumber=\"5200\"", screen); // 2 x the Items table's Price 50
             Assert.Empty(run.Exceptions);
         }
     }
@@ -87,16 +88,16 @@ public class BoardTests
         {
             run.StartHome();
             run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
-            run.Do("call Container_Bag.ChangeList 2");
-            run.Do("set Item_01/UIToggle.value True");
-            run.Do("call Container_Bag.SetUUID Item_01/UIToggle");
+            run.Do("call Container_Bag.ChangeList 3");
+            run.Do("set Material_01/UIToggle.value True");
+            run.Do("call Container_Bag.SetUUID Material_01/UIToggle");
             run.Do("call Container_Bag.SetSellCount");
             run.Do("set Panel_TipsWindow/UISlider.value 1");
             run.Do("call TipsScrollbar.OnSliderChanged");
             run.Do("call TipsScrollbar.OnButtonClicked 0");
             string screen = run.Do("show");
-            Assert.DoesNotContain("回復藥", screen);
-            Assert.Contains("TextNumber=\"5250\"", screen); // 5 x Price 50
+            Assert.DoesNotContain("齒輪", screen);
+            Assert.Contains("TextNumber=\"5200\"", screen); // 10 x the Materials table's Price 20
             run.Do("call Tips.OnButtonClicked 0");
             run.Do("call Container_Bag.ChangeList 1");
             run.Do("set Equip_02/UIToggle.value True");

@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>
 /// Job Z: an item whose skill is an AddFunction (items 34001 to 34004: tangle, scream duck, property roller, chick)
 /// opens its little game; the input decides the result and the result the effect. Each Player command runs
-/// 31 frames (1.033 s), so the game's clock is known at every command: Open leaves the next call 0.2 s into play.
+/// 31 frames (1.033 s), so the game's clock is known at every command: Open leaves the next call 0.23 s into play.
 /// </summary>
 public class LittleGamesTests
 {
@@ -128,7 +128,7 @@ public class LittleGamesTests
         using (var run = Battle())
         {
             Open(run, 2);
-            run.Do("wait 0"); // the stop at 1.23 s
+            run.Do("wait 0.7"); // the stop at 1.97 s
             run.Do("call LittleGameRoller.OnClickStop");
             run.Do("wait 5");
             Assert.Equal("Thunder", TeamFighter("Property"));

@@ -55,6 +55,19 @@ public class OldBattleTests
         }
     }
 
+    // Stage 101001: one wave of slimes with no boss; the wave starts and the won battle leads home.
+    [Fact]
+    public void TheFirstStagesWaveWithNoBossIsFoughtToItsEnd()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.Contains("WaveHud=\"1/1\"", Fight(run, 101001));
+            run.Do("wait 200");
+            Assert.StartsWith("scene tsMainGame", run.Do("show"));
+            Assert.Contains(Player(run)["flags_battle"].AsArray(), b => (int)b["flags_battle_id"] == 101001);
+        }
+    }
+
     // Stage 102002 is too strong for the new player's team: tapping the screen offers to continue; leaving goes home
     // with nothing won and no win counted.
     [Fact]
