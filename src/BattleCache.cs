@@ -46,7 +46,6 @@ public class BattleCache
 	public int BattleID { get { return ManagerTempInfo.Temp.NewBattleCache.BattleID; } }
 	public int PreSceneIdx { get { return ManagerTempInfo.Temp.NewBattleCache.PreSceneIdx; } }
 	public int RewardCount { get { return ManagerTempInfo.Temp.NewBattleCache.RewardCount; } }
-	public bool TalkDone, FailedTalkDone;
 	public List<CharacterCache> PlayerSide = new List<CharacterCache>();
 	public List<CharacterCache> EnemySide = new List<CharacterCache>();
 	public FriendCache ReinforcementFriend = new FriendCache();
@@ -68,9 +67,9 @@ public class BattleCache
 		BattleStatus = new StatusCache();
 	}
 
-	public void ClearTalk() { TalkDone = false; }
+	public void ClearTalk() { ManagerTempInfo.Temp.NewBattleCache.ClearTalk(); }
 
-	public void ClearFailedTalk() { FailedTalkDone = false; }
+	public void ClearFailedTalk() { ManagerTempInfo.Temp.NewBattleCache.ClearFailedTalk(); }
 
 	public void SetCharacterCache(E_Side _side, List<FightCharacter> _fcs)
 	{

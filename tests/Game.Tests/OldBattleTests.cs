@@ -86,7 +86,9 @@ public class OldBattleTests
             run.Do("call Panel_PauseMenu.OpenBoard");
             run.Do("call Panel_PauseMenu.LeaveBattle");
             run.Do("wait 10");
-            Assert.StartsWith("scene tsMainGame", run.Do("show"));
+            string screen = run.Do("show");
+            Assert.StartsWith("scene tsMainGame", screen);
+            Assert.DoesNotContain("[panel] TalkPanel", screen); // the win's closing talk is not played
             Assert.DoesNotContain(Player(run)["flags_battle"].AsArray(), b => (int)b["flags_battle_id"] == 101004);
         }
     }
