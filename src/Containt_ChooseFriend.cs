@@ -190,5 +190,14 @@ public class Containt_ChooseFriend : MonoBehaviour
         int tempIndex = reinforcementFriList.FindIndex( x => x.PlayerID.Equals( tempData.PlayerID ) );
 
         tempPlayerID = reinforcementFriList[ tempIndex ].PlayerID ;
+
+        // The battle's begin (Instead_Team, GameBattleMode) reads the helper from the battle cache.
+        ManagerTempInfo.Temp.NewBattleCache.FriendCache.PlayerID = tempPlayerID;
+        ManagerTempInfo.Temp.NewBattleCache.FriendCache.PlayerName = tempData.PlayerName;
+        ManagerTempInfo.Temp.NewBattleCache.FriendCache.ItsID = tempData.Character.DataID;
+        ManagerTempInfo.Temp.NewBattleCache.FriendCache.ItsLevel = tempData.Character.Level;
+        ManagerTempInfo.Temp.NewBattleCache.FriendCache.EquipID = tempData.CharEquip.DataID;
+        ManagerTempInfo.Temp.NewBattleCache.FriendCache.EquipLevel = tempData.CharEquip.Level;
+        ManagerTempInfo.Temp.NewBattleCache.FriendCache.FriendShip = tempData.FriendShip;
     }
 }

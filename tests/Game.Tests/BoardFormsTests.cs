@@ -105,6 +105,30 @@ public class BoardFormsTests
         }
     }
 
+    // The helper picked on the board (Toto, Lv.5, the one stranger listed) fights beside the team: the victory page shows
+    // its level after the team's.
+    [Fact]
+    public void TheHelperPickedOnTheBoardFightsBesideTheTeam()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
+            run.Do("call EventObj.SetEventID 101001");
+            run.Do("call EventObj.DynamicAction");
+            run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("call MainBoad.BoxContent ChooseFriend");
+            run.Do("set Containt_ChooseFriend/UIToggle.value True");
+            run.Do("call Containt_ChooseFriend.SetFriendID Containt_ChooseFriend/UIToggle");
+            run.Do("call Button_Fine.OnClick");
+            run.Do("wait 8");
+            run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("wait 60");
+            Assert.Contains("VictoryUI.LevelTexts3=\"Lv.5\"", run.Do("show"));
+        }
+    }
+
     [Fact]
     public void WithoutAStageTheBattleIsRefused()
     {
