@@ -308,6 +308,9 @@ public class Containt_EquipFitOut : MonoBehaviour
                     // stays as it was.
                     ManagerSave.GameSave.UnEquip( _callback );
 					ManagerSave.GameSave.UpdateSupporter ();
+
+					SetCharacter( tempCharacter.DataID );
+					ReSetEquipList();
             } );
 
         }
@@ -333,30 +336,14 @@ public class Containt_EquipFitOut : MonoBehaviour
 
             	ManagerSave.GameSave.EquipBack( _callback );
 				ManagerSave.GameSave.UpdateSupporter ();
+
+				SetCharacter( tempCharacter.DataID );
+				ReSetEquipList();
             });
 
         }
 
-        // Everything below runs right after sending, before the server replies, so it shows the
-        // state from before the change.
         tempEquip = null ;
-
-        tempCharacter = ManagerSave.Player.FindCharacter( tempCharacter.DataID );
-
-		SetCharacterInfo ();
-
-        tempEquips.Clear();
-        // Unlike ReSetEquipList this adds all equipment, unfiltered, to stay aligned with the
-        // existing grid when ReSetEquipListInfo reads it by index.
-        foreach( unitEquip _equip in ManagerSave.Player.Equips )
-        {
-            tempEquips.Add( _equip );
-        }
-		
-		unitEquip tempItem = new unitEquip();
-		tempEquips.Insert( 0 , tempItem );
-
-        ReSetEquipListInfo();
     }
 
     public void ReShowCharacterInfo()

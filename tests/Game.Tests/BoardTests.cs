@@ -248,8 +248,8 @@ public class BoardTests
             run.Do("call Containt_EquipFitOut.SetNewEquip Equip_02/UIToggle");
             Assert.Contains("Label_hp=\"0  [2bef21]+8[-]\" Label_atk=\"0  [2bef21]+10[-]\" Label_def=\"0  [2bef21]+4[-]\"", run.Do("show"));
             run.Do("call Containt_EquipFitOut.EquipFit");
-            run.Do("call Containt_EquipFitOut.SetCharacter 11002");
-            Assert.Contains("Label_hp=\"8\" Label_atk=\"10\" Label_def=\"4\"", run.Do("show"));
+            // Redrawn from the reply: the worn card, the list without it (皮盾 not marked 裝備中), the new stats.
+            Assert.Contains("Label_Name=\"雷電手環\" Label=\"LV.1\" Label_Name=\"皮盾\" Label_hp=\"8\" Label_atk=\"10\" Label_def=\"4\"", run.Do("show"));
             Assert.Empty(run.Exceptions);
         }
     }
