@@ -16,7 +16,7 @@ public class Containt_TeamNew : MonoBehaviour
 
     List<unitCharacter> characters = new List<unitCharacter>();
     /// <summary>
-    /// Three teams of four, indexed by TempTeamIndex minus one.
+    /// Three teams of four, indexed by TempTeamIndex.
     /// </summary>
     int[][] teams = new int[][] { new int[4], new int[4], new int[4] };
     public int[][] TempTeams
@@ -94,7 +94,8 @@ public class Containt_TeamNew : MonoBehaviour
 
     public void InitMember()
     {
-
+        for (int i = 0; i < teams.Length; i++)
+            teams[i] = ManagerSave.Player.PlayerTeams.battle_teams[i].members.ToArray();
     }
 
     public void ReSetCharacters()
@@ -105,7 +106,7 @@ public class Containt_TeamNew : MonoBehaviour
         {
             _child = _tf.GetComponent<ChildBoard>();
             // Marks characters already in the current team as grouped and dims them.
-            _checkIdx = Array.IndexOf(teams[ManagerUI.GameUI.Ins_Team.TempTeamIndex - 1], _child.DataID);
+            _checkIdx = Array.IndexOf(teams[ManagerUI.GameUI.Ins_Team.TempTeamIndex], _child.DataID);
             if (_checkIdx >= 0)
             {
                 _child.cIcon.color = shdowColor;
@@ -185,25 +186,25 @@ public class Containt_TeamNew : MonoBehaviour
         int _tmpmemberIndex = ManagerUI.GameUI.Ins_Team.TempMemberIndex;
         int _checkExistIdx = -1;
         // Picking the character already in the chosen slot does nothing.
-        if (teams[_tmpTeamIndex - 1][_tmpmemberIndex].Equals(_member.DataID))
+        if (teams[_tmpTeamIndex][_tmpmemberIndex].Equals(_member.DataID))
             return;
         if (_member.IsNone)
         {
             ManagerUI.GameUI.Ins_Team.JoinTeamMember(_tmpmemberIndex, _member.DataID);
-            teams[_tmpTeamIndex - 1][_tmpmemberIndex] = _member.DataID;
+            teams[_tmpTeamIndex][_tmpmemberIndex] = _member.DataID;
         }
         else
         {
             // When the character sits in another slot of the same team, the two slots swap so no
             // team holds a character twice.
-            _checkExistIdx = Array.IndexOf(teams[_tmpTeamIndex - 1], _member.DataID);
+            _checkExistIdx = Array.IndexOf(teams[_tmpTeamIndex], _member.DataID);
             if (_checkExistIdx >= 0)
             {
-                ManagerUI.GameUI.Ins_Team.JoinTeamMember(_checkExistIdx, teams[_tmpTeamIndex - 1][_tmpmemberIndex]);
-                teams[_tmpTeamIndex - 1][_checkExistIdx] = teams[_tmpTeamIndex - 1][_tmpmemberIndex];
+                ManagerUI.GameUI.Ins_Team.JoinTeamMember(_checkExistIdx, teams[_tmpTeamIndex][_tmpmemberIndex]);
+                teams[_tmpTeamIndex][_checkExistIdx] = teams[_tmpTeamIndex][_tmpmemberIndex];
             }
             ManagerUI.GameUI.Ins_Team.JoinTeamMember(_tmpmemberIndex, _member.DataID);
-            teams[_tmpTeamIndex - 1][_tmpmemberIndex] = _member.DataID;
+            teams[_tmpTeamIndex][_tmpmemberIndex] = _member.DataID;
         }
         ReSetCharacters();
         
@@ -211,11 +212,17 @@ public class Containt_TeamNew : MonoBehaviour
 
     public void ChangTeamMember()
     {
-       
+        ChangTeamMember2(null);
     }
 
+    /// <summary>
+    /// Saves the three teams as the current team page does (revision/teamup), then calls _endfunc if given.
+    /// </summary>
     public void ChangTeamMember2(System.Action _endfunc)
     {
-        
+        ZalviMex.NetworkData.TeamsData _teams = ManagerSave.Player.PlayerTeams.Clone();
+        for (int i = 0; i < teams.Length; i++)
+            _teams.battle_teams[i].members = new List<int>(teams[i]);
+        ManagerConnect.Revision.RequestSaveTeamup(_teams, (inResult, inResponse) => _endfunc?.Invoke());
     }
 }

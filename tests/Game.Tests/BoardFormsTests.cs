@@ -129,6 +129,31 @@ public class BoardFormsTests
         }
     }
 
+    // The team board (TeamList): the first card (the leader, LV.5) put in slot 3 swaps with the LV.1 one there; switching
+    // to team 2 asks to save, and Yes saves (revision/teamup) and shows team 2; team 1 comes back as saved.
+    [Fact]
+    public void YesSavesTheEditedTeamAndSwitchesTeams()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
+            run.Do("call MainBoad.BoxContent TeamList");
+            run.Do("set Member03/UIToggle.value True");
+            run.Do("call Instead_Team.SetMemberIndex Member03/UIToggle");
+            run.Do("call Containt_TeamNew.JoinTeamMember Containt_TeamNew/ChildBoard");
+            run.Do("set Team2/UIToggle.value True");
+            run.Do("call Instead_Team.SetTeamIndex Team2/UIToggle");
+            Assert.Contains("LabelContent=\"是否儲存變更？\"", run.Do("show"));
+            run.Do("call Tips.OnButtonClicked 0");
+            Assert.Contains("texts: Label=\"LV.5\" Lab=\"當前隊伍\"", run.Do("show"));
+            run.Do("set Team1/UIToggle.value True");
+            run.Do("call Instead_Team.SetTeamIndex Team1/UIToggle");
+            Assert.Contains("texts: Label=\"LV.1\" Label=\"LV.3\" Label=\"LV.5\" Lab=\"當前隊伍\"", run.Do("show"));
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
     [Fact]
     public void WithoutAStageTheBattleIsRefused()
     {
