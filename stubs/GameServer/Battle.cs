@@ -102,7 +102,8 @@ namespace GameServer
 
         /// <summary>
         /// A won battle: the battle's coin and creative points, one crystal per new star (starreward), its stars kept
-        /// (flags_battle), the items used spent, the team's characters given the battle's Exp.
+        /// (flags_battle), the items used spent, the team's characters given the battle's Exp, the won-battle achievements
+        /// counted, a ranked activity's score kept.
         /// </summary>
         JsonObject BattleEnd(Call c)
         {
@@ -130,6 +131,20 @@ namespace GameServer
             int starreward = now.Count(ch => ch == '1') - old.Count(ch => ch == '1');
             if (flag == null) flags.Add(flag = new JsonObject { ["flags_battle_id"] = Int(row["ID"]) });
             flag["flags_battle_star"] = int.Parse(now);
+            CountAchievements(p, 1, 1, true);
+            // An event with bActivityRank (whose ranking ActivityBattlePage shows) adds each win's score to the player's entry
+            // for it (activity_battle_score, which Info_ActivityRank ranks). The game sends no score, so the server makes it
+            // from the Battles row as baseBattle's notes on its fields say: a win scores from ActivityBattleWinScoreMin to
+            // ..Max (here by the stars won: none Min, three Max), plus ActivityBattleUseItemScorePower for each item used.
+            var evRow = Table("Events").AsArray().FirstOrDefault(e => Int(e["ID"]) == ev);
+            if (evRow != null && evRow["bActivityRank"] != null && evRow["bActivityRank"].GetValue<bool>())
+            {
+                int min = Int(row["ActivityBattleWinScoreMin"]), max = Int(row["ActivityBattleWinScoreMax"]);
+                var scores = p["activity_battle_score"].AsArray();
+                var entry = scores.FirstOrDefault(s => Int(s["id"]) == ev);
+                if (entry == null) scores.Add(entry = new JsonObject { ["id"] = ev.ToString(), ["score"] = 0 });
+                entry["score"] = Int(entry["score"]) + min + (max - min) * stars.Count(s => s) / 3 + Int(row["ActivityBattleUseItemScorePower"]) * usage.Sum(u => Int(u));
+            }
             int coin = Int(row["Coin"]), points = Int(row["CreativePoint"]);
             info["player_coin"] = Int(info["player_coin"]) + coin;
             info["player_crystal"] = Int(info["player_crystal"]) + starreward;

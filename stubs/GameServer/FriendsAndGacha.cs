@@ -199,7 +199,8 @@ namespace GameServer
             return rows[rows.Count - 1];
         }
 
-        /// <summary>Adds a gift (GiftKind as E_OwnerKind) to p and to the reward object the game reads (info [kind, id, count, star]).</summary>
+        /// <summary>Adds a gift (GiftKind as E_OwnerKind) to p and to the reward object the game reads (info [kind, id, count, star]);
+        /// an equip counts for the equips-owned achievements.</summary>
         void Give(JsonObject p, int kind, int id, int count, JsonObject reward, JsonArray mail)
         {
             var info = p["playerinfo"];
@@ -241,6 +242,7 @@ namespace GameServer
                 info[field] = Int(info[field]) + count;
                 reward[key] = Int(info[field]);
             }
+            if (kind == 2) CountAchievements(p, 3, p["equips"].AsArray().Count, false);
         }
     }
 }

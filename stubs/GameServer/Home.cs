@@ -1,4 +1,4 @@
-// Stands in for the game's server: the home screen's requests (biscuits bought with crystals, mail gifts, achievement gifts).
+// Stands in for the game's server: the home screen's requests (biscuits bought with crystals, mail gifts, achievement gifts and counts).
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -62,6 +62,32 @@ namespace GameServer
             Give(p, Int(row["GiftKind"]), Int(row["GiftID"]), Int(row["GiftValue"]), r, new JsonArray());
             flag["status"] = 2;
             return new JsonObject { ["reward"] = r };
+        }
+
+        /// <summary>Sets an achievement's count; it is finished (status 1) once its table row's MaxValue is reached.</summary>
+        JsonNode SetAchievement(JsonObject p, int id, int count)
+        {
+            var flags = p["flags_achievement"].AsArray();
+            var flag = flags.FirstOrDefault(f => Int(f["id"]) == id);
+            if (flag == null) flags.Add(flag = new JsonObject { ["id"] = id, ["status"] = 0 });
+            var row = Table("Achievement").AsArray().FirstOrDefault(a => Int(a["ID"]) == id);
+            flag["count"] = count;
+            if (Int(flag["status"]) == 0 && row != null && count >= Int(row["MaxValue"])) flag["status"] = 1;
+            return flag;
+        }
+
+        /// <summary>
+        /// Counts for every Achievement row of a kind (E_AchievementKind, the kinds the table holds: 1 a battle won at
+        /// Battle_End, 2 an area explored at Info_SyncEnterMap, 3 the equips owned where Give adds one): adds to the count,
+        /// or sets it to a total the player holds.
+        /// </summary>
+        void CountAchievements(JsonObject p, int kind, int count, bool add)
+        {
+            foreach (var row in Table("Achievement").AsArray().Where(a => Int(a["AchievementKind"]) == kind))
+            {
+                var flag = p["flags_achievement"].AsArray().FirstOrDefault(f => Int(f["id"]) == Int(row["ID"]));
+                SetAchievement(p, Int(row["ID"]), add && flag != null ? Int(flag["count"]) + count : count);
+            }
         }
 
         /// <summary>A reply for FriendsAndGacha.cs's Give: the lists the game reads, filled as the gifts go into the bag.</summary>

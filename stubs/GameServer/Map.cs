@@ -14,7 +14,7 @@ namespace GameServer
 
         partial void AddMapRoutes()
         {
-            routes["SyncMapInfo/Info_SyncEnterMap"] = c => Lottery(c.Player, MapOpen(c.Player, Str(c.Args["id"])));
+            routes["SyncMapInfo/Info_SyncEnterMap"] = c => { var r = Lottery(c.Player, MapOpen(c.Player, Str(c.Args["id"]))); CountAchievements(c.Player, 2, 1, true); return r; };
             routes["Info/Info_CheckLotteryAmount"] = CheckLotteryAmount;
             routes["Event/Event_Trigger"] = EventTrigger;
             routes["Info/Info_FlagEvent"] = c => Pick(c.Player, "flags_event", "flags_battle");

@@ -290,12 +290,17 @@ namespace GameServer
                 throw new ServerError("unknown player or token");
             DateTime now = Clock();
             var info = p["playerinfo"];
-            // The first sign-in of a day moves the daily login on by one day.
+            // The first sign-in of a day moves the daily login on by one day and gives that day's gift, the one
+            // DailyLoginRewardPanel shows as today's (the Dailys row's DailyGift[player_getdayilynum - 1]); none past the
+            // row's last day. The reply below carries the new totals.
             if (DateTime.Parse(Str(info["player_getdayilytime"]), CultureInfo.InvariantCulture).Date < now.Date)
             {
                 info["player_getdayilynum"] = Int(info["player_getdayilynum"]) + 1;
                 info["player_getdayilydays"] = Int(info["player_getdayilydays"]) + 1;
                 info["player_getdayilytime"] = Text(now);
+                var gifts = Table("Dailys")["DailyGift"].AsArray();
+                int day = Int(info["player_getdayilynum"]) - 1;
+                if (day < gifts.Count) Give(p, Int(gifts[day]["Kind"]), Int(gifts[day]["DataID"]), Int(gifts[day]["CheckValue"]), Gains(), new JsonArray());
             }
             info["player_logintime"] = Text(now);
             Recover(p);

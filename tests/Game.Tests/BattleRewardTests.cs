@@ -22,7 +22,7 @@ public class BattleRewardTests
     }
 
     // A box for each of the battle's two gifts; the first draw is free, the second costs BattleLotteryCrystal1 (10).
-    // Home again, the header shows the battle's coin (5000 + 100) and crystals (100 + 3 stars - 10).
+    // Home again, the header shows the battle's coin (5000 + the first day's login gift 500 + 100) and crystals (100 + 3 stars - 10).
     [Fact]
     public void TheGiftBoxesAreDrawnAndThePlayerGoesHomeWithTheReward()
     {
@@ -44,7 +44,7 @@ public class BattleRewardTests
             run.Do("wait 3");
             screen = run.Do("show");
             Assert.StartsWith("scene tsMainGame", screen);
-            Assert.Contains("TextNumber=\"5100\" TextNumber=\"93\"", screen);
+            Assert.Contains("TextNumber=\"5600\" TextNumber=\"93\"", screen);
         }
     }
 
@@ -90,7 +90,7 @@ public class BattleRewardTests
             run.Do("wait 8");
             string screen = run.Do("show");
             Assert.StartsWith("scene tsMainGame", screen);
-            Assert.Contains("TextBiscuit=\"4/10\" TextNumber=\"5000\" TextNumber=\"100\"", screen);
+            Assert.Contains("TextBiscuit=\"4/10\" TextNumber=\"5500\" TextNumber=\"100\"", screen);
         }
     }
 

@@ -30,7 +30,7 @@ public class BoardFormsTests
             run.Do("call Button_Fine.OnClick"); // the board's Done button
             string screen = run.Do("show");
             Assert.Contains("Label=\"LV.2\" Label_Name=\"雷電手環\" NumLevel=\"2/20", screen);
-            Assert.Contains("TextNumber=\"4900\"", screen); // the server's EquipReinforce_1 price
+            Assert.Contains("TextNumber=\"5400\"", screen); // the server's EquipReinforce_1 price off 5500 (the first day's login gift on 5000)
             Assert.Empty(run.Exceptions);
         }
     }
@@ -151,7 +151,7 @@ public class BoardFormsTests
             run.Do("call Panel_Inspect.Btn_biscuit");
             Assert.Contains("TextMessage=\"要花費30水晶把體力補滿到10嗎？(目前水晶：100)\"", run.Do("show"));
             run.Do("call MessageBox.OnOk");
-            Assert.Contains("TextBiscuit=\"10/10\" TextNumber=\"5000\" TextNumber=\"70\"", run.Do("show"));
+            Assert.Contains("TextBiscuit=\"10/10\" TextNumber=\"5500\" TextNumber=\"70\"", run.Do("show"));
             Assert.Empty(run.Exceptions);
         }
     }

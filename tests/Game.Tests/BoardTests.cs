@@ -63,7 +63,7 @@ public class BoardTests
             string screen = run.Do("show");
             Assert.Contains("LabelContent=\"已販賣\"", screen);
             Assert.DoesNotContain("皮盾", screen);
-            Assert.Contains("TextNumber=\"5000\"", screen); // the Equips table gives no price
+            Assert.Contains("TextNumber=\"5500\"", screen); // the Equips table gives no price (5000 and the first day's login gift)
             run.Do("call Tips.OnButtonClicked 0");
             run.Do("call Container_Bag.ChangeList 2");
             run.Do("set Item_01/UIToggle.value True");
@@ -75,7 +75,7 @@ public class BoardTests
             run.Do("call TipsScrollbar.OnButtonClicked 0");
             screen = run.Do("show");
             Assert.Contains("Label=\"3\" Label_Name=\"回復藥\"", screen);
-            Assert.Contains("TextNumber=\"5100\"", screen); // 2 x the Items table's Price 50
+            Assert.Contains("TextNumber=\"5600\"", screen); // 2 x the Items table's Price 50
             Assert.Empty(run.Exceptions);
         }
     }
@@ -96,7 +96,7 @@ public class BoardTests
             run.Do("call TipsScrollbar.OnButtonClicked 0");
             string screen = run.Do("show");
             Assert.DoesNotContain("回復藥", screen);
-            Assert.Contains("TextNumber=\"5250\"", screen); // 5 x Price 50
+            Assert.Contains("TextNumber=\"5750\"", screen); // 5 x Price 50
             run.Do("call Tips.OnButtonClicked 0");
             run.Do("call Container_Bag.ChangeList 1");
             run.Do("set Equip_02/UIToggle.value True");
@@ -167,7 +167,7 @@ public class BoardTests
             run.Do("call Containt_Mails.GetAll");
             screen = run.Do("show");
             Assert.Contains("LabelContent=\"領取2封信件\"", screen);
-            Assert.Contains("TextNumber=\"6000\" TextNumber=\"150\"", screen);
+            Assert.Contains("TextNumber=\"6500\" TextNumber=\"150\"", screen);
             Assert.Contains("Label_Page=\"0/0\"", screen);
             Assert.DoesNotContain("GiftTitle", screen);
             Assert.Empty(run.Exceptions);
@@ -194,7 +194,7 @@ public class BoardTests
             run.Do("call Containt_Mails.GetAll");
             screen = run.Do("show");
             Assert.Contains("LabelContent=\"已無信件\"", screen);
-            Assert.Contains("TextNumber=\"16000\" TextNumber=\"150\"", screen); // 11 x 1000 coins, 1 x 50 crystals
+            Assert.Contains("TextNumber=\"16500\" TextNumber=\"150\"", screen); // 11 x 1000 coins, 1 x 50 crystals
         }
     }
 
@@ -209,7 +209,7 @@ public class BoardTests
             run.Do("call Containt_Achievement.GetAchiGift 1");
             string screen = run.Do("show");
             Assert.Contains("LabelContent=\"獲得獎勵\\n金幣 ×500\"", screen);
-            Assert.Contains("TextNumber=\"5500\"", screen);
+            Assert.Contains("TextNumber=\"6000\"", screen);
             Assert.Empty(run.Exceptions);
         }
     }

@@ -139,15 +139,15 @@ public class CharactersTests
             run.Do("call EquipReinforcePanel.OnIconClicked " + Last(screen, "GeneralIcon", "皮盾"));
             run.Do("call EquipReinforcePanel.OnIconClicked " + Last(screen, "GeneralIcon", "雷電手環"));
             // 30 + 30 exp on level 2 with 5 exp (60 to the next level): level 3; 100 + 200 coins for a 1- and a 2-star equip.
-            Assert.Contains("TextLevelOld=\"2/20\" TextLevelNew=\"3/20\" TextLevelChanged=\"+1\" TextExp=\"60\" TextMaterialCount=\"2\" TextCoin=\"/5000\" TextCoinCost=\"300\"", run.Do("show"));
+            Assert.Contains("TextLevelOld=\"2/20\" TextLevelNew=\"3/20\" TextLevelChanged=\"+1\" TextExp=\"60\" TextMaterialCount=\"2\" TextCoin=\"/5500\" TextCoinCost=\"300\"", run.Do("show"));
             run.Do("call EquipReinforcePanel.OnButtonConfirmClicked");
             Assert.Contains("TextMessage=\"素材中有高星裝備，確定要強化嗎？\"", run.Do("show"));
             run.Do("call MessageBox.OnOk");
             run.Do("wait 3");
             screen = run.Do("show");
-            Assert.Contains("TextNumber=\"4700\"", screen);
+            Assert.Contains("TextNumber=\"5200\"", screen);
             Assert.Contains("TextName=\"木劍\" TextLevel=\"3/20\"", screen);
-            Assert.Contains("TextLevelOld=\"3/20\" TextLevelNew=\"3/20\" TextExp=\"0\" TextMaterialCount=\"0\" TextCoin=\"/4700\"", screen);
+            Assert.Contains("TextLevelOld=\"3/20\" TextLevelNew=\"3/20\" TextExp=\"0\" TextMaterialCount=\"0\" TextCoin=\"/5200\"", screen);
             run.Do("call EquipReinforcePanel.OnButtonCancelClicked");
             Assert.Equal(shields, Count(run.Do("show"), "皮盾"));
         }
@@ -159,6 +159,7 @@ public class CharactersTests
         using (var run = new GameRun())
         {
             run.Server.Seed["player"]["playerinfo"]["player_coin"] = 50;
+            run.Server.Seed["player"]["playerinfo"]["player_getdayilytime"] = GameServer.Server.Text(System.DateTime.Now); // today's login gift taken
             run.StartHome();
             run.Do("call EquipReinforcePanel.OnIconClicked " + Last(OpenReinforce(run), "GeneralIcon", "皮盾"));
             run.Do("call EquipReinforcePanel.OnButtonConfirmClicked");
@@ -205,11 +206,11 @@ public class CharactersTests
             run.Server.Seed["player"]["materials"].AsArray().Add(new JsonObject { ["material_id"] = 51003, ["material_count"] = 1 });
             string screen = OpenEvolution(run);
             Assert.Contains("TextName=\"齒輪\" TextCount=\"<color=#4CBF40>3</color>/10\" TextName=\"能量石\" TextCount=\"<color=#4CBF40>1</color>/1\" TextName=\"鐵劍\"", screen);
-            Assert.Contains("TextCoinCost=\"500\" TextCoin=\"/5000\"", screen);
+            Assert.Contains("TextCoinCost=\"500\" TextCoin=\"/5500\"", screen);
             run.Do("call EquipEvolutionsPanel.OnButtonConfirmClicked");
             run.Do("wait 3");
             screen = run.Do("show");
-            Assert.Contains("TextNumber=\"4500\"", screen);
+            Assert.Contains("TextNumber=\"5000\"", screen);
             Assert.Contains("[panel] EquipReformPanel\n  texts: TextName=\"鐵劍\" TextLevel=\"1/20\"", screen.Replace("\r", ""));
             // The iron sword (8/14/3 at level 1) stays on Andy.
             run.Do("call EquipReformPanel.OnButtonCloseClicked");

@@ -118,7 +118,7 @@ public class FriendsAndGachaTests
             run.Do("call MessageBox.OnOk");
             run.Do("wait 3");
             string screen = run.Do("show");
-            Assert.Contains("TextNumber=\"4500\"", screen);
+            Assert.Contains("TextNumber=\"5000\"", screen);
             Assert.Matches("\\[panel\\] GachaResultPanel\\s+texts: GachaResultInfoNameText=\"", screen);
         }
     }
@@ -136,7 +136,7 @@ public class FriendsAndGachaTests
             run.Do("call MessageBox.OnOk");
             run.Do("wait 3");
             string screen = run.Do("show");
-            Assert.Contains("TextNumber=\"100\" TextNumber=\"100\"", screen);
+            Assert.Contains("TextNumber=\"600\" TextNumber=\"100\"", screen);
             // Ten results: an equip, item or material shows its name; a character opens its detail panel.
             Assert.Equal(10, Regex.Matches(screen, "GachaResultInfoNameText=").Count + Regex.Matches(screen, "\\[panel\\] CharacterDetailPanel").Count);
 
@@ -145,7 +145,7 @@ public class FriendsAndGachaTests
             run.Do("call GachaPanel.OnMutiShotGachaButtonClicked");
             screen = run.Do("show");
             Assert.DoesNotContain("[panel] MessageBox", screen);
-            Assert.Contains("TextNumber=\"100\" TextNumber=\"100\"", screen);
+            Assert.Contains("TextNumber=\"600\" TextNumber=\"100\"", screen);
             Assert.DoesNotContain("GachaResultPanel", screen);
         }
     }

@@ -20,7 +20,7 @@ public class GMToolsTests
             run.Do("call GMManager.AddCoin");
             run.Do("set GMManager.ItemID 32001");
             run.Do("call GMManager.AddItem");
-            Assert.Contains("TextNumber=\"5500\" TextNumber=\"100\"", run.Do("show"));
+            Assert.Contains("TextNumber=\"6000\" TextNumber=\"100\"", run.Do("show"));
             run.Do("call DockPanel.OnButtonBackpackClicked");
             run.Do("call MainBoardUI.OnPageButtonClicked PageButton#2");
             run.Do("call MainBoardUI.OnChangePageShakeFinished");

@@ -4,6 +4,7 @@ using Xunit;
 /// <summary>Jobs D, E, F, G, H and AB: what a player does from the home screen.</summary>
 public class HomeJobsTests
 {
+    // The sign-in gives the first day's login gift: 500 coins on the seed's 5000.
     static string Home(GameRun run)
     {
         run.StartHome();
@@ -20,7 +21,7 @@ public class HomeJobsTests
             Assert.Contains("要花費30水晶把體力補滿到10嗎？(目前水晶：100)", run.Do("show"));
             run.Do("call MessageBox.OnOk");
             string screen = run.Do("show");
-            Assert.Contains("TextBiscuit=\"10/10\" TextNumber=\"5000\" TextNumber=\"70\"", screen);
+            Assert.Contains("TextBiscuit=\"10/10\" TextNumber=\"5500\" TextNumber=\"70\"", screen);
             Assert.Contains("體力已補滿！", screen);
             run.Do("call MessageBox.OnOk");
             run.Do("call InspectPanel.OnButtionBiscuitClicked");
@@ -39,7 +40,7 @@ public class HomeJobsTests
             run.Do("call MessageBox.OnOk");
             string screen = run.Do("show");
             Assert.Contains("水晶不足。", screen);
-            Assert.Contains("TextBiscuit=\"8/10\" TextNumber=\"5000\" TextNumber=\"20\"", screen);
+            Assert.Contains("TextBiscuit=\"8/10\" TextNumber=\"5500\" TextNumber=\"20\"", screen);
         }
     }
 
@@ -55,13 +56,13 @@ public class HomeJobsTests
             Assert.Contains("MailDescText=\"水晶x50、皮盾x1\" MailTitleText=\"營運派送\"", screen);
             run.Do("call GeneralMailInfo.OnButtonGotMailClicked");
             screen = run.Do("show");
-            Assert.Contains("TextNumber=\"6000\" TextNumber=\"100\"", screen);
+            Assert.Contains("TextNumber=\"6500\" TextNumber=\"100\"", screen);
             Assert.DoesNotContain("新手禮", screen);
             Assert.Equal(7, Server(run)["items"][0]["item_count"].GetValue<int>());
             run.Do("call MessageBox.OnOk");
             run.Do("call MailBoxPanel.OnButtonTakeAllMailClicked");
             screen = run.Do("show");
-            Assert.Contains("TextNumber=\"6000\" TextNumber=\"150\"", screen);
+            Assert.Contains("TextNumber=\"6500\" TextNumber=\"150\"", screen);
             Assert.DoesNotContain("GeneralMailInfo", screen);
             Assert.Equal(4, Server(run)["equips"].AsArray().Count);
             run.Do("call MessageBox.OnOk");
@@ -89,14 +90,14 @@ public class HomeJobsTests
             run.Do("call AchievementPanel.OnGotAchievementButtonClick GeneralAchievementInfo");
             string screen = run.Do("show");
             Assert.Contains("獲得遊戲幣:500", screen);
-            Assert.Contains("TextNumber=\"5500\"", screen);
+            Assert.Contains("TextNumber=\"6000\"", screen);
             Assert.DoesNotContain("初次勝利", screen);
             run.Do("call MessageBox.OnOk");
             // The first row now is 收藏家, 0 of 5: the server refuses it and nothing is given.
             run.Do("call AchievementPanel.OnGotAchievementButtonClick GeneralAchievementInfo");
             screen = run.Do("show");
             Assert.Contains("achievement not finished or already claimed", screen);
-            Assert.Contains("TextNumber=\"5500\" TextNumber=\"100\"", screen);
+            Assert.Contains("TextNumber=\"6000\" TextNumber=\"100\"", screen);
             Assert.Equal(2, Server(run)["flags_achievement"][0]["status"].GetValue<int>());
         }
     }
@@ -121,14 +122,24 @@ public class HomeJobsTests
     {
         using (var run = new GameRun())
         {
-            // Three days taken before: this sign-in is the fourth.
+            // Three days taken before: this sign-in is the fourth, and its 10 crystals are given.
             run.Server.Seed["player"]["playerinfo"]["player_getdayilynum"] = 3;
             string screen = run.StartHome();
             Assert.Contains("DailyCountText=\"第3天\"", screen);
             Assert.Contains("DailyCountText=\"今天\" DailyRewardCountText=\"X10\" RewardGiftNameText=\"水晶\"", screen);
             Assert.Contains("獲取最好獎勵還剩3天\" TodayDailyRewardCountText=\"X10\" TodayRewardGiftNameText=\"水晶\"", screen);
+            Assert.Contains("TextNumber=\"5000\" TextNumber=\"110\"", screen);
             Assert.DoesNotContain("DailyLoginRewardPanel", run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked"));
             Assert.DoesNotContain("DailyLoginRewardPanel", run.Do("show"));
+            run.Do("quit");
+            // A new start on the next day: the fifth day's 3 herbs join the bag's 3.
+            run.Server.Clock = () => System.DateTime.Now.AddDays(1);
+            run.Start();
+            Assert.Contains("DailyCountText=\"今天\" DailyRewardCountText=\"X3\"", run.Do("show"));
+            run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
+            run.Do("call DockPanel.OnButtonBackpackClicked");
+            Page(run, 1);
+            Assert.Contains("TextCount=\"6\" TextName=\"藥草\"", run.Do("show"));
         }
     }
 

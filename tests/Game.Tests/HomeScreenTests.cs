@@ -24,7 +24,7 @@ public class HomeScreenTests
             run.Start();
             string screen = PassTheOpeningTalk(run);
             Assert.Contains("[panel] InspectPanel", screen);
-            Assert.Contains("TextName=\"Newcomer\" TextBiscuit=\"8/10\" TextNumber=\"5000\" TextNumber=\"100\"", screen);
+            Assert.Contains("TextName=\"Newcomer\" TextBiscuit=\"8/10\" TextNumber=\"5500\" TextNumber=\"100\"", screen);
             Assert.Contains("[panel] DockPanel", screen);
             Assert.Contains("OnButtonMailboxClicked()", screen);
             Assert.Empty(run.Exceptions);

@@ -72,7 +72,7 @@ public class OldBattleTests
             var p = Player(run);
             Assert.DoesNotContain(p["flags_battle"].AsArray(), b => (int)b["flags_battle_id"] == 102002);
             Assert.DoesNotContain(p["flags_achievement"].AsArray(), a => (int)a["id"] == 90003);
-            Assert.Equal(5000, p["playerinfo"]["player_coin"].GetValue<int>());
+            Assert.Equal(5500, p["playerinfo"]["player_coin"].GetValue<int>());
         }
     }
 

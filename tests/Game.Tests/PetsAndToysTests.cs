@@ -34,7 +34,7 @@ public class PetsAndToysTests
             string screen = run.Do("show");
             Assert.Contains("TextMessage=\"+3好感度\\n金幣 +100\"", screen);
             Assert.Contains("TextFeedCount=\"2\" TextAwardCount=\"2\" TextWalkCount=\"2\"", screen);
-            Assert.Contains("TextNumber=\"5100\"", screen);
+            Assert.Contains("TextNumber=\"5600\"", screen);
             Assert.Empty(run.Exceptions);
         }
     }
@@ -50,7 +50,7 @@ public class PetsAndToysTests
             Assert.Contains("TextFeedCount=\"0\"", Pet(run, "Feed"));
             string screen = Pet(run, "Walk");
             Assert.DoesNotContain("WalkShowPanel", screen);
-            Assert.Contains("TextNumber=\"5000\"", screen);
+            Assert.Contains("TextNumber=\"5500\"", screen);
             // Past the reset time the counts refill to InteractiveFeed (3), and this feed spends one.
             run.Server.Clock = () => DateTime.Now.AddDays(2);
             Assert.Contains("TextFeedCount=\"2\"", Pet(run, "Feed"));
@@ -87,14 +87,14 @@ public class PetsAndToysTests
             Assert.Contains("TextMessage=\"要花費50金幣補充嗎？\"", Option(run));
             run.Do("call MessageBox.OnOk");
             string screen = run.Do("show");
-            Assert.Contains("TextNumber=\"4950\" TextNumber=\"100\"", screen);
+            Assert.Contains("TextNumber=\"5450\" TextNumber=\"100\"", screen);
             Assert.Contains("TextTimer=\"00:09:", screen);
             // 10 minutes left, charged per started BuildingTime (60 s) at BuildingCost (5): 50 crystals for 100 coins.
             Assert.Contains("TextMessage=\"要花費50水晶立即完成嗎？\"", Option(run));
             run.Do("call MessageBox.OnOk");
             run.Do("wait 3");
             screen = run.Do("show");
-            Assert.Contains("TextNumber=\"5050\" TextNumber=\"50\"", screen);
+            Assert.Contains("TextNumber=\"5550\" TextNumber=\"50\"", screen);
             Assert.DoesNotContain("TextTimer", screen);
             Assert.DoesNotContain("[scene] ToyInBase", Option(run, "Remove"));
             Assert.Empty(run.Exceptions);
@@ -115,7 +115,7 @@ public class PetsAndToysTests
             run.Do("call ToyPlaceManager.OnToyStatusClicked ToyPlaceHolder#0");
             run.Do("wait 3");
             string screen = run.Do("show");
-            Assert.Contains("TextNumber=\"5050\" TextNumber=\"100\"", screen);
+            Assert.Contains("TextNumber=\"5550\" TextNumber=\"100\"", screen);
             Assert.DoesNotContain("[panel] ToyOptionPanel", screen);
             Assert.Empty(run.Exceptions);
         }
@@ -127,6 +127,7 @@ public class PetsAndToysTests
         using (var run = new GameRun())
         {
             run.Server.Seed["player"]["playerinfo"]["player_coin"] = 40;
+            run.Server.Seed["player"]["playerinfo"]["player_getdayilytime"] = GameServer.Server.Text(DateTime.Now); // today's login gift taken
             Home(run);
             PlaceTheToy(run);
             Option(run);
@@ -147,7 +148,7 @@ public class PetsAndToysTests
             run.Do("call MessageBox.OnOk");
             string screen = run.Do("show");
             Assert.Contains("TextMessage=\"水晶不足。\"", screen);
-            Assert.Contains("TextNumber=\"4950\" TextNumber=\"10\"", screen);
+            Assert.Contains("TextNumber=\"5450\" TextNumber=\"10\"", screen);
             Assert.Contains("TextTimer=\"00:09:", screen);
         }
     }

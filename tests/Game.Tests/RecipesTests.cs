@@ -74,7 +74,7 @@ public class RecipesTests
             string screen = run.Do("show");
             Assert.Contains("TextMessage=\"<color=#ff0000>回復藥×1</color>\\n合成完成！\"", screen);
             Assert.Contains("MatCostCount1=\"2/1\"", screen);
-            Assert.Contains("TextNowOwnCoin=\" / 4950\"", screen);
+            Assert.Contains("TextNowOwnCoin=\" / 5450\"", screen);
             Assert.Contains("TextCount=\"6\" TextName=\"回復藥\"", screen);
         }
     }
@@ -94,7 +94,7 @@ public class RecipesTests
             run.Do("call MessageBox.OnOk");
             string screen = run.Do("show");
             Assert.Contains("MatCostCount1=\"2/10\" MatCostCount2=\"1/0\"", screen);
-            Assert.Contains("TextNowOwnCoin=\" / 5000\"", screen);
+            Assert.Contains("TextNowOwnCoin=\" / 5500\"", screen);
             Assert.DoesNotContain("合成完成", screen);
         }
     }

@@ -73,7 +73,7 @@ public class ReturnFromBattleTests
             run.Do("call MainBattleStageUI.OnButtonMainBattleStageUIClicked StageEntryHandler#1");
             run.Do("call MainBattleStageUI.OnButtonMainBattleStageLaunchClicked");
             screen = WinAndGoHome(run, 0, 0);
-            Assert.Contains("TextNumber=\"5500\"", screen); // both wins' coin (5000 + 2 x 250)
+            Assert.Contains("TextNumber=\"6000\"", screen); // both wins' coin (5000 + the first day's 500 + 2 x 250)
             Assert.Contains("[panel] BattleMenuPanel", screen);
             Assert.Contains("StageBattleName=\"森林入口\" StageBattleName=\"森林深處\"", screen); // the new scene's menu, at the stage page
             Assert.DoesNotContain("[panel] BattleVictoryPanel", screen); // the battle's panels went with its scene
@@ -92,6 +92,39 @@ public class ReturnFromBattleTests
             string screen = WinAndGoHome(run, 101002, 1);
             Assert.DoesNotContain("[panel] TalkPanel", screen);
             Assert.Contains("StageBattleName=\"廣場的史萊姆\" StageBattleName=\"追擊\" StageBattleName=\"巨石魔像\"", screen);
+        }
+    }
+
+    // A player who has won nothing yet: the first win finishes 初次勝利 (a battle won, 1 of 1), and its gift is claimed.
+    [Fact]
+    public void AWonBattleFinishesABattleAchievement()
+    {
+        using (var run = new GameRun())
+        {
+            run.Server.Seed["player"]["flags_achievement"].AsArray().Clear();
+            Home(run);
+            WinAndGoHome(run, 101002, 1);
+            run.Do("call DockPanel.OnButtonAchievemntClicked");
+            Assert.Contains("AchievementTitle=\"初次勝利\" ProcessStepText=\"1 / 1\"", run.Do("show"));
+            run.Do("call AchievementPanel.OnGotAchievementButtonClick GeneralAchievementInfo");
+            Assert.Contains("獲得遊戲幣:500", run.Do("show"));
+        }
+    }
+
+    // The activity 南瓜祭 (event 201001) is ranked: each win adds its score, from 500 to 1000 by the stars (Battles 201001),
+    // 1000 for three; the second is started again from the activity's stage list, where the first win came back to.
+    [Fact]
+    public void TwoWonActivityBattlesRankThePlayer()
+    {
+        using (var run = new GameRun())
+        {
+            Home(run);
+            WinAndGoHome(run, 201001, 1);
+            run.Do("call ActivityBattleStageUI.OnButtonMainBattleStageUIClicked GeneralActivityStageBar");
+            WinAndGoHome(run, 0, 1);
+            run.Do("call ActivityBattlePage.OnButtonActivityBattleCharterUIClose");
+            run.Do("call ActivityBattlePage.OnButtonActivityBattleRankUIOpen GeneralActivityChapterBar");
+            Assert.Contains("RankText=\"Rank:1\" NameText=\"Newcomer\" LvText=\"LV.20\" ScoreText=\"Score:2000\"", run.Do("show"));
         }
     }
 }
