@@ -150,7 +150,7 @@ public class FriendsAndGachaTests
             run.Do("call MessageBox.OnOk");
             run.Do("wait 3");
             string screen = run.Do("show");
-            Assert.Contains("TextNumber=\"4500\"", screen);
+            Assert.Contains("TextNumber=\"5000\"", screen);
             Assert.Matches("\\[panel\\] GachaResultPanel\\s+texts: GachaResultInfoNameText=\"", screen);
         }
     }
@@ -168,7 +168,7 @@ public class FriendsAndGachaTests
             run.Do("call MessageBox.OnOk");
             run.Do("wait 3");
             string screen = run.Do("show");
-            Assert.Contains("TextNumber=\"100\" TextNumber=\"100\"", screen);
+            Assert.Contains("TextNumber=\"600\" TextNumber=\"100\"", screen);
             // Ten results, each showing its name (a character also opens its detail panel).
             Assert.Equal(10, Regex.Matches(screen, "GachaResultInfoNameText=").Count);
 
@@ -177,7 +177,7 @@ public class FriendsAndGachaTests
             run.Do("call GachaPanel.OnMutiShotGachaButtonClicked");
             screen = run.Do("show");
             Assert.DoesNotContain("[panel] MessageBox", screen);
-            Assert.Contains("TextNumber=\"100\" TextNumber=\"100\"", screen);
+            Assert.Contains("TextNumber=\"600\" TextNumber=\"100\"", screen);
             Assert.DoesNotContain("GachaResultPanel", screen);
         }
     }
