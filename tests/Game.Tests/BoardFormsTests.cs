@@ -129,7 +129,7 @@ public class BoardFormsTests
             run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
             run.Do("call Containt_Chapter.SetChapters Battle");
             Assert.Contains("Title=\"第一章\" DebutyInfo=\"完成度：0％\" Title=\"第二章\"", run.Do("show"));
-            run.Do("call Button_Map#1.DoClick"); // area 1002 opens with battle 101004
+            run.Do("call Button_Map#1.DoClick"); // area 1002 opens with battle 101002
             string screen = run.Do("show");
             Assert.Contains("TextMessage=\"1:map locked\"", screen);
             Assert.Contains("scene tsMainGame", screen);

@@ -2,7 +2,8 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-/// <summary>Job S (world map): travelling to an open area loads tsMainEvent with that area's events; a locked area can't be entered.</summary>
+/// <summary>Job S (world map): travelling to an open area loads tsMainEvent with that area's events; a locked area can't be entered;
+/// the area's home button asks before going home.</summary>
 public class MapTests
 {
     [Fact]
@@ -13,7 +14,7 @@ public class MapTests
             run.StartHome();
             run.Do("call MainGameBasePanel.OnButtonAdentureClicked");
             Assert.Contains("TextObject=\"城鎮廣場 0/3\" TextObject=\"迷霧森林 \"", run.Do("show"));
-            // The forest opens only once battle 101004 is won.
+            // The forest opens only once battle 101002 is won.
             run.Do("call MapPanel.OnMapObjectClicked MapObject#2");
             string screen = run.Do("show");
             Assert.Contains("scene tsMainGame", screen);
@@ -25,6 +26,11 @@ public class MapTests
             Assert.Contains("scene tsMainEvent", screen);
             Assert.Contains("ChapterNo=\"城鎮廣場\" TitleText=\"喵喵鎮\"", screen); // the street name shows, and the scene is no longer blocked
             Assert.DoesNotContain("[panel] BlockPanel", screen);
+            run.Do("call Panel_EventUI.ReturnToBase");
+            Assert.Contains("TextMessage=\"要回到基地嗎？\"", run.Do("show"));
+            run.Do("call MessageBox.OnOk");
+            run.Do("wait 5");
+            Assert.StartsWith("scene tsMainGame", run.Do("show"));
         }
     }
 }
@@ -126,9 +132,8 @@ public class QuestMenuTests
     {
         using (var run = new GameRun())
         {
-            // The gear mission is under way in the forest, open once battle 101004 is won.
+            // The gear mission is under way; its gears drop in the town's battles, so its hint leads to the town square.
             run.Server.Seed["player"]["flags_mission"].AsArray().Add(new JsonObject { ["flags_mission_id"] = 1, ["flags_mission_step"] = 0, ["flags_mission_count"] = 0 });
-            run.Server.Seed["player"]["flags_battle"].AsArray().Add(new JsonObject { ["flags_battle_id"] = 101004, ["flags_battle_star"] = 111 });
             run.StartHome();
             run.Do("call MainGameBasePanel.OnButtonMissionClicked");
             // The gear mission (Specialty 2) is on the character quests' page.
@@ -139,7 +144,7 @@ public class QuestMenuTests
             run.Do("wait 5");
             string screen = run.Do("show");
             Assert.Contains("scene tsMainEvent", screen);
-            Assert.Contains("ChapterNo=\"迷霧森林\"", screen);
+            Assert.Contains("ChapterNo=\"城鎮廣場\"", screen);
         }
     }
 
@@ -148,6 +153,12 @@ public class QuestMenuTests
     {
         using (var run = new GameRun())
         {
+            // Stages 1-1 and 1-2 won: stage 1-3 is next, and the forest is open.
+            foreach (int id in new[] { 101001, 101002 })
+            {
+                run.Server.Seed["player"]["flags_battle"].AsArray().Add(new JsonObject { ["flags_battle_id"] = id, ["flags_battle_star"] = 111 });
+                run.Server.Seed["player"]["flags_event"].AsArray().Add(new JsonObject { ["flags_event_id"] = id });
+            }
             run.StartHome();
             run.Do("call MainGameBasePanel.OnButtonQuestClicked");
             Assert.Contains("ChapterName=\"第一章 喵喵鎮的危機\" ChapterName=\"第二章 森林深處\"", run.Do("show"));
@@ -157,6 +168,16 @@ public class QuestMenuTests
             run.Do("call MainBattleStageUI.OnButtonMainBattleStageUIClicked StageEntryHandler#2");
             run.Do("call MainBattleStageUI.OnButtonMainBattleStageLaunchClicked");
             Assert.Contains("TextMessage=\"需要先完成委託才能通過，要前往委託地點嗎？\"", run.Do("show"));
+            // The mission's area opens there; its rock (EventObj#1) moves the mission on, which stage 1-4 waits for.
+            run.Do("call MessageBox.OnOk");
+            run.Do("wait 5");
+            Assert.Contains("ChapterNo=\"迷霧森林\"", run.Do("show"));
+            run.Do("call EventObj#1.EventAction");
+            run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("wait 2");
+            run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("wait 2");
+            Assert.Contains("RewardDataInfoText=\"<color=#ff0000><b>清除路障</b> </color>委託進度更新！\"", run.Do("show"));
         }
     }
 

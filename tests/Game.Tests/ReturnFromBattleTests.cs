@@ -35,7 +35,7 @@ public class ReturnFromBattleTests
     }
 
     // Stage 1-4 (the golem) ends with talk 6006 and reward event 501002 (2 energy stones); it is chapter 1's last stage,
-    // so the stage menu opens at chapter 2 (and skips the notice of the map it opens).
+    // so the stage menu opens at chapter 2.
     [Fact]
     public void AWonStoryBattleTalksGivesItsRewardAndReopensTheStageMenu()
     {

@@ -29,8 +29,8 @@ public class TutorialTests
         }
     }
 
-    /// <summary>Steps 4-9: the battle starts, pauses on full rage until the tap launches the leader's skill, is won
-    /// (Battle_End answered locally, Main unfinished) and leads home to step 10, past the checkpoint of step 9.</summary>
+    /// <summary>Steps 4-9: the battle starts and pauses on its message, then on full rage until the tap launches the leader's
+    /// skill, is won (Battle_End answered locally, Main unfinished) and leads home to step 10, past the checkpoint of step 9.</summary>
     [Fact]
     public void TheTutorialBattleWaitsForTheTapOnTheLeaderThenIsWonAndLeadsHome()
     {
@@ -43,6 +43,8 @@ public class TutorialTests
             run.Do("wait 10");
             Assert.Contains("TalkText=\"準備戰鬥！\"", run.Do("show"));
             run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("wait 0.5");
+            Assert.Contains("LeftMessage=\"戰鬥開始了！角色會依照速度輪流行動。\"", run.Do("show"));
             run.Do("wait 20");
             string screen = run.Do("show");
             Assert.Contains("LeftMessage=\"怒氣滿了！點擊畫面讓隊長施放必殺技。\"", screen);
@@ -95,6 +97,41 @@ public class TutorialTests
             string screen = run.Do("show");
             Assert.DoesNotContain("[panel] TutorialPanel", screen);
             Assert.DoesNotContain("[panel] TalkPanel", screen);
+        }
+    }
+
+    /// <summary>At home, a player who has done every tutorial but those whose flag bits (bit n - 1 for flag n) are in todo.</summary>
+    static void HomeWith(GameRun run, int todo)
+    {
+        run.Server.Seed["player"]["playerinfo"]["player_teaching_main"] = ((1 << 9) - 1) & ~todo;
+        run.Start();
+        run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
+    }
+
+    /// <summary>The recipe, mix and gacha tutorials each point at their button (learn, the first recipe's icon, one shot):
+    /// the step waits for its tap instead of passing on.</summary>
+    [Fact]
+    public void TheRecipeMixAndGachaTutorialsWaitForTheButtonsTheyPointAt()
+    {
+        using (var run = new GameRun())
+        {
+            HomeWith(run, 1 << 4 | 1 << 5 | 1 << 6); // MixItem, Recipe, Gacha
+            run.Do("call MainGameBasePanel.OnButtonRecipeClicked");
+            run.Do("call TutorialPanel.OnTutorialButtonClicked");
+            run.Do("wait 2");
+            Assert.Contains("LeftMessage=\"用創意點數學習新配方。\"", run.Do("show"));
+            run.Do("call TutorialPanel.OnTutorialButtonClicked");
+            run.Do("call RecipesPanel.OnButtonRecipeLearnClicked"); // what the learn button does: the mix panel lists the recipe
+            run.Do("call MainBoardUI.OnButtonCloseClicked");
+            run.Do("call MainGameBasePanel.OnButtonMixClicked");
+            run.Do("call TutorialPanel.OnTutorialButtonClicked");
+            run.Do("wait 2");
+            Assert.Contains("LeftMessage=\"選擇回復藥的配方。\"", run.Do("show"));
+            run.Do("call TutorialPanel.OnTutorialButtonClicked");
+            run.Do("call MainGameBasePanel.OnButtonCapsuleToyClicked");
+            run.Do("call TutorialPanel.OnTutorialButtonClicked");
+            run.Do("wait 2");
+            Assert.Contains("LeftMessage=\"點擊抽一次。\"", run.Do("show"));
         }
     }
 }
