@@ -61,8 +61,8 @@ namespace UGui
         public GameObject SfxFight;
 
         /// <summary>
-        /// Difficulty, items, team and level estimate are redrawn on every call. Name, description,
-        /// conditions, cost, stars and background are redrawn only when the battle ID changes.
+        /// The opening plays and difficulty, items, team and level estimate are redrawn on every call. Name,
+        /// description, conditions, cost, stars and background are redrawn only when the battle ID changes.
         /// </summary>
         public void Refresh()
         {
@@ -78,6 +78,7 @@ namespace UGui
                 return;
             }
             CanvasControl.Instance.HidePanel<BattleMenuPanel>();
+            StartCoroutine(PlayTweening());
             UpdateDifficult(ref thisBattle);
             UpdatePrepareItem();
             UpdateTeamInfo();
@@ -267,6 +268,7 @@ namespace UGui
                 eventManager.DoExecFailTalk();
             }
             ManagerTempInfo.Temp.NewBattleCache.Clear();
+            ManagerTempInfo.Temp.NewBattleCache.ClearFailedTalk();
             ManagerTempInfo.Temp.EventCache.SceneryName = string.Empty;
 
             CanvasControl.Instance.HidePanel<BattlePreparePanel>();

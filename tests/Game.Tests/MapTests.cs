@@ -12,6 +12,11 @@ public class MapTests
         using (var run = new GameRun())
         {
             run.StartHome();
+            // A stage's preparation backed out of leaves no lost battle's talk for the area entered next.
+            run.Do("call EventObj.SetEventID 101001");
+            run.Do("call EventObj.DynamicAction");
+            for (int i = 0; i < 2; i++) run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("call PrepareMissionPage.OnHideClick");
             run.Do("call MainGameBasePanel.OnButtonAdentureClicked");
             Assert.Contains("TextObject=\"城鎮廣場 0/3\" TextObject=\"迷霧森林 \"", run.Do("show"));
             // The forest opens only once battle 101002 is won.
@@ -26,6 +31,7 @@ public class MapTests
             Assert.Contains("scene tsMainEvent", screen);
             Assert.Contains("ChapterNo=\"城鎮廣場\" TitleText=\"喵喵鎮\"", screen); // the street name shows, and the scene is no longer blocked
             Assert.DoesNotContain("[panel] BlockPanel", screen);
+            Assert.DoesNotContain("[panel] TalkPanel", screen);
             run.Do("call Panel_EventUI.ReturnToBase");
             Assert.Contains("TextMessage=\"要回到基地嗎？\"", run.Do("show"));
             run.Do("call MessageBox.OnOk");

@@ -108,6 +108,39 @@ public class TutorialTests
         run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
     }
 
+    /// <summary>The preparation tutorial points at the item button, then ends once the page shows again after the items are
+    /// picked; the next opening keeps them.</summary>
+    [Fact]
+    public void ThePreparationTutorialPointsAtTheItemButtonAndEndsWhenThePageIsBack()
+    {
+        using (var run = new GameRun())
+        {
+            HomeWith(run, 1 << 1); // BattlePrepare
+            run.Do("call EventObj.SetEventID 101001");
+            run.Do("call EventObj.DynamicAction");
+            for (int i = 0; i < 2; i++) run.Do("call TalkNormalUI.OnNextClick");
+            run.Do("wait 2"); // the page's opening, which shows its buttons
+            Assert.Contains("LeftMessage=\"出發前可以在這裡準備道具和隊伍。\"", run.Do("show"));
+            run.Do("call TutorialPanel.OnTutorialButtonClicked");
+            run.Do("wait 2");
+            Assert.Contains("LeftMessage=\"點擊這裡選擇要攜帶的道具。\"", run.Do("show"));
+            run.Do("call TutorialPanel.OnTutorialButtonClicked");
+            run.Do("call PrepareMissionPage.OnItemClick");
+            run.Do("call PrepareItemPanel.OnBagItemClick GeneralIcon");
+            run.Do("call PrepareItemPanel.OnReadyClick");
+            run.Do("wait 3");
+            run.Do("call PrepareMissionPage.OnHideClick");
+            run.Do("call EventObj.SetEventID 101001");
+            run.Do("call EventObj.DynamicAction");
+            for (int i = 0; i < 2; i++) run.Do("call TalkNormalUI.OnNextClick");
+            string screen = run.Do("show");
+            Assert.DoesNotContain("[panel] TutorialPanel", screen);
+            Assert.Contains("CountText=\"5\" MaxCountText=\"Max:99\"", screen); // the item carried
+            run.Do("quit");
+            Assert.Contains("\"TutorialId_BattlePrepare\":999", File.ReadAllText(run.PrefsFile));
+        }
+    }
+
     /// <summary>The recipe, mix and gacha tutorials each point at their button (learn, the first recipe's icon, one shot):
     /// the step waits for its tap instead of passing on.</summary>
     [Fact]
