@@ -140,6 +140,27 @@ public class BattleTests
         }
     }
 
+    // Supply reload prices a carried item by its recipe (read by the item's id): the potion's 94 missing take 188 herbs,
+    // over SupplyReloadCost 5 that is 38 crystals, and the item is filled to its 99.
+    [Fact]
+    public void SupplyReloadFillsACarriedItemForItsRecipesCrystals()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            Prepare(run);
+            run.Do("call PrepareMissionPage.OnItemClick");
+            run.Do("call PrepareItemPanel.OnBagItemClick GeneralIcon#8"); // the bag's 回復藥
+            Assert.Contains("MainItemType=\"輔助\" CountText=\"5\"", run.Do("show"));
+            run.Do("call PrepareItemPanel.OnSupplyClick");
+            Assert.Contains("TextMessage=\"要花費38水晶補給回復藥\\n嗎？(目前水晶：100)\"", run.Do("show"));
+            run.Do("call MessageBox.OnOk");
+            string screen = run.Do("show");
+            Assert.Contains("TextNumber=\"62\"", screen);
+            Assert.Contains("MainItemType=\"輔助\" CountText=\"99\"", screen);
+        }
+    }
+
     [Fact]
     public void TooFewBiscuitsShowsTheGamesMessage()
     {

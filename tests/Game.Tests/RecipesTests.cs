@@ -63,11 +63,11 @@ public class RecipesTests
     {
         using (var run = new GameRun())
         {
-            Learned(run, 1);
+            Learned(run, 30001);
             run.StartHome();
             run.Do("call MainGameBasePanel.OnButtonMixClicked");
             // The potion: 2 of the player's 3 herbs and 50 coins.
-            Assert.Contains("TextName=\"回復藥\" LabelProperty=\"攻擊\" TextDesc=\"回復一名同伴30%生命。\" MatName1=\"藥草\" MatCostCount1=\"2/3\"", run.Do("show"));
+            Assert.Contains("TextName=\"回復藥\" LabelProperty=\"輔助\" TextDesc=\"回復一名同伴30%生命。\" MatName1=\"藥草\" MatCostCount1=\"2/3\"", run.Do("show"));
             run.Do("call MixItemPanel.OnButtonMakeItemClick");
             Assert.Contains("TextMessage=\"藥草X2\\n花費金幣：50\\n製作：回復藥 X 1\"", run.Do("show"));
             run.Do("call MessageBox.OnOk");
@@ -84,7 +84,7 @@ public class RecipesTests
     {
         using (var run = new GameRun())
         {
-            Learned(run, 2);
+            Learned(run, 33008);
             run.StartHome();
             run.Do("call MainGameBasePanel.OnButtonMixClicked");
             // The bomb: 2 gears (10 held) and an energy stone (none held).
