@@ -70,6 +70,8 @@ namespace Player
                 new[] { "BattleEntry", "BattleEntry" },
                 new[] { "GameBattleMode", "ZalviMex.GameBattleMode", "ScoreKeeper" }, // its [RequireComponent]s add one BattleViewSystem and one CTBSystem
                 new[] { "CheckIfContinue", "UnityEngine.BoxCollider" }, // the full-screen collider a lost battle enables (GameOver)
+                // Signed in: the standalone setting the editor's scene holds, switched off (GameBattleMode's crystal and tutorial checks look for it).
+                new[] { "BattleStandaloneSetting", "ZalviMex.BattleStandaloneSetting" },
                 // Played with no sign-in (no ManagerMain, e.g. PLAYER_SCENE=tsMainBattle): the standalone setting with the managers it brings.
                 new[] { "MyManager", "ManagerMain", "ManagerConnect", "ManagerData", "ManagerSave", "ManagerBundle", "ManagerUI", "ZalviMex.BattleStandaloneSetting" },
             },
@@ -192,9 +194,10 @@ namespace Player
                 string[][] roots = SceneTable[i];
                 SceneManager.Register(i, SceneNames[i], () =>
                 {
+                    string skipped = ManagerMain.GameMain != null ? "MyManager" : "BattleStandaloneSetting"; // one standalone setting: switched off when signed in, else on with its managers
                     foreach (string[] root in roots)
                     {
-                        if (root[0] == "MyManager" && ManagerMain.GameMain != null) continue;
+                        if (root[0] == skipped) continue;
                         Type[] types = root.Skip(1).Select(n =>
                         {
                             Type t = Find(n);

@@ -94,6 +94,21 @@ public class BattleRewardTests
         }
     }
 
+    // Fewer crystals than CrystalToContinue (30): the scene's standalone setting is off, so the check holds and the
+    // only way is home.
+    [Fact]
+    public void WithTooFewCrystalsALostBattleGoesHome()
+    {
+        using (var run = new GameRun())
+        {
+            run.Server.Seed["player"]["playerinfo"]["player_crystal"] = 10;
+            Assert.Contains("TextMessage=\"水晶不足，無法繼續戰鬥。\"", LoseAndTapToContinue(run));
+            run.Do("call MessageBox.OnOk");
+            run.Do("wait 8");
+            Assert.StartsWith("scene tsMainGame", run.Do("show"));
+        }
+    }
+
     [Fact]
     public void ContinuingALostBattleFightsOn()
     {

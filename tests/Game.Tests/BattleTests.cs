@@ -140,6 +140,31 @@ public class BattleTests
         }
     }
 
+    // Battle 102002 with the team at level 20: in the second wave a golem (Enemy0) stands beside a slime that the next
+    // hit would kill (112, its gift dropped). A tap on the golem makes it the fighters' target: the hit lands on it
+    // (65) and nothing drops. Pausing then opens the pause panel with the battle's stars.
+    [Fact]
+    public void TappingAnEnemyMakesItTheTargetAndPausingShowsThePausePanel()
+    {
+        using (var run = new GameRun())
+        {
+            foreach (var ch in run.Server.Seed["player"]["characters"].AsArray()) ch["character_level"] = 20;
+            run.StartHome();
+            run.Do("call EventObj.SetEventID 102002");
+            run.Do("call EventObj.DynamicAction");
+            run.Do("call TalkNormalUI.OnNextClick");
+            Fight(run);
+            run.Do("wait 9");
+            run.Do("wait 6");
+            Assert.Contains("WaveText=\"2/2\" RoundText=\"2\"", run.Do("show"));
+            run.Do("call Enemy0/FighterInputObject.OnMouseUpAsButton");
+            run.Do("wait 5");
+            Assert.Contains("DropGiftText=\"0\" MyText=\"65\"", run.Do("show"));
+            Assert.DoesNotContain("! ", run.Do("call BattleViewSystem.OnSettingPauseClick")); // Refresh sets a star per flag
+            Assert.Contains("[panel] BattlePausePanel", run.Do("show"));
+        }
+    }
+
     // Supply reload prices a carried item by its recipe (read by the item's id): the potion's 94 missing take 188 herbs,
     // over SupplyReloadCost 5 that is 38 crystals, and the item is filled to its 99.
     [Fact]
