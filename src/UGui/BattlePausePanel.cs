@@ -63,8 +63,8 @@ namespace UGui
                 SetBackground(battle.Background);
             }
 
-            //暫停演出 
-            MyBattleMode.SetTimeScale(0);
+            //暫停演出 (the stored TimeScale is kept for AfterClose to restore)
+            MyBattleMode.SetTimeScale(0, true, false);
         }
 
         public void OnRefreatClick()

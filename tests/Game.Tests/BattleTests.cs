@@ -144,7 +144,7 @@ public class BattleTests
     // hit would kill (112, its gift dropped). A tap on the golem makes it the fighters' target: the hit lands on it
     // (65) and nothing drops. Pausing then opens the pause panel with the battle's stars.
     [Fact]
-    public void TappingAnEnemyMakesItTheTargetAndPausingShowsThePausePanel()
+    public void TappingAnEnemyMakesItTheTargetAndPausingStopsTheBattleUntilThePanelCloses()
     {
         using (var run = new GameRun())
         {
@@ -162,6 +162,9 @@ public class BattleTests
             Assert.Contains("DropGiftText=\"0\" MyText=\"65\"", run.Do("show"));
             Assert.DoesNotContain("! ", run.Do("call BattleViewSystem.OnSettingPauseClick")); // Refresh sets a star per flag
             Assert.Contains("[panel] BattlePausePanel", run.Do("show"));
+            run.Do("call BattlePausePanel.OnPanelClose");
+            run.Do("wait 10");
+            Assert.Contains("DropGiftText=\"0\" MyText=\"54\"", run.Do("show")); // closing the pause goes on with the battle: its next hit shows
         }
     }
 
