@@ -42,8 +42,7 @@ public class TutorialTests
             run.Do("call TutorialPanel.OnTutorialButtonClicked");
             run.Do("wait 10");
             Assert.Contains("TalkText=\"準備戰鬥！\"", run.Do("show"));
-            run.Do("call TalkNormalUI.OnNextClick");
-            run.Do("wait 0.5");
+            run.Do("call TalkNormalUI.OnNextClick"); // the fight starts as the talk closes; its message stays for the step's 2 s
             Assert.Contains("LeftMessage=\"戰鬥開始了！角色會依照速度輪流行動。\"", run.Do("show"));
             run.Do("wait 20");
             string screen = run.Do("show");
