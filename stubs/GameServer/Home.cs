@@ -79,13 +79,14 @@ namespace GameServer
         /// <summary>
         /// Counts for every Achievement row of a kind (E_AchievementKind, the kinds the table holds: 1 a battle won at
         /// Battle_End, 2 an area explored at Info_SyncEnterMap, 3 the equips owned where Give adds one): adds to the count,
-        /// or sets it to a total the player holds.
+        /// or sets it to a total the player holds; a finished one counts no more.
         /// </summary>
         void CountAchievements(JsonObject p, int kind, int count, bool add)
         {
             foreach (var row in Table("Achievement").AsArray().Where(a => Int(a["AchievementKind"]) == kind))
             {
                 var flag = p["flags_achievement"].AsArray().FirstOrDefault(f => Int(f["id"]) == Int(row["ID"]));
+                if (flag != null && Int(flag["status"]) != 0) continue;
                 SetAchievement(p, Int(row["ID"]), add && flag != null ? Int(flag["count"]) + count : count);
             }
         }

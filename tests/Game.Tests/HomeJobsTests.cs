@@ -93,7 +93,7 @@ public class HomeJobsTests
             Assert.Contains("TextNumber=\"6000\"", screen);
             Assert.DoesNotContain("初次勝利", screen);
             run.Do("call MessageBox.OnOk");
-            // The first row now is 收藏家, 0 of 5: the server refuses it and nothing is given.
+            // The first row now is 收藏家, 3 of 5 (the new player's equips): the server refuses it and nothing is given.
             run.Do("call AchievementPanel.OnGotAchievementButtonClick GeneralAchievementInfo");
             screen = run.Do("show");
             Assert.Contains("achievement not finished or already claimed", screen);
