@@ -95,29 +95,16 @@ public class ReturnFromBattleTests
         }
     }
 
-    // A player who has won nothing yet: the first win finishes 初次勝利 (a battle won, 1 of 1), and its gift is claimed.
+    // The activity 南瓜祭 (event 201001) is ranked: each win adds its score, from 500 to 1000 by the stars (Battles 201001),
+    // 1000 for three; the second is started again from the activity's stage list, where the first win came back to. The
+    // same wins count for the battle achievements of a player who has won nothing yet: the first finishes 初次勝利 (1 of 1),
+    // which then counts no more, and its gift is claimed.
     [Fact]
-    public void AWonBattleFinishesABattleAchievement()
+    public void TwoWonActivityBattlesRankThePlayerAndCountForTheBattleAchievements()
     {
         using (var run = new GameRun())
         {
             run.Server.Seed["player"]["flags_achievement"].AsArray().Clear();
-            Home(run);
-            WinAndGoHome(run, 101002, 1);
-            run.Do("call DockPanel.OnButtonAchievemntClicked");
-            Assert.Contains("AchievementTitle=\"初次勝利\" ProcessStepText=\"1 / 1\"", run.Do("show"));
-            run.Do("call AchievementPanel.OnGotAchievementButtonClick GeneralAchievementInfo");
-            Assert.Contains("獲得遊戲幣:500", run.Do("show"));
-        }
-    }
-
-    // The activity 南瓜祭 (event 201001) is ranked: each win adds its score, from 500 to 1000 by the stars (Battles 201001),
-    // 1000 for three; the second is started again from the activity's stage list, where the first win came back to.
-    [Fact]
-    public void TwoWonActivityBattlesRankThePlayer()
-    {
-        using (var run = new GameRun())
-        {
             Home(run);
             WinAndGoHome(run, 201001, 1);
             run.Do("call ActivityBattleStageUI.OnButtonMainBattleStageUIClicked GeneralActivityStageBar");
@@ -125,6 +112,12 @@ public class ReturnFromBattleTests
             run.Do("call ActivityBattlePage.OnButtonActivityBattleCharterUIClose");
             run.Do("call ActivityBattlePage.OnButtonActivityBattleRankUIOpen GeneralActivityChapterBar");
             Assert.Contains("RankText=\"Rank:1\" NameText=\"Newcomer\" LvText=\"LV.20\" ScoreText=\"Score:2000\"", run.Do("show"));
+            run.Do("call DockPanel.OnButtonAchievemntClicked");
+            string screen = run.Do("show");
+            Assert.Contains("AchievementTitle=\"初次勝利\" ProcessStepText=\"1 / 1\"", screen);
+            Assert.Contains("AchievementTitle=\"百戰百勝\" ProcessStepText=\"2 / 10\"", screen);
+            run.Do("call AchievementPanel.OnGotAchievementButtonClick GeneralAchievementInfo");
+            Assert.Contains("獲得遊戲幣:500", run.Do("show"));
         }
     }
 }
