@@ -62,7 +62,7 @@ public class OldBattleTests
         using (var run = new GameRun())
         {
             Assert.Contains("WaveHud=\"1/1\"", Fight(run, 101001));
-            run.Do("wait 200");
+            run.Do("wait 60");
             Assert.StartsWith("scene tsMainGame", run.Do("show"));
             Assert.Contains(Player(run)["flags_battle"].AsArray(), b => (int)b["flags_battle_id"] == 101001);
         }
