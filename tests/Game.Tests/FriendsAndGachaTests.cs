@@ -26,6 +26,29 @@ public class FriendsAndGachaTests
         return m[m.Count - 1].Groups[1].Value;
     }
 
+    /// <summary>A first player at home, then a second who finds the first by id and asks; the first is signed in again.
+    /// Returns what the second player's search showed.</summary>
+    static string AskedByASecondPlayer(GameRun run)
+    {
+        run.StartHome();
+        string first = Regex.Match(FriendPage(run, 1), "TextPlayerID=\"(\\d{9})\"").Groups[1].Value;
+        run.Do("quit");
+        string firstPrefs = run.PrefsFile;
+
+        run.PrefsFile = firstPrefs + ".second";
+        run.Start();
+        FriendPage(run, 1);
+        run.Do("set SearchFriendPage.TextSearchID " + first);
+        run.Do("call SearchFriendPage.OnInputTextEditOver");
+        string found = run.Do("show");
+        run.Do("call GeneralFriendInfo.OnButtonDetailClick");
+        run.Do("quit");
+
+        run.PrefsFile = firstPrefs;
+        run.Start();
+        return found;
+    }
+
     [Fact]
     public void AcceptAnInviteThenSendAFriendAGiftOncePerDay()
     {
@@ -66,22 +89,7 @@ public class FriendsAndGachaTests
     {
         using (var run = new GameRun())
         {
-            run.StartHome();
-            string first = Regex.Match(FriendPage(run, 1), "TextPlayerID=\"(\\d{9})\"").Groups[1].Value;
-            run.Do("quit");
-            string firstPrefs = run.PrefsFile;
-
-            run.PrefsFile = firstPrefs + ".second";
-            run.Start();
-            FriendPage(run, 1);
-            run.Do("set SearchFriendPage.TextSearchID " + first);
-            run.Do("call SearchFriendPage.OnInputTextEditOver");
-            Assert.Contains("TextPlayerName=\"Newcomer\"", run.Do("show"));
-            run.Do("call GeneralFriendInfo.OnButtonDetailClick");
-            run.Do("quit");
-
-            run.PrefsFile = firstPrefs;
-            run.Start();
+            Assert.Contains("TextPlayerName=\"Newcomer\"", AskedByASecondPlayer(run));
             string invites = FriendPage(run, 0);
             Assert.Contains("TextPlayerName=\"Newcomer\"", invites);
             Assert.Contains("TextPlayerName=\"Toto\"", invites);
@@ -96,21 +104,7 @@ public class FriendsAndGachaTests
     {
         using (var run = new GameRun())
         {
-            run.StartHome();
-            string first = Regex.Match(FriendPage(run, 1), "TextPlayerID=\"(\\d{9})\"").Groups[1].Value;
-            run.Do("quit");
-            string firstPrefs = run.PrefsFile;
-
-            run.PrefsFile = firstPrefs + ".second";
-            run.Start();
-            FriendPage(run, 1);
-            run.Do("set SearchFriendPage.TextSearchID " + first);
-            run.Do("call SearchFriendPage.OnInputTextEditOver");
-            run.Do("call GeneralFriendInfo.OnButtonDetailClick");
-            run.Do("quit");
-
-            run.PrefsFile = firstPrefs;
-            run.Start();
+            AskedByASecondPlayer(run);
             Assert.Contains("TextPlayerName=\"Newcomer\"", FriendPage(run, 0));
             run.Do("call NoticeFriendPage.OnButtonAllReject");
             run.Do("quit");
