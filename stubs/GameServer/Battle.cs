@@ -35,6 +35,12 @@ namespace GameServer
         JsonObject SupplyReload(Call c)
         {
             var p = c.Player; var info = p["playerinfo"];
+            // The day's count starts again SupplyRefreshHour hours after player_supply_time, as unitPlayer.IsSupplyCountEnough reads them.
+            if (FromMs(info["player_supply_time"]).AddHours(Param("SupplyRefreshHour")) < Clock())
+            {
+                info["player_supply_time"] = Ms(Clock());
+                info["player_supply_count"] = 0;
+            }
             if (Int(info["player_supply_count"]) >= (int)Param("SupplyTimesPerDay")) throw new ServerError("no reload left today");
             var fill = new System.Collections.Generic.List<Tuple<JsonNode, int>>();
             double materials = 0;

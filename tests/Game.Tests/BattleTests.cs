@@ -168,23 +168,29 @@ public class BattleTests
         }
     }
 
-    // Supply reload prices a carried item by its recipe (read by the item's id): the potion's 94 missing take 188 herbs,
-    // over SupplyReloadCost 5 that is 38 crystals, and the item is filled to its 99.
+    // The day's three reloads, all used, are there again SupplyRefreshHour (24) hours later. Supply reload prices a
+    // carried item by its recipe (read by the item's id): the potion's 92 missing (7 with the second day's login gift)
+    // take 184 herbs, over SupplyReloadCost 5 that is 37 crystals, and the item is filled to its 99.
     [Fact]
     public void SupplyReloadFillsACarriedItemForItsRecipesCrystals()
     {
         using (var run = new GameRun())
         {
+            run.Server.Seed["player"]["playerinfo"]["player_supply_count"] = 3;
             run.StartHome();
+            run.Do("quit");
+            run.Server.Clock = () => System.DateTime.Now.AddHours(25);
+            run.Start();
+            run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
             Prepare(run);
             run.Do("call PrepareMissionPage.OnItemClick");
-            run.Do("call PrepareItemPanel.OnBagItemClick GeneralIcon#8"); // the bag's 回復藥
-            Assert.Contains("MainItemType=\"輔助\" CountText=\"5\"", run.Do("show"));
+            run.Do("call PrepareItemPanel.OnBagItemClick GeneralIcon"); // the bag's 回復藥
+            Assert.Contains("MainItemType=\"輔助\" CountText=\"7\"", run.Do("show"));
             run.Do("call PrepareItemPanel.OnSupplyClick");
-            Assert.Contains("TextMessage=\"要花費38水晶補給回復藥\\n嗎？(目前水晶：100)\"", run.Do("show"));
+            Assert.Contains("TextMessage=\"要花費37水晶補給回復藥\\n嗎？(目前水晶：100)\"", run.Do("show"));
             run.Do("call MessageBox.OnOk");
             string screen = run.Do("show");
-            Assert.Contains("TextNumber=\"62\"", screen);
+            Assert.Contains("TextNumber=\"63\"", screen);
             Assert.Contains("MainItemType=\"輔助\" CountText=\"99\"", screen);
         }
     }

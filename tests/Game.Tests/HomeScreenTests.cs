@@ -51,9 +51,14 @@ public class HomeScreenTests
             // The countdown asks the server only once the main tutorial is done: this player has done it.
             run.Server.Seed["player"]["playerinfo"]["player_teaching_main"] = 1;
             run.Start();
+            run.Do("quit");
+            // The next start is 10 s before the first biscuit of BiscuitRecoveryTimer (300 s) comes back.
+            run.Server.Clock = () => DateTime.Now.AddSeconds(290);
+            run.Start();
             PassTheOpeningTalk(run);
+            Assert.Contains("TextBiscuit=\"8/10\"", run.Do("show"));
             run.Server.Clock = () => DateTime.Now.AddSeconds(310);
-            run.Do("wait 300");
+            run.Do("wait 12");
             Assert.Contains("TextBiscuit=\"9/10\"", run.Do("show"));
         }
     }

@@ -106,16 +106,19 @@ public class PetsAndToysTests
     {
         using (var run = new GameRun())
         {
+            run.Server.Seed["player"]["playerinfo"]["player_getdayilytime"] = GameServer.Server.Text(DateTime.Now.AddMinutes(11)); // no login gift on either start
             Home(run);
             PlaceTheToy(run);
             Option(run);
             run.Do("call MessageBox.OnOk");
+            run.Do("quit");
+            // The next start, past the toy's ten minutes.
             run.Server.Clock = () => DateTime.Now.AddMinutes(11);
-            run.Do("wait 601");
+            Home(run);
             run.Do("call ToyPlaceManager.OnToyStatusClicked ToyPlaceHolder#0");
             run.Do("wait 3");
             string screen = run.Do("show");
-            Assert.Contains("TextNumber=\"5550\" TextNumber=\"100\"", screen);
+            Assert.Contains("TextNumber=\"5050\" TextNumber=\"100\"", screen);
             Assert.DoesNotContain("[panel] ToyOptionPanel", screen);
             Assert.Empty(run.Exceptions);
         }
