@@ -26,10 +26,14 @@ public class BattleCache
 		}
 	}
 
+	/// <summary>The helper picked for the battle is the one NewBattleCache keeps (its character and equip); exp and the
+	/// equip's forces are not kept there, so they stay 0.</summary>
 	public class FriendCache
 	{
-		public int CharacterID, CharacterLevel, CharacterExp;
-		public int CharEquipDataID, CharEquipHpForce, CharEquipAtkForce, CharEquipDefForce;
+		public int CharacterID { get { return ManagerTempInfo.Temp.NewBattleCache.FriendCache.ItsID; } }
+		public int CharacterLevel { get { return ManagerTempInfo.Temp.NewBattleCache.FriendCache.ItsLevel; } }
+		public int CharEquipDataID { get { return ManagerTempInfo.Temp.NewBattleCache.FriendCache.EquipID; } }
+		public int CharacterExp, CharEquipHpForce, CharEquipAtkForce, CharEquipDefForce;
 		public CharacterCache CharacterAvatarCache = new CharacterCache();
 	}
 

@@ -49,6 +49,7 @@ namespace Player
                 new[] { "Panel_JumpWindow_2" },
                 new[] { "Panel_JumpWindow_3", "JumpShow_Character" },
                 new[] { "Panel_TipsWindow", "Tips", "GetTips", "SimpleGetTip", "TipsScrollbar", "TipsMix", "TipMessage" },
+                new[] { "Panel_ChapterTitle", "Panel_ChapterTitle", "TweenAlpha", "CS_TweenPlayer" }, // the chapter banner a chapter row's stage page plays
             },
             new[] // tsMainEvent
             {
@@ -116,7 +117,8 @@ namespace Player
                     foreach (string n in names.Take(names.Length - 1)) data = Step(data, n);
                     FieldInfo f = data.GetType().GetField(names.Last(), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
                     if (set[1] == "none") { var made = f.GetValue(child) as Component; if (made != null && made.transform.parent == child.transform) UnityEngine.Object.DestroyImmediate(made.gameObject); f.SetValue(child, null); EngineHost.LeaveUnset(child, set[0]); continue; } // a reference left unset
-                    f.SetValue(data, set[1].StartsWith("@") ? prefab.transform.Find(set[1].Substring(1)).GetComponent(f.FieldType) // a reference to the component at that path
+                    f.SetValue(data, f.FieldType == typeof(List<EventDelegate>) ? Wired(prefab, set[1].Substring(1), child)
+                        : set[1].StartsWith("@") ? prefab.transform.Find(set[1].Substring(1)).GetComponent(f.FieldType) // a reference to the component at that path
                         : f.FieldType == typeof(List<string>) ? set[1].Split(',').ToList() : f.FieldType.IsEnum ? Enum.Parse(f.FieldType, set[1]) : System.Convert.ChangeType(set[1], f.FieldType, CultureInfo.InvariantCulture));
                 }
             }
@@ -153,6 +155,16 @@ namespace Player
                         field.SetValue(c, list);
                     }
                 }
+        }
+
+        /// <summary>An event wired in the inspector, "@path.Method": that method of the component at the path that has it, handed the
+        /// component that raises the event (e.g. the toggle that changed).</summary>
+        static List<EventDelegate> Wired(GameObject prefab, string spec, Component raiser)
+        {
+            int dot = spec.LastIndexOf('.');
+            string method = spec.Substring(dot + 1);
+            MonoBehaviour target = prefab.transform.Find(spec.Substring(0, dot)).GetComponents<MonoBehaviour>().First(c => c.GetType().GetMethod(method) != null);
+            return new List<EventDelegate> { new EventDelegate(target, method, raiser) };
         }
 
         /// <summary>The field n of a data object, or its entry n if it is a list (made, with the ones before it, where the list is shorter).</summary>

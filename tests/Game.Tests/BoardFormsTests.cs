@@ -105,8 +105,8 @@ public class BoardFormsTests
         }
     }
 
-    // The helper picked on the board (Toto, Lv.5, the one stranger listed) fights beside the team: the victory page shows
-    // its level after the team's.
+    // The helper the board picks on opening (Toto, Lv.5, the first row; its toggle's onChange keeps it) fights beside the
+    // team: the victory page shows its level after the team's.
     [Fact]
     public void TheHelperPickedOnTheBoardFightsBesideTheTeam()
     {
@@ -119,8 +119,6 @@ public class BoardFormsTests
             run.Do("call TalkNormalUI.OnNextClick");
             run.Do("call TalkNormalUI.OnNextClick");
             run.Do("call MainBoad.BoxContent ChooseFriend");
-            run.Do("set Containt_ChooseFriend/UIToggle.value True");
-            run.Do("call Containt_ChooseFriend.SetFriendID Containt_ChooseFriend/UIToggle");
             run.Do("call Button_Fine.OnClick");
             run.Do("wait 8");
             run.Do("call TalkNormalUI.OnNextClick");
@@ -204,6 +202,9 @@ public class BoardFormsTests
             string screen = run.Do("show");
             Assert.Contains("TitleBoxLab=\"活動關卡\"", screen);
             Assert.Contains("Stage1=\"初級\" Label=\"城鎮廣場\" Title=\"南瓜祭前夜\"", screen);
+            Assert.Contains("ChapterNo=\"活動任務\" TitleText=\"南瓜祭前夜\"", screen); // the chapter banner
+            run.Do("call Containt_Chapter.SetChapters Battle"); // the story list's second row, a copy of the first, shows its own text
+            Assert.Contains("Title=\"第一章\" DebutyInfo=\"完成度：0％\" Title=\"第二章\"", run.Do("show"));
             Assert.Empty(run.Exceptions);
         }
     }
@@ -218,7 +219,9 @@ public class BoardFormsTests
             run.Do("call DailyLoginRewardPanel.OnButtonConfirmedClicked");
             run.Do("call Container_Album.ChangeList 2");
             run.Do("wait 2");
-            Assert.Contains("Title=\"南瓜祭\" Chapter=\"南瓜祭\"", run.Do("show"));
+            string album = run.Do("show");
+            Assert.Contains("Title=\"南瓜祭\" Chapter=\"南瓜祭\"", album);
+            Assert.Contains("Label=\"安迪\" Label=\"咪拉\" Label=\"托托\" Label=\"木劍\"", album); // the characters and equips owned
             run.Do("call Containt_ShopItem/Container_Shop.InitShop");
             Assert.Contains("ShopName=\"招財貓擺飾\" Label_Cost=\"20\" ShopName=\"美味罐頭\" Label_Cost=\"5\"", run.Do("show"));
             Assert.Empty(run.Exceptions);

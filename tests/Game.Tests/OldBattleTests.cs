@@ -55,16 +55,18 @@ public class OldBattleTests
         }
     }
 
-    // Stage 101001: one wave of slimes with no boss; the wave starts and the won battle leads home.
+    // Stage 101001: one wave of slimes with no boss; the wave starts and the won battle leads home, one more win counted.
     [Fact]
     public void TheFirstStagesWaveWithNoBossIsFoughtToItsEnd()
     {
         using (var run = new GameRun())
         {
+            run.Server.Seed["player"]["flags_achievement"].AsArray().Add(new JsonObject { ["id"] = 90003, ["count"] = 4, ["status"] = 0 });
             Assert.Contains("WaveHud=\"1/1\"", Fight(run, 101001));
             run.Do("wait 60");
             Assert.StartsWith("scene tsMainGame", run.Do("show"));
             Assert.Contains(Player(run)["flags_battle"].AsArray(), b => (int)b["flags_battle_id"] == 101001);
+            Assert.Equal(5, Player(run)["flags_achievement"].AsArray().Single(a => (int)a["id"] == 90003)["count"].GetValue<int>());
         }
     }
 

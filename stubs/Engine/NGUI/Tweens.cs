@@ -2,22 +2,27 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>A callback entry: a delegate, or a method (no arguments) of a target behaviour called by name.</summary>
+/// <summary>A callback entry: a delegate, or a method of a target behaviour called by name, handed the parameter the
+/// inspector wires, if any. Serialized as in NGUI (the delegate is not), so a copied prefab keeps its wired entries.</summary>
+[System.Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
     readonly Callback mCallback;
-    readonly MonoBehaviour mTarget;
-    readonly string mMethodName;
+    MonoBehaviour mTarget;
+    string mMethodName;
+    Object mParameter;
     internal bool oneShot;
 
+    EventDelegate() { }
     public EventDelegate(Callback call) { mCallback = call; }
     public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
+    public EventDelegate(MonoBehaviour target, string methodName, Object parameter) : this(target, methodName) { mParameter = parameter; }
 
     internal void Execute()
     {
         if (mCallback != null) mCallback();
-        else if (mTarget) EngineHost.Message(mTarget, mMethodName);
+        else if (mTarget) EngineHost.Message(mTarget, mMethodName, mParameter);
     }
 
     /// <summary>Runs a copy of the list (callbacks may change it); one-shot entries leave it.</summary>

@@ -317,12 +317,12 @@ namespace UnityEngine
         static float fixedTime;
 
         /// <summary>Runs one frame: network callbacks, a pending scene load, Start, FixedUpdate, Update, Invoke, coroutines,
-        /// LateUpdate, end-of-frame coroutines and the destroys that are due. Time advances by one step first. While a
-        /// request is in flight and nothing has come back, the frame waits (up to 30 s) for its answer, so a reply always
+        /// LateUpdate, end-of-frame coroutines and the destroys that are due. Time advances by one step first. While
+        /// requests are in flight, the frame waits (up to 30 s for each) until every one has its answer, so each reply
         /// arrives in the next frame and runs are the same every time.</summary>
         public static void Frame()
         {
-            if (Busy > 0 && posted.IsEmpty) postedSignal.Wait(30000);
+            while (posted.Count < Busy && postedSignal.Wait(30000)) { }
             while (postedSignal.CurrentCount > 0) postedSignal.Wait(0);
             Time.frameCount++;
             Time.unscaledDeltaTime = Time.FrameStep;

@@ -393,8 +393,8 @@ namespace UnityEngine
         }
 
         /// <summary>What a complete prefab holds where a serialized field is null: an empty array or list; on a
-        /// placeholder also an empty string, a blank child for an object or component (or the ancestor's or scene root's
-        /// one), and a plain class deserialized with its own fields completed the same way.</summary>
+        /// placeholder also an empty string, a blank sprite, a blank child for an object or component (or the ancestor's or
+        /// scene root's one), and a plain class deserialized with its own fields completed the same way.</summary>
         static object Complete(object value, Type t, string name, GameObject owner, int depth)
         {
             if (value == null)
@@ -414,6 +414,7 @@ namespace UnityEngine
                     GameObject blank = Blank(owner, name);
                     return blank.GetComponent(t) ?? blank.AddComponent(t); // a child of that name carrying it already is the one
                 }
+                if (t == typeof(Sprite)) return new Sprite { name = name }; // missing art: a blank sprite
                 if (t.IsValueType || typeof(Object).IsAssignableFrom(t) || t.GetConstructor(Type.EmptyTypes) == null) return null;
                 value = Activator.CreateInstance(t);
             }
