@@ -191,7 +191,7 @@ public class Containt_ChooseFriend : MonoBehaviour
 
         tempPlayerID = reinforcementFriList[ tempIndex ].PlayerID ;
 
-        // Instead_Team.BattleStart and the battle (GameBattleMode) read the helper from the battle cache.
+        // Instead_Team.BattleStart and the battle (GameBattleMode, or BattleManager through BattleCache) read the helper from the battle cache.
         ManagerTempInfo.Temp.NewBattleCache.FriendCache.PlayerID = tempPlayerID;
         ManagerTempInfo.Temp.NewBattleCache.FriendCache.PlayerName = tempData.PlayerName;
         ManagerTempInfo.Temp.NewBattleCache.FriendCache.ItsID = tempData.Character.DataID;
