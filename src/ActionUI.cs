@@ -113,8 +113,7 @@ public class ActionUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Only plays the hide; _curIcon is kept, so the next ShowBtnsUI with the same name hides it
-    /// again instead of showing it.
+    /// Plays the hide and clears _curIcon, so the next ShowBtnsUI with any name shows that icon.
     /// </summary>
     public void DisAppearAll()
     {
@@ -123,6 +122,7 @@ public class ActionUI : MonoBehaviour
 
         //Remove _curIcon
         PlayAnim(_curIcon, false);
+        _curIcon = null;
     }
 
     public void ChangeIcon(string _A, string _B)
