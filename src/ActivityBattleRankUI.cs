@@ -66,9 +66,9 @@ public class ActivityBattleRankUI : MonoBehaviour
                 if (ManagerSave.Player.MyActivityBattleRankingInfos[i].ActivityBattleRank > 0)
                 {
                     UIHelper.SetText(MyRank.RankText, "Rank:" + ManagerSave.Player.MyActivityBattleRankingInfos[i].ActivityBattleRank.ToString());
-                    // The laurel is shown only for ranks above 3, with its enum set to rank minus
+                    // The laurel is shown only for ranks 1 to 3, with its enum set to rank minus
                     // 1.
-                    if (ManagerSave.Player.MyActivityBattleRankingInfos[i].ActivityBattleRank > 3)
+                    if (ManagerSave.Player.MyActivityBattleRankingInfos[i].ActivityBattleRank <= 3)
                     {
                         UIHelper.SetActive(MyRank.LaurelIcon, true);
                         UIHelper.SetEnum(MyRank.LaurelIcon, ManagerSave.Player.MyActivityBattleRankingInfos[i].ActivityBattleRank - 1);
