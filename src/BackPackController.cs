@@ -182,12 +182,12 @@ public class BackPackController : MonoBehaviour
                 int _ownCount = _itemData.OwnerCount > _itemData.MaxCounts ? _itemData.MaxCounts : _itemData.OwnerCount;
 
                 // With a battle cache the remaining uses come from that slot's recorded usage,
-                // e.g. MaxCounts 5 with 2 used gives 3. Otherwise the owned count is capped at
+                // e.g. a capped count of 5 with 2 used gives 3. Otherwise the owned count is capped at
                 // MaxCounts, e.g. 7 owned with a max of 5 gives 5.
                 _itemData.UseCount = ManagerTempInfo.Temp.BattleCache.CacheExist() 
-                    ? _itemData.MaxCounts - ManagerTempInfo.Temp.BattleCache.BattleStatus.ItemUsage[i] : _ownCount;
+                    ? _ownCount - ManagerTempInfo.Temp.BattleCache.BattleStatus.ItemUsage[i] : _ownCount;
 
-                _itemData.OriCount = _itemData.UseCount;
+                _itemData.OriCount = _ownCount;
             }
             // Empty slots add null so that Items stays index-aligned with ItemObjs, _ItemUsed and
             // _ItemToBoss.
