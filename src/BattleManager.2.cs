@@ -398,8 +398,11 @@ public partial class BattleManager : MonoBehaviour {
 		Debug.Log(_data.ToString());
 		// Watchdog: if no callback arrives within _totalTimes seconds, BattleEnd is called again
 		// and the whole request is resent.
+		_battleEndDone = false;
 		StartCoroutine(_fixBattleEnd());
 		ManagerConnect.Battle.BattleEnd(_data, (_callback) => {
+			// Only the first reply is handled; later replies to a resent request are ignored.
+			if (_battleEndDone) return;
 			// Marked done before the error check, so an error reply also stops the watchdog.
 			_battleEndDone = true;
 			string _key = "BattleEnd";

@@ -1511,6 +1511,8 @@ namespace ZalviMex
             StartCoroutine(RetrySendBattleEndToServer());
             ManagerConnect.Battle.BattleEnd(_sendEndInfo, delegate (JSONObject _callback)
             {
+                // Only the first reply is handled; later replies to a resent request are ignored.
+                if (_battleEndDone) return;
                 // Marked done before the result is checked, so an error reply also stops the
                 // watchdog and unblocks CheckIfContinue.
                 _battleEndDone = true;
