@@ -82,7 +82,7 @@ public partial class BattleManager : MonoBehaviour
                         // The int overload of Random.Range excludes the max, so the index always
                         // falls between 0 and _lives.Count - 1.
                         var randomIndex = UnityEngine.Random.Range(0, _lives.Count);
-                        _target = _lives[randomIndex];
+                        _target = _lives.Count > 0 ? _lives[randomIndex] : null;
 
                         break;
 
@@ -258,7 +258,7 @@ public partial class BattleManager : MonoBehaviour
 
 
                         var randomIndex = UnityEngine.Random.Range(0, _lives.Count);
-                        _target = _lives[randomIndex];
+                        _target = _lives.Count > 0 ? _lives[randomIndex] : null;
 
                         break;
 
@@ -446,8 +446,8 @@ public partial class BattleManager : MonoBehaviour
 
         yield return new WaitForSeconds(1f);
 
-        DOTween.To(() => _A.localPosition, x => _A.localPosition = x, _posB, 0.75f).SetEase(Ease.OutCubic);
-        DOTween.To(() => _B.localPosition, x => _B.localPosition = x, _posA, 0.75f).SetEase(Ease.OutCubic);
+        DOTween.To(() => _A.position, x => _A.position = x, _posB, 0.75f).SetEase(Ease.OutCubic);
+        DOTween.To(() => _B.position, x => _B.position = x, _posA, 0.75f).SetEase(Ease.OutCubic);
     }
 
     public void BackLinePlayers(E_RunMode _mode)
