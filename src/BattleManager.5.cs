@@ -7,6 +7,15 @@ public partial class BattleManager : MonoBehaviour
 {
     #region For Coroutine of Positions Comparasion
     /// <summary>
+    /// Adds _value to the entry for _type, creating the entry when it is missing.
+    /// </summary>
+    void AddBuffValue(Dictionary<E_SkillEffectType, float> _buff, E_SkillEffectType _type, float _value)
+    {
+        float _old;
+        _buff.TryGetValue(_type, out _old);
+        _buff[_type] = _old + _value;
+    }
+    /// <summary>
     /// Runs each after-effect type in enum order for one character, applying damage, healing, mana
     /// or add-on effects with a half-second pause per effect, then hands the ongoing results to
     /// _Buff.
@@ -39,11 +48,14 @@ public partial class BattleManager : MonoBehaviour
                             PlayVFX(string.Format("{0}_H", _se.Skill.ID.ToString()), _fc.transform.position, _fc);
 
                             // Removing inside the forward loop shifts the next effect into slot j,
-                            // so it is skipped this turn.
+                            // so j steps back to visit it this turn.
                             if (_se.IsLast())
+                            {
                                 _seList.Remove(_se);
+                                j--;
+                            }
                             else
-                                _buff.Add(E_SkillEffectType.aft_Damage, _result);
+                                AddBuffValue(_buff, E_SkillEffectType.aft_Damage, _result);
 
                             yield return new WaitForSeconds(0.5f);
                         }
@@ -60,9 +72,12 @@ public partial class BattleManager : MonoBehaviour
                             PlayVFX(string.Format("{0}_H", _se.Skill.ID.ToString()), _fc.transform.position, _fc);
 
                             if (_se.IsLast())
+                            {
                                 _seList.Remove(_se);
+                                j--;
+                            }
                             else
-                                _buff.Add(E_SkillEffectType.aft_NoDefDamage, _result);
+                                AddBuffValue(_buff, E_SkillEffectType.aft_NoDefDamage, _result);
 
                             yield return new WaitForSeconds(0.5f);
                         }
@@ -79,9 +94,12 @@ public partial class BattleManager : MonoBehaviour
                             PlayVFX(string.Format("{0}_H", _se.Skill.ID.ToString()), _fc.transform.position, _fc);
 
                             if (_se.IsLast())
+                            {
                                 _seList.Remove(_se);
+                                j--;
+                            }
                             else
-                                _buff.Add(E_SkillEffectType.aft_Recover, _result);
+                                AddBuffValue(_buff, E_SkillEffectType.aft_Recover, _result);
 
                             yield return new WaitForSeconds(0.5f);
                         }
@@ -98,9 +116,12 @@ public partial class BattleManager : MonoBehaviour
                             PlayVFX(string.Format("{0}_H", _se.Skill.ID.ToString()), _fc.transform.position, _fc);
 
                             if (_se.IsLast())
+                            {
                                 _seList.Remove(_se);
+                                j--;
+                            }
                             else
-                                _buff.Add(E_SkillEffectType.aft_MP, _result);
+                                AddBuffValue(_buff, E_SkillEffectType.aft_MP, _result);
 
                             yield return new WaitForSeconds(0.5f);
                         }
@@ -117,9 +138,12 @@ public partial class BattleManager : MonoBehaviour
                             PlayVFX(string.Format("{0}_H", _se.Skill.ID.ToString()), _fc.transform.position, _fc);
 
                             if (_se.IsLast())
+                            {
                                 _seList.Remove(_se);
+                                j--;
+                            }
                             else
-                                _buff.Add(E_SkillEffectType.aft_Poison, _result);
+                                AddBuffValue(_buff, E_SkillEffectType.aft_Poison, _result);
 
                             yield return new WaitForSeconds(0.5f);
                         }
@@ -141,17 +165,23 @@ public partial class BattleManager : MonoBehaviour
                                     _fc.ApplyDamage(_result, false, false);
 
                                     if (_se.IsLast())
+                                    {
                                         _seList.Remove(_se);
+                                        j--;
+                                    }
                                     else
-                                        _buff.Add(E_SkillEffectType.aft_Damage, _result);
+                                        AddBuffValue(_buff, E_SkillEffectType.aft_Damage, _result);
                                     break;
                                 case E_AddFuncType.ScreamDuck:
                                     bool _pass = SkillUtility.Aft_AddFunc_Duck(_se);
 
                                     if (_se.IsLast())
+                                    {
                                         _seList.Remove(_se);
+                                        j--;
+                                    }
                                     else if (_pass)
-                                        _buff.Add(E_SkillEffectType.bef_Confusion, 0);
+                                        AddBuffValue(_buff, E_SkillEffectType.bef_Confusion, 0);
                                     else
                                         continue;
                                     break;
@@ -179,9 +209,12 @@ public partial class BattleManager : MonoBehaviour
                                     }
 
                                     if (_se.IsLast())
+                                    {
                                         _seList.Remove(_se);
+                                        j--;
+                                    }
                                     else
-                                        _buff.Add(_seType, 0);
+                                        AddBuffValue(_buff, _seType, 0);
                                     break;
                                 case E_AddFuncType.HealingChich:
                                     _result = SkillUtility.Aft_AddFunc_Chick(_se, _fc);
@@ -190,9 +223,12 @@ public partial class BattleManager : MonoBehaviour
                                     PlayVFX(string.Format("{0}_H", _se.Skill.ID.ToString()), _fc.transform.position, _fc);
 
                                     if (_se.IsLast())
+                                    {
                                         _seList.Remove(_se);
+                                        j--;
+                                    }
                                     else
-                                        _buff.Add(E_SkillEffectType.aft_Recover, _result);
+                                        AddBuffValue(_buff, E_SkillEffectType.aft_Recover, _result);
                                     break;
                                 default:
                                     break;
@@ -217,9 +253,12 @@ public partial class BattleManager : MonoBehaviour
                             PlayVFX(string.Format("{0}_H", _se.Skill.ID.ToString()), _fc.transform.position, _fc);
 
                             if (_se.IsLast())
+                            {
                                 _seList.Remove(_se);
+                                j--;
+                            }
                             else
-                                _buff.Add(E_SkillEffectType.aft_Burn, _result);
+                                AddBuffValue(_buff, E_SkillEffectType.aft_Burn, _result);
 
                             yield return new WaitForSeconds(0.5f);
                         }
@@ -269,10 +308,9 @@ public partial class BattleManager : MonoBehaviour
                         {
                             _removeTar.Add(_se);
 
-                            // When the last element is expired the whole key is dropped from
-                            // SkillEffects, even if earlier effects in the list are still live;
-                            // _seList stays usable locally.
-                            if (j >= (_seList.Count - 1))
+                            // When every element is expired the whole key is dropped from
+                            // SkillEffects; _seList stays usable locally.
+                            if (j >= (_seList.Count - 1) && _removeTar.Count == _seList.Count)
                             {
                                 SkillEffects[_type].Remove(_key);
                                 break;
