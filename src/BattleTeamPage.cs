@@ -237,9 +237,9 @@ public class BattleTeamPage : MonoBehaviour
     /// <param name="inIcon">In icon.</param>
     public void OnCharacterIconClicked(CharacterIcon inIcon)
     {
-        // A full team ignores clicks, including on already selected icons, so a member can't be
-        // removed from the list while the team is full.
-        if (inIcon == null || TempTeam.CurrentTeam.IsFull)
+        // A full team still takes clicks: they deselect a member or replace the focused slot's member,
+        // which keeps the count.
+        if (inIcon == null)
         {
             return;
         }

@@ -96,6 +96,22 @@ public class CharactersTests
     }
 
     [Fact]
+    public void AFullTeamStillLetsAMemberBeDeselected()
+    {
+        using (var run = new GameRun())
+        {
+            run.Server.Seed["player"]["characters"].AsArray().Add(new JsonObject { ["character_id"] = 11004, ["character_level"] = 1, ["character_exp"] = 0, ["character_allexp"] = 0, ["character_mood"] = 5, ["character_appetite"] = 0, ["character_equip"] = "" });
+            run.Server.Seed["player"]["teams"]["battle_teams"][0]["members"] = new JsonArray(11001, 11002, 11003, 11004);
+            run.StartHome();
+            run.Do("call InspectPanel.OnButtonHeadClicked");
+            run.Do("call BattleTeamPage.OnSlotUiClicked TeamSlotUI#3");
+            // Fifi (110 HP) leaves the full team of four.
+            run.Do("call BattleTeamPage.OnCharacterIconClicked " + Last(run.Do("show"), "CharacterIcon", "菲菲"));
+            Assert.Contains("TextTotalHp=\"443\"", run.Do("show"));
+        }
+    }
+
+    [Fact]
     public void AnEquipPutOnAddsItsStatsAndTakingItOffRemovesThem()
     {
         using (var run = new GameRun())
