@@ -36,6 +36,7 @@ public class Button_Chapter : MonoBehaviour
 
     public void SetChapter(Hashtable _hash)
     {
+        if (Self == null) Init();
         if (!gameObject.activeSelf) SetActive(true);
         // The hashtable must hold ChapterKind, ChapterNo, Title, Chapter and ChapterPic; a missing
         // key throws on the cast.
@@ -81,7 +82,7 @@ public class Button_Chapter : MonoBehaviour
         List<baseEvent> _allEventID = ManagerData.GameData.GetAllChapterEvents(_lastEventID, 6);
 
 
-        SetEnabled(ManagerSave.Flags.HasBattleFlag(_allEventID[_allEventID.Count-1].ID));
+        SetEnabled(ManagerSave.Flags.HasBattleFlag(_allEventID[_allEventID.Count-1].BattleID));
     }
 
     public void SetEnabled(bool _enabled)
