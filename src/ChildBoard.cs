@@ -829,6 +829,10 @@ public class ChildBoard : MonoBehaviour
         this.ChildKind = _mix.Finisheds[0].Kind;
 
         this.IsUnKnow = false;
+        if (this.myToggle != null)
+        {
+            this.myToggle.enabled = true;
+        }
 
         if (this.cDataID == 0)
         {
@@ -874,7 +878,7 @@ public class ChildBoard : MonoBehaviour
             this.nameLabel.transform.parent.gameObject.SetActive(false);
             ManagerBundle.GameBundle.GetSpriteAsync("UI_Icon_Unknow", E_BundleKind.Icon_Others, this.cIcon, true);
             this.starManager.Create_Star(0);
-            // The toggle is turned off only on this path. Nothing in this method turns it back on.
+            // The toggle is turned off only on this path. It is turned back on at the start of this method.
             this.myToggle.enabled = false;
             HideType();
             HideOwner();
