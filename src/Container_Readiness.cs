@@ -88,8 +88,10 @@ public class Container_Readiness : MonoBehaviour {
     /// 重設資訊
     /// </summary>
     public void ReSetInfo() {
-        // Selects the first row, so with no equipment the grid has no child 0 and this index
-        // throws.
+        // Selects the first row; with no equipment only the hidden template row is left, and
+        // it is not selected.
+        if (tempEquips.Count == 0)
+            return;
         UIToggle toggle = myGrid.Grid_List.GetChildList()[0].GetComponent<UIToggle>();
         toggle.Set(true);
     }
