@@ -84,13 +84,13 @@ public class Containt_Chapter : MonoBehaviour {
 
             _hash.Add("ChapterPic", _activity.ChapterIcon); // 活動圖片                       
 
-            // A row with no active event is hidden and the loop stops, so later rows are not
-            // filled.
+            // A row with no active event is hidden and skipped, and later rows are still filled.
             if (_kind == E_EventKind.Activity && _activity.ID == 0) {
                 ChapterObjs[i].gameObject.SetActive(false);
-                yield break;
+                continue;
             }
 
+            ChapterObjs[i].gameObject.SetActive(true);
             Button_Chapter _btn = ChapterObjs[i].GetComponentInChildren<Button_Chapter>();
             _btn.SetChapter(_hash);
         }
@@ -138,10 +138,10 @@ public class Containt_Chapter : MonoBehaviour {
         int delta = Mathf.Abs(ChapterObjs.Length - _count);
 
         if (ChapterObjs.Length > _count) {
-            // Surplus rows are destroyed, but when only one row exists it is hidden instead so a
-            // template remains.
+            // Surplus rows are destroyed, but the first row is hidden instead so a template
+            // remains.
             for (int i = _count; i < ChapterObjs.Length; i++) {
-                if (ChapterObjs.Length > 1)
+                if (i > 0)
                     NGUITools.Destroy(ChapterObjs[i]);
                 else
                     ChapterObjs[i].gameObject.SetActive(false);
@@ -161,6 +161,8 @@ public class Containt_Chapter : MonoBehaviour {
         ChapterGrid.Reposition();
         // The array is read again so it holds the new children in grid order.
         ChapterObjs = ChapterGrid.GetChildList().ToArray();
+        if (_count == 0)
+            ChapterObjs = new Transform[0];
     }
 
     /// <summary>
