@@ -62,8 +62,8 @@ public class Containt_ChooseFriend : MonoBehaviour
 
         SetTeamMember();
 
-		// Must run after SetChooseFriendList has filled reinforcementFriList, or indexing the list
-		// fails.
+		// Must run after SetChooseFriendList has filled reinforcementFriList, or no helper is
+		// selected.
 		InitFriendToggle ();
     }
 
@@ -167,11 +167,17 @@ public class Containt_ChooseFriend : MonoBehaviour
     {
 		int tempInt = 0;
 
-		// With no earlier pick, the first helper is selected; an empty list makes index 0 throw.
+		// With no earlier pick, the first helper is selected; an empty list selects nothing.
+		if( reinforcementFriList.Count == 0 )
+			return;
+
 		if( !string.IsNullOrEmpty( tempPlayerID ) )
 			tempInt = reinforcementFriList.FindIndex( x => x.PlayerID.Equals( tempPlayerID ) );
 
-		// If the saved player is no longer listed, FindIndex yields -1 and this indexing throws.
+		// If the saved player is no longer listed, FindIndex yields -1 and the first helper is selected.
+		if( tempInt < 0 )
+			tempInt = 0;
+
 		UIToggle toggle = reinforcementFriList[ tempInt ].GetComponentInChildren<UIToggle>();
 
 		if( toggle != null )
