@@ -56,7 +56,7 @@ public class Containt_Mails : MonoBehaviour {
         // Page count is mail count over ten rounded up, e.g. 23 mails gives 3 pages.
         if (mailPage > Mathf.CeilToInt(mailCount / 10f))
         {
-            mailPage = Mathf.CeilToInt(mailCount / 10f);
+            mailPage = Mathf.Max(1, Mathf.CeilToInt(mailCount / 10f));
             return;
         }
         SetPage(mailPage);
