@@ -340,6 +340,7 @@ public class Containt_Map : MonoBehaviour
 		for (int i = 0; i < _evts.Length; i++)
 		{
 			// 只找"ID首字index"是3或是7的物件
+			if (_evts[i].EventIDs.Count <= 0) continue;
 			if (!_evts[i].EventIDs[0].Substring(0, 1).Equals("3") && !_evts[i].EventIDs[0].Equals("700001")) continue;
 			if (CheckPrerequisites(_evts[i], _unlockedMap))
 			{
