@@ -282,15 +282,15 @@ public class Containt_Stage : MonoBehaviour
     {
         try
         {
-            // Title falls back to a logged exception when Stages is empty, but the next line
-            // indexes Stages[0] unguarded.
+            // Title falls back to a logged exception when Stages is empty; the scenery name is
+            // cleared in that case.
             Title.text = StageKind == E_EventKind.Battle ? string.Format("{0} - {1}", Stages[0].ChapterTitle, Stages[0].ChapterName) : Stages[0].Name;
         }
         catch (Exception e)
         {
             Debug.Log(e);
         }
-        SceneryName.text = Stages[0].SceneryName;
+        SceneryName.text = Stages.Length > 0 ? Stages[0].SceneryName : string.Empty;
 
         bool PassThis = false;
 
@@ -371,7 +371,7 @@ public class Containt_Stage : MonoBehaviour
     {
         // Forward is allowed only before the last page and only once the fifth stage of this page
         // is cleared; this reads Stages[4], so it needs a full page.
-        Right.isEnabled = CurPage >= TotalPage || !ManagerSave.Flags.HasBattleFlag(Stages[4].ID) ? false : true;
+        Right.isEnabled = CurPage >= TotalPage || !ManagerSave.Flags.HasBattleFlag(GetBattleID(Stages[4].ID)) ? false : true;
         Left.isEnabled = CurPage <= 1 ? false : true;
 
         if (Right.isEnabled)
@@ -383,6 +383,17 @@ public class Containt_Stage : MonoBehaviour
         else
             _LTween.enabled = false;
         _processBtn = false;
+    }
+
+    int GetBattleID(int _stageID)
+    {
+        baseEvent _event = ManagerData.GameData.GetEvent(_stageID);
+        int BattleID = 0;
+        if (_event.ID != 0)
+            BattleID = _event.BattleID;
+        if (BattleID == 0)
+            BattleID = _stageID;
+        return BattleID;
     }
 
     /// <summary>輸出ID範圍..</summary>
