@@ -307,7 +307,7 @@ public class Containt_UseItem : MonoBehaviour
         ChildBoard _childBoard = _toggle.GetComponent<ChildBoard>();
         if (_toggle.value)
         {
-            if (tempItemsCount >= 5)
+            if (tempItemsCount >= 5 || (tempItems.Count >= 5 && !tempItems.Contains(_childBoard.DataID.ToString())))
             {
                 // Undoing the tick fires this handler again with value false, which takes the else
                 // branch.
