@@ -141,6 +141,10 @@ public class DropUtilityByNGUI : UIDragDropItem {
     private Vector3 GetChange(Vector3 aPoint) {
         // The scale factor is computed once, as UI root x scale times camera orthographic size,
         // and cached on the first call.
+        if (Cam == null)
+        {
+            Cam = Camera.main;
+        }
         if (TestNum == 0)
         {
             TestNum = UIRoot.transform.localScale.x * Cam.orthographicSize;
