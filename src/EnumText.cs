@@ -22,7 +22,8 @@ public class EnumText : MonoBehaviour
             if (_text != null) return _text;
             // Adds a Text component when this GameObject has none, so MyText always returns a
             // component.
-            _text = GetComponent<Text>() ?? gameObject.AddComponent<Text>();
+            _text = GetComponent<Text>();
+            if (_text == null) _text = gameObject.AddComponent<Text>();
             return _text;
         }
     }
