@@ -184,8 +184,8 @@ public class EventManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The group is built only once the backdrop has loaded; the end talk takes priority over the
-    /// failed talk, and the street name shows only when neither is pending.
+    /// The group is built only once the backdrop has loaded; the end talk or reward event takes
+    /// priority over the failed talk, and the street name shows only when none is pending.
     /// </summary>
     private System.Collections.IEnumerator Init()
     {
@@ -201,7 +201,7 @@ public class EventManager : MonoBehaviour
 
         Debug.Log("Event Manager Init _endTalk:"+_endTalk + ",_endfailedTalk"+_endfailedTalk);
         // 如果是劇情結束回來，需進行劇情播放
-        if (!_endTalk.Equals(0))
+        if (!_endTalk.Equals(0) || !_endRewardEvent.Equals(0))
         {
             yield return new WaitForSeconds(0.5f);
             _StartEndTalk();
@@ -717,6 +717,7 @@ public class EventManager : MonoBehaviour
     {
         if (_endTalk == 0)
         {
+           CanvasControl.Instance.HidePanel<BlockPanel>();
            if(!_endRewardEvent.Equals(0))
             {
                 _EndRewardEvent();
