@@ -363,6 +363,8 @@ public class EventObj : MonoBehaviour
             }
             else
             {
+                if (EManager.HasFlag(E_PrerequisitesKind.Event, _event.ID))
+                    _processingAction = false;
                 if (!EManager.HasFlag(E_PrerequisitesKind.Event, _event.ID))
                 {
                     if (_event.ConfirmConversation.Equals(string.Empty)) {
@@ -641,6 +643,10 @@ public class EventObj : MonoBehaviour
         if (!_isgotmissionmix)
         {
             SimplySignFlag(_event);
+        }
+        else
+        {
+            _processingAction = false;
         }
     }
 
@@ -1000,13 +1006,13 @@ public class EventObj : MonoBehaviour
     private void ResetEventObj()
     {
         enabled = true;
-        if (EventSceneSystem) ManagerSave.Flags.RefreshEventFlags(()=>{EManager.UpdateEventObjs();});
+        if (EventSceneSystem) ManagerSave.Flags.RefreshEventFlags(()=>{if (EManager) EManager.UpdateEventObjs();});
     }
 
     private void RefreshEventFlagAndEndEvent()
     {
         enabled = true;
-        if (EventSceneSystem) ManagerSave.Flags.RefreshEventFlags(()=>{EManager.UpdateEventObjs();_processingAction = false;});
+        if (EventSceneSystem) ManagerSave.Flags.RefreshEventFlags(()=>{if (EManager) EManager.UpdateEventObjs();_processingAction = false;});
     }
 
     #region Role In-field methods
@@ -1361,7 +1367,7 @@ public class EventObj : MonoBehaviour
         TalkPanel _conversationpanel = CanvasControl.Instance.ShowPanel<TalkPanel>("UGuiPrefabs/TalkPanel");
         if (_conversationpanel != null)
         {
-            _conversationpanel.Play(_conversation, _callback, transform);
+            _conversationpanel.Play(_conversation, () => { _talking = false; _callback(); }, transform);
         }
     }
 
