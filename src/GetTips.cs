@@ -69,6 +69,7 @@ public class GetTips : MonoBehaviour {
             GetTipTitle.text = TTitle;
         }
         GetTipsCont.text = TCont;
+        StopCoroutine("BoardClosePart");
         StartCoroutine("BoardOpenPart");
         // The callback is stored after the open animation starts and is called once on BoardClose,
         // then cleared.
@@ -87,6 +88,7 @@ public class GetTips : MonoBehaviour {
         SetCBs(_characterIds);
 
         GetTipTitle.text = "角色任務開啟！";
+        StopCoroutine("BoardClosePart");
         StartCoroutine("BoardOpenPart");
         Pressed = BtnFunc;
     }
@@ -119,7 +121,7 @@ public class GetTips : MonoBehaviour {
         // The callback runs immediately, not after the 0.28 s close animation finishes.
         StartCoroutine("BoardClosePart");
         if(Pressed != null)
-        { Pressed(); Pressed = null; }
+        { System.Action _pressed = Pressed; Pressed = null; _pressed(); }
     }
 
     IEnumerator BoardClosePart()
