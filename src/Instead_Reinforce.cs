@@ -74,12 +74,12 @@ public class Instead_Reinforce : MonoBehaviour {
         // Walks the grow line, subtracting each level's requirement; e.g. at level 3 with
         // GrowLine[2].Exp 100 and 250 total exp, the result is level 4 with 150 left, then the
         // next step uses GrowLine[3]. Level is 1-based, hence the -1 index.
-        while (tempExp > ChooseEquip.GrowLine[tempLevel - 1].Exp)
+        while (tempLevel < ChooseEquip.MaxLevel && tempExp > ChooseEquip.GrowLine[tempLevel - 1].Exp)
         {
             tempExp -= ChooseEquip.GrowLine[tempLevel - 1].Exp;
             tempLevel += 1;
         }
-        // The walk can pass MaxLevel, so the previewed level is capped afterwards.
+        // The starting level can be above MaxLevel, so the previewed level is capped afterwards.
         if (tempLevel > ChooseEquip.MaxLevel) tempLevel = ChooseEquip.MaxLevel;
 
         NumLevel.text = string.Format("{0}/{1} → [D5D03E]{2}[-]",
