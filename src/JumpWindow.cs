@@ -243,10 +243,11 @@ public class JumpWindow : MonoBehaviour {
                 break;
             default:
                 {
-                    // Only EquipShow is rewound here; the item and material views rely on having
-                    // been reversed.
+                    // The equip, item and material views are all rewound here.
                     ItemShowTime = false;
                     EquipShow.ResetToBeginning();
+                    ItemShow.ResetToBeginning();
+                    MaterialShow.ResetToBeginning();
                     Photo_Item.ResetToBeginning();
                     InfoContaint.ResetToBeginning();
                 }
