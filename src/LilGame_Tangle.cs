@@ -30,6 +30,7 @@ public class LilGame_Tangle : MonoBehaviour
     double _activeTime;
 
     [SerializeField] bool FuncRunning = false;
+    bool _startPending = false;
     TweenAlpha _widgetTween;
 
     baseSkill SkillInfo = new baseSkill();
@@ -49,6 +50,12 @@ public class LilGame_Tangle : MonoBehaviour
         // 3000 ms.
         _activeTime = ActiveTime * 1000;
         InputSection.SetActive(false);
+    }
+
+    void OnDisable()
+    {
+        // Coroutines stop when the object is disabled, so a waiting start is dropped as well.
+        _startPending = false;
     }
 
     public void SetSkill(baseSkill _skill){
@@ -91,7 +98,7 @@ public class LilGame_Tangle : MonoBehaviour
     /// </summary>
     public void StartFunc()
     {
-        if (FuncRunning){return;}
+        if (FuncRunning || _startPending){return;}
         // An ID of 0 means SetSkill has not supplied a real skill, so the minigame does not start.
         if (SkillInfo.ID == 0) { return; }
         
@@ -106,6 +113,7 @@ public class LilGame_Tangle : MonoBehaviour
         // replaced and the old one should not be destroyed late.
         CancelInvoke("LateDestroyRumble");
 
+        _startPending = true;
         StartCoroutine(LateStartFunc());
     }
 
@@ -128,6 +136,7 @@ public class LilGame_Tangle : MonoBehaviour
 
         InputCount = 0;
         FuncRunning = true;
+        _startPending = false;
 
         SW.Stop();
         // Stop before Start keeps the count from carrying on from an earlier run; Reset happens
