@@ -702,6 +702,7 @@ public class MainBoad : MonoBehaviour
 
             ReadyToGo = LastContent;
             PopUIForm();
+            BoadType = E_BoardType.Running;
 
             StartCoroutine(ChangeMainContaint(_event));
         }
@@ -801,9 +802,19 @@ public class MainBoad : MonoBehaviour
                     break;
                 case E_UIForm.EquipReinforce:
                     C_EquipReinforce.PlayReverse();
+                    if (NeedOKBtn)
+                    {
+                        Btn_OK.PlayReverse();
+                        NeedOKBtn = false;
+                    }
                     break;
                 case E_UIForm.EquipEvolutions:
                     C_EquipEvolutions.PlayReverse();
+                    if (NeedOKBtn)
+                    {
+                        Btn_OK.PlayReverse();
+                        NeedOKBtn = false;
+                    }
                     break;
                 case E_UIForm.MissionAbout:
                     C_MissionAbout.PlayReverse();
@@ -1078,7 +1089,11 @@ public class MainBoad : MonoBehaviour
                 NowContaint = E_UIForm.TeamList;
                 TitleBoxLab.text = "編輯隊伍";
                 NowToLeave = C_TeamList;
-                Btn_OK.PlayForward();
+                if (!NeedOKBtn)
+                {
+                    NeedOKBtn = true;
+                    Btn_OK.PlayForward();
+                }
                 InsteadNum = (int)IfInstead.Friend;
                 // The hard-coded Instead indices follow the IfInstead order: 1 Little, 3 Friend, 4
                 // Mission, 7 EquipReadiness, 8 EquipReinforce, 9 EquipEvolutions, 11 Bag, 13
@@ -1119,7 +1134,11 @@ public class MainBoad : MonoBehaviour
                 InsteadNum = (int)IfInstead.EquipReadiness;
                 NowInstead = Instead[7];
                 TitleAddBox[2].alpha = 1;
-                Btn_OK.PlayReverse();
+                if (NeedOKBtn)
+                {
+                    Btn_OK.PlayReverse();
+                    NeedOKBtn = false;
+                }
 
                 GameUI.UI_Button_Sort.Pressed = null;
                 GameUI.UI_Button_Sort.Pressed += GameUI.UI_EquipReadiness.ChangeSort;
@@ -1202,7 +1221,11 @@ public class MainBoad : MonoBehaviour
                 TitleBoxLab.text = "更換裝備";
                 NowToLeave = C_ChooseItem;
                 InsteadNum = (int)IfInstead.Normal;
-                Btn_OK.PlayForward();
+                if (!NeedOKBtn)
+                {
+                    NeedOKBtn = true;
+                    Btn_OK.PlayForward();
+                }
                 TitleAddBox[2].alpha = 1;
 
                 GameUI.UI_EquipFitOut.InitSort();
@@ -1234,7 +1257,11 @@ public class MainBoad : MonoBehaviour
                 NowToLeave = C_EquipReinforce;
                 InsteadNum = (int)IfInstead.EquipReinforce;
                 NowInstead = Instead[8];
-                Btn_OK.PlayForward();
+                if (!NeedOKBtn)
+                {
+                    NeedOKBtn = true;
+                    Btn_OK.PlayForward();
+                }
                 TitleAddBox[2].alpha = 1;
 
                 GameUI.UI_EquipReinforce.InitSort();
@@ -1250,7 +1277,11 @@ public class MainBoad : MonoBehaviour
                 NowToLeave = C_EquipEvolutions;
                 InsteadNum = (int)IfInstead.EquipEvolutions;
                 NowInstead = Instead[9];
-                Btn_OK.PlayForward();
+                if (!NeedOKBtn)
+                {
+                    NeedOKBtn = true;
+                    Btn_OK.PlayForward();
+                }
 
                 GameUI.UI_EquipEvolution.ReSetEvolution();
                 GameUI.UI_Button_Done.Pressed = null;
@@ -1367,14 +1398,22 @@ public class MainBoad : MonoBehaviour
                 TitleBoxLab.text = "成績結算";
                 NowToLeave = C_Score;
                 InsteadNum = (int)IfInstead.Normal;
-                Btn_OK.PlayForward();
+                if (!NeedOKBtn)
+                {
+                    NeedOKBtn = true;
+                    Btn_OK.PlayForward();
+                }
                 break;
             case E_UIForm.ScoreGet:
                 NowContaint = E_UIForm.ScoreGet;
                 TitleBoxLab.text = "獎勵結算";
                 NowToLeave = C_ScoreGet;
                 InsteadNum = (int)IfInstead.Normal;
-                Btn_OK.PlayForward();
+                if (!NeedOKBtn)
+                {
+                    NeedOKBtn = true;
+                    Btn_OK.PlayForward();
+                }
                 break;
             case E_UIForm.BGMSet:
                 NowContaint = E_UIForm.BGMSet;
