@@ -317,6 +317,9 @@ public class MainGameRemind : MonoBehaviour
 						count ++;
 					}
 				}
+				if(count >= 0){
+					count++;
+				}
 				break;
 			case E_ChocoRemindKind.PetMood:
 				if(!FrameworkManager.GetFramework<TutorialManager>().IsTutorialFinished(E_TutorialFlag.Interactive))
