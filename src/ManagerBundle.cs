@@ -195,7 +195,7 @@ public class ManagerBundle : MonoBehaviour
     #region Prefab
 
     /// <summary>
-    /// Fire and forget; the callback gets null when the name is empty.
+    /// Fire and forget; the callback gets null when the name is empty or nothing is found.
     /// </summary>
     public void InstantiatePrefabAsync(E_BundleKind assetKind, string assetName, Action<GameObject> inCallback)
     {
@@ -220,8 +220,11 @@ public class ManagerBundle : MonoBehaviour
         }
 
         newObject = LoadResource<GameObject>(assetKind, assetName);
-        // Instantiate is given null when no resource was found at that path.
-        newObject = Instantiate(newObject);
+        // Instantiate is skipped when no resource was found at that path; the callback gets null.
+        if (newObject != null)
+        {
+            newObject = Instantiate(newObject);
+        }
 
         if(inCallback != null)
         {
