@@ -279,7 +279,7 @@ public class ManagerInfo
                 // The localized text is looked up under "Server_" plus the code, for example
                 // "Server_12". If there is no entry, the generic message from CallbackCheck is
                 // shown.
-                string _tipIdx = "Server_"+_callback["error"]["code"].str;
+                string _tipIdx = "Server_"+(_callback.IsNull ? "404" : _callback["error"]["code"].str);
                 string _tipMessage = ManagerData.GameData.GetMessage(_tipIdx);
                 if(string.IsNullOrEmpty(_tipMessage))
                     UGui.MessageBox.ShowMessage(_title, _check["message"].str,null);

@@ -319,7 +319,7 @@ namespace UGui
                 string title = ManagerData.GameData.GetMessage("GachaPanel_Title");
                 if (_check["hasError"].b)
                 {
-                    MessageBox.ShowMessage(title, ManagerData.GameData.GetMessage("Server_" + _callback["error"]["code"].str));
+                    MessageBox.ShowMessage(title, ManagerData.GameData.GetMessage("Server_" + (_callback.IsNull ? "404" : _callback["error"]["code"].str)));
                     return;
                 }
 
