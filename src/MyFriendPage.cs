@@ -343,10 +343,10 @@ public class MyFriendPage : MonoBehaviour
         HideList();
 
         bool isDeleteRefTime = false;
-        // When the saved gift reset time has passed, it moves forward one day (86400000 ms) and
-        // every friend's Supped flag is cleared in the loop below. The time moves only one day per
-        // refresh, even after a longer absence.
-        if ((DateTimeHelper.GetLocalTime() - DateTimeHelper.MsToDateTime(ManagerSave.Player.PlayerFriendsGiftRefTime)).TotalSeconds > 0)
+        // When the saved gift reset time has passed, it moves forward in whole days (86400000 ms)
+        // and every friend's Supped flag is cleared in the loop below. The time keeps moving until
+        // it is in the future, even after a longer absence.
+        while ((DateTimeHelper.GetLocalTime() - DateTimeHelper.MsToDateTime(ManagerSave.Player.PlayerFriendsGiftRefTime)).TotalSeconds > 0)
         {
             ManagerSave.Player.PlayerFriendsGiftRefTime = (long.Parse(ManagerSave.Player.PlayerFriendsGiftRefTime) + 86400000).ToString();
             isDeleteRefTime = true;
