@@ -283,17 +283,18 @@ public class NoticeFriendPage : MonoBehaviour
     {
         UIAudioHelper.Play(eAudioType.Enter);
 
-        // This compares only the base FriendMin value, not the expanded total, against FriendMax.
-        if (MaxFriendCount >= MaxCount)
+        // This compares the expanded total against FriendMax.
+        int maxFriendCount = MaxFriendCount + ManagerSave.Player.PlayerFriendsExpansionCount * AddCount;
+        if (maxFriendCount >= MaxCount)
         {
             MessageBox.ShowMessage(ManagerData.GameData.GetMessage("FriendPanel_Message_FriendAddMax"), ManagerData.GameData.GetMessage("FriendPanel_Message_FriendAddOver"));
         }
         else
         {
             string message = ManagerData.GameData.GetMessage("FriendPanel_Message_FriendOver");
-            // The format arguments are the current base, base plus one step, a fixed 30, and the
+            // The format arguments are the current total, total plus one step, a fixed 30, and the
             // player's crystals.
-            message = string.Format(message, MaxFriendCount, MaxFriendCount + AddCount, 30, ManagerSave.Player.PlayerCrystal);
+            message = string.Format(message, maxFriendCount, maxFriendCount + AddCount, 30, ManagerSave.Player.PlayerCrystal);
 
             MessageBox.ShowConfirmMessage(ManagerData.GameData.GetMessage("FriendPanel_Message_FriendAddMax"), message, result =>
             {
