@@ -46,8 +46,14 @@ namespace Obrivel
             }
         }
 
-        System.Collections.IEnumerator Start()
+        void OnEnable()
         {
+            StartCoroutine(PlayRoutine());
+        }
+
+        System.Collections.IEnumerator PlayRoutine()
+        {
+            yield return null;
             if (myDelay > 0)
             {
                 yield return new WaitForSeconds(myDelay);
@@ -63,7 +69,7 @@ namespace Obrivel
         }
 
         /// <summary>
-        /// Must run before Start, since Start reads the delay.
+        /// Must run before PlayRoutine reaches its first wait, since it reads the delay there.
         /// </summary>
         public void InitClip(float inDelay,bool inAutoKill=true,bool inPoolObj=false,bool inMute=false)
         {

@@ -25,8 +25,16 @@ namespace Obrivel
         }
 
         // Use this for initialization
-        IEnumerator Start()
+        void OnEnable()
         {
+            duration = MyParticle != null ? MyParticle.duration : 1.0f;
+            StartCoroutine(PlayRoutine());
+        }
+
+        IEnumerator PlayRoutine()
+        {
+            yield return null;
+
             if (MyParticle != null)
             {
                 MyParticle.Play();
@@ -42,7 +50,7 @@ namespace Obrivel
         }
 
         /// <summary>
-        /// Only takes effect if called before Start reaches its wait, since the wait length is read
+        /// Only takes effect if called before PlayRoutine reaches its wait, since the wait length is read
         /// once there.
         /// </summary>
         public void SetLifeTime(float inTime)
