@@ -78,7 +78,7 @@ public class Panel_Inspect : MonoBehaviour
 	private void UpdateTimer()
 	{
 		DateTime	_tempBiscuit = ManagerMain.GameMain.BiscuitTime;
-		int			_exceptTimes = (ManagerSave.Player.MixBiscuit - (ManagerSave.Player.PlayerBiscuit + rebackTimes));
+		int			_exceptTimes = (ManagerSave.Player.MixBiscuit - ManagerSave.Player.PlayerBiscuit);
 
 		if (_exceptTimes <= 0)
 		{
@@ -108,6 +108,12 @@ public class Panel_Inspect : MonoBehaviour
 		}
 
 		Biscuit.text = string.Format("{0}/{1}", ManagerSave.Player.PlayerBiscuit + rebackTimes, ManagerSave.Player.MixBiscuit);
+
+		if (rebackTimes >= _exceptTimes)
+		{
+			Timer.text = string.Empty;
+			return;
+		}
 
 		// This keeps the five characters after the first colon, the minutes and seconds of an
 		// "hh:mm:ss" span.
