@@ -101,6 +101,8 @@ using Util;
             // 階層フィールドを決めて埋める
             hierarchyData.HierarchyDatas = new List<RecipeData>[land];
             FillHierarchyRecursive(hierarchyData, propertyDatas);
+            // A level reached only through another element's page holds no node here; it is left empty, not null.
+            for (int i = 0; i < land; i++) if (hierarchyData.HierarchyDatas[i] == null) hierarchyData.HierarchyDatas[i] = new List<RecipeData>();
             return hierarchyData;
         }
         protected void MakeHierarchyRecursive(List<RecipeData> inDatas, int inLevel, ref int outMaxLevel)
@@ -110,7 +112,7 @@ using Util;
                 // 大きい値を優先する
                 if (inLevel > each.HierarchyLevel) each.HierarchyLevel = inLevel;
                 // 全域の最大深度を更新する
-                if (inLevel > outMaxLevel) outMaxLevel = inLevel;
+                if (each.HierarchyLevel > outMaxLevel) outMaxLevel = each.HierarchyLevel;
                 // 子の件数は複数であるために再帰
                 MakeHierarchyRecursive(each.Childs, each.HierarchyLevel + 1, ref outMaxLevel);
             }
@@ -119,8 +121,8 @@ using Util;
         {
             foreach (var each in inRecipes)
             {
-                // Needs every reached node's level to be below land; a child set deeper by another
-                // element's page can go past the array's end.
+                // Needs every reached node's level to be below land; land covers the stored level
+                // of every reached node, including levels set by another element's page.
                 var list = inHierarchyData.HierarchyDatas[each.HierarchyLevel];
                 if (list == null)
                 {
