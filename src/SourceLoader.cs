@@ -94,11 +94,8 @@ public class SourceLoader : MonoBehaviour
 
                 // Only the file name after the last '/' is checked; "(R)" in it mirrors the object
                 // on X.
-                if (SourcePath.Substring(SourcePath.LastIndexOf('/') + 1).Contains("(R)"))
-                {
-                    IsReverse = true;
-                    transform.localScale = new Vector3(transform.localScale.x * -1, transform.localScale.y, transform.localScale.z);
-                }
+                IsReverse = SourcePath.Substring(SourcePath.LastIndexOf('/') + 1).Contains("(R)");
+                transform.localScale = new Vector3(Mathf.Abs(transform.localScale.x) * (IsReverse ? -1 : 1), transform.localScale.y, transform.localScale.z);
                 break;
 
             case E_SourceType.VFX:
@@ -127,7 +124,12 @@ public class SourceLoader : MonoBehaviour
         switch (_type)
         {
             case E_SourceType.Sprite:
-                if (GetComponent<SkeletonAnimation>()) Destroy(GetComponent<SkeletonAnimation>());
+                if (GetComponent<SkeletonAnimation>())
+                {
+                    DestroyImmediate(GetComponent<SkeletonAnimation>());
+                    if (GetComponent<MeshRenderer>()) DestroyImmediate(GetComponent<MeshRenderer>());
+                    if (GetComponent<MeshFilter>()) DestroyImmediate(GetComponent<MeshFilter>());
+                }
                 if (!GetComponent<SpriteRenderer>())
                 {
                     SpriteRenderer _spr = gameObject.AddComponent<SpriteRenderer>();
@@ -137,7 +139,7 @@ public class SourceLoader : MonoBehaviour
                 break;
 
             case E_SourceType.SpineData:
-                if (GetComponent<SpriteRenderer>()) Destroy(GetComponent<SpriteRenderer>());
+                if (GetComponent<SpriteRenderer>()) DestroyImmediate(GetComponent<SpriteRenderer>());
                 if (!GetComponent<SkeletonAnimation>())
                 {
                     gameObject.AddComponent<SkeletonAnimation>();
