@@ -257,7 +257,10 @@ public class TurnTableController : MonoBehaviour
         _target.Small.eulerAngles += DragDelta;
 
         // Scroll sensitivity: a 20° step moves the list by 0.04.
-        _target._scrollVeiw.Scroll(DragDelta.z / 500);
+        if (_target._scrollVeiw != null)
+        {
+            _target._scrollVeiw.Scroll(DragDelta.z / 500);
+        }
 
         #endregion;
 
@@ -342,7 +345,10 @@ public class TurnTableController : MonoBehaviour
             ScaleTable(true);
         }
 
-        _target._scrollCenter.CenterOn(PickChild(CurPosition));
+        if (_target._scrollCenter != null)
+        {
+            _target._scrollCenter.CenterOn(PickChild(CurPosition));
+        }
     }
 
     void SortoutPosition()
@@ -373,7 +379,10 @@ public class TurnTableController : MonoBehaviour
         }
 
         _battleManager.ChangePosition(CurPosition);
-        _target._scrollCenter.CenterOn(PickChild(CurPosition));
+        if (_target._scrollCenter != null)
+        {
+            _target._scrollCenter.CenterOn(PickChild(CurPosition));
+        }
     }
 
     void ScaleTable(bool isScaleDown)
