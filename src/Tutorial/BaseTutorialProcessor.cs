@@ -216,7 +216,7 @@ namespace Tutorial {
 
             var battle = GameObject.FindObjectOfType<ZalviMex.GameBattleMode>();
             if(battle != null) {
-                // Stays null if no battle exists; Finished calls into it unconditionally.
+                // Stays null if no battle exists; Finished then skips the skill launch.
                 _fighter = ZalviMex.BattleHelper.GetTeamLeader(battle.PlayerFighters);
             }
 
@@ -232,7 +232,9 @@ namespace Tutorial {
         /// is reported.
         /// </summary>
         protected override void Finished() {
-            _fighter.LaunchActiveSkill();
+            if (_fighter != null) {
+                _fighter.LaunchActiveSkill();
+            }
             
             base.Finished();
         }
