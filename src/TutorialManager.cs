@@ -352,7 +352,10 @@ public class TutorialManager : Framework {
         StartCoroutine(ProcessUnRegister(inEvent));
         foreach (var kv in _tutorialEvents) {
             if (kv.Value.Name == inEvent && kv.Value.Callback != null) {
-                kv.Value.Callback();
+                Action callback = kv.Value.Callback;
+                kv.Value.Callback = null;
+                kv.Value.Name = string.Empty;
+                callback();
             }
         }
     }
@@ -360,6 +363,12 @@ public class TutorialManager : Framework {
     protected virtual IEnumerator ProcessUnRegister(string inEvent) {
         yield return new WaitForEndOfFrame();
 
+        // A slot registered again under this name during the frame keeps its registration.
+        foreach (var kv in _tutorialEvents) {
+            if (kv.Value.Name == inEvent) {
+                yield break;
+            }
+        }
         UnRegisterGameEvent(inEvent);
     }
 
