@@ -82,8 +82,10 @@ public class TutorialPanel : UGui.BaseUiPanel {
         _tagButton = null;
         _sourceButton = null;
         _sourceTagObject = null;
-        // Only the reference is dropped here; the old clone is destroyed later in ShowPanel, which
-        // has lost it by then.
+        // The old clone is destroyed here before the reference is dropped.
+        if (TagObject != null) {
+            Destroy(TagObject);
+        }
         TagObject = null;
 
         _data = inData;
@@ -252,7 +254,8 @@ public class TutorialPanel : UGui.BaseUiPanel {
                     }
 
                     GameObject gridButton = GameObject.Find(pathArray[0] + "_" + _data.IntParam);
-                    return gridButton == null ? null : gridButton.transform.FindChild(pathArray[1]).gameObject;
+                    Transform gridChild = gridButton == null ? null : gridButton.transform.FindChild(pathArray[1]);
+                    return gridChild == null ? null : gridChild.gameObject;
                 case "GENERAL_ICON":
                     var generalIconArray = FindObjectsOfType<UGui.GeneralIcon>().ToList();
                     var generalIcon = generalIconArray.Find((x) => x.DataId == _data.IntParam);
@@ -328,11 +331,6 @@ public class TutorialPanel : UGui.BaseUiPanel {
 
             TagObject.transform.SetParent(BlockPanel.transform, false);
             ResetCanvas(TagObject);
-            // Started before _tagButton is resolved below, so the finger tracks the clone root
-            // here; ShowFingerPointer then repositions it onto the button.
-            StartCoroutine(ProcessTagObjectPosition(_sourceTagObject
-                                                    , TagObject
-                                                    , _tagButton == null ? null : _tagButton.gameObject));
 
             var rectTransA = _sourceTagObject.GetComponent<RectTransform>();
             var rectTransB = TagObject.GetComponent<RectTransform>();
@@ -354,6 +352,12 @@ public class TutorialPanel : UGui.BaseUiPanel {
                 // making the game react as if the original were pressed.
                 _sourceButton = GetTagButton(_sourceTagObject);
             }
+
+            // Started once _tagButton is resolved, so the finger tracks the button when there is
+            // one and the clone root otherwise.
+            StartCoroutine(ProcessTagObjectPosition(_sourceTagObject
+                                                    , TagObject
+                                                    , _tagButton == null ? null : _tagButton.gameObject));
 
             // A disabled target button with ByPassButtonDisable set skips the step instead of
             // waiting for a tap that can never happen.
