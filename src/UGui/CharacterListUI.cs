@@ -99,6 +99,8 @@ namespace UGui
                 return this.FocusIcon;
             }
 
+            this.FocusCharacter = inCharacter;
+
             foreach (CharacterIcon item in this.Icons)
             {
                 item.SetFocus(item == this.FocusIcon);
