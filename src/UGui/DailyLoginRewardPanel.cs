@@ -45,7 +45,7 @@ namespace UGui
 
       // This rounds down to the start of the current 7-day page. For example, DailyIndex 9 gives
       // start 7 and end 14.
-      int start = (DailyIndex / ShowCount) * ShowCount;
+      int start = ((DailyIndex - 1) / ShowCount) * ShowCount;
       int end = start + ShowCount;
 
       //--------------------------------------------------------------------------

@@ -143,6 +143,17 @@ public class HomeJobsTests
         }
     }
 
+    // The seventh sign-in is the last day of the first week's page, not the first of the next.
+    [Fact]
+    public void TheSeventhDayIsShownOnTheFirstWeeksPage()
+    {
+        using (var run = new GameRun())
+        {
+            run.Server.Seed["player"]["playerinfo"]["player_getdayilynum"] = 6;
+            Assert.Contains("DailyCountText=\"今天\"", run.StartHome());
+        }
+    }
+
     /// <summary>The names the open lists show, in their order on screen (the detail of the focused icon last).</summary>
     static string Names(string screen)
     {
