@@ -177,6 +177,7 @@ namespace UGui
                 string altMessage = ManagerData.GameData.GetMessage("VictoryPanel_LotteryFail");
                 if (!ManagerInfo.ServerCallbackCheck(altMessage, _callback))
                 {
+                    iDrawingCount--;
                     return;
                 }
 
