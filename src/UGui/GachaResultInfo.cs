@@ -58,7 +58,7 @@ namespace UGui
 
 					GachaResultInfoNameText.text = itemdata.Name;
 					int witemcnt = resultinfo [2].IntNum;
-					if (witemcnt > 1) {
+					if (witemcnt <= 1) {
                         UIHelper.SetActive(GachaResultInfoCountText, false);
 					} else {
                         UIHelper.SetActive(GachaResultInfoCountText, true);
@@ -76,7 +76,7 @@ namespace UGui
 
 					GachaResultInfoNameText.text = materialdata.Name;
 					int witemcnt = resultinfo [2].IntNum;
-					if (witemcnt > 1) {
+					if (witemcnt <= 1) {
                         UIHelper.SetActive(GachaResultInfoCountText, false);
 					} else {
                         UIHelper.SetActive(GachaResultInfoCountText, true);

@@ -165,6 +165,7 @@ public class FriendsAndGachaTests
             Assert.Contains("TextNumber=\"600\" TextNumber=\"100\"", screen);
             // Ten results, each showing its name (a character also opens its detail panel).
             Assert.Equal(10, Regex.Matches(screen, "GachaResultInfoNameText=").Count);
+            Assert.Contains("GachaResultInfoNameText=\"回復藥\" GachaResultInfoCountText=\"X2\"", screen);
 
             run.Do("call GachaResultPanel.OnButtonCloseClicked");
             run.Do("call GachaPanel.OnSelectGachaButtonClicked GachKindInfo#1");
