@@ -181,6 +181,10 @@ namespace UGui
 					}
 					break;
 					case EMode.Item:
+					if (ItemData == null)
+					{
+						break;
+					}
 					if (value)
 					{
 						ManagerSave.Player.SetFavoriteItem(ItemData.UUID);
@@ -588,6 +592,7 @@ namespace UGui
 			else if (inGift.GiftKind == E_OwnerKind.Item)
 			{
 				Mode = EMode.Item;
+				ItemData = null;
 				_iconBundle = E_BundleKind.Icon_Items;
 				_bundle = E_BundleKind.Items;
 				// Item and material gifts look up static game data by GiftID to get their icon and
