@@ -98,9 +98,9 @@ namespace UGui
 				Type type = typeof(T);
 				PropertyInfo prop = type.GetProperty(inFieldName);
 				if (prop == null) return null;
-				// Matches icons whose Data property value equals the argument's value, using ==. A
+				// Matches icons whose Data property value equals the argument's value, using Equals. A
 				// missing property or any reflection exception returns null.
-				return Icons.Find(x => prop.GetValue(x.Data, null) == prop.GetValue(inData, null));
+				return Icons.Find(x => object.Equals(prop.GetValue(x.Data, null), prop.GetValue(inData, null)));
 			}
 			catch (Exception)
 			{
