@@ -45,7 +45,8 @@ namespace UGui
         /// </summary>
         public void Reset()
         {
-            transform.localPosition = StartPos;
+            if (Application.isPlaying)
+                transform.localPosition = StartPos;
             _addPos = Vector2.zero;
         }
     }

@@ -21,6 +21,12 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
+    /// <summary>The game always runs as a player, never in the editor.</summary>
+    public static class Application
+    {
+        public static bool isPlaying { get { return true; } }
+    }
+
     public class YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
