@@ -83,7 +83,7 @@ namespace UGui
         private void Awake()
         {
             // The page change animator stays off until a change plays.
-            _pageButtonName = PageButtonPrefab.name;
+            _pageButtonName = PageButtonPrefab != null ? PageButtonPrefab.name : string.Empty;
 
             if(AniamtorChanagePage != null)
                 AniamtorChanagePage.enabled = false;
