@@ -282,6 +282,7 @@ namespace UGui
             UIHelper.SetActive(ButtonClose, false);
             UIHelper.SetActive(ButtonCancel, false);
             UIHelper.SetText(TextInput, string.Empty);
+            if (Input != null) Input.text = string.Empty;
             UIHelper.SetActive(Input, false);
             UIHelper.SetActive(CountRoot, false);
         }
@@ -496,9 +497,11 @@ namespace UGui
 
         public override void AfterClose()
         {
-            // Neither AfterClose nor Reset clears this callback, so it stays attached to the
+            // The callback is cleared before it runs, so it does not stay attached to the
             // pooled box.
-            if (_onCloseCallback != null) _onCloseCallback();
+            var callback = _onCloseCallback;
+            _onCloseCallback = null;
+            if (callback != null) callback();
         }
     }
 }
