@@ -31,7 +31,7 @@ namespace UGui
         int MinMakeCount = 1;
         /// <summary>
         /// Count the player has chosen; it is reset to MinMakeCount only when a different icon is
-        /// focused, so it survives a refresh after crafting.
+        /// focused, so it survives a refresh after crafting, lowered to the new limit if needed.
         /// </summary>
         int CurrectMakeCount = 1;
 
@@ -186,6 +186,11 @@ namespace UGui
         public void RefreshItemMixInfo()
         {
             ItemInfoUi.Refresh(FocusIcon == null ? null : FocusIcon.ItemData);
+            if(FocusIcon == null)
+            {
+                MakeItemButton.interactable = false;
+                return;
+            }
             List<int> mixtableflags = ManagerSave.Flags.MixtableFlags;
             // Linear search over unlocked recipes for the one whose first finished entry is the
             // focused item; if none matches, FocusMixTable is left as the last recipe checked.
@@ -246,10 +251,10 @@ namespace UGui
                 TextCountLess.gameObject.SetActive(false);
                 MakeItemButton.interactable = true;
 
+                CurrectMakeCount = Mathf.Clamp(CurrectMakeCount, MinMakeCount, CanMakeCount);
                 UIHelper.SetText(TextCount, CurrectMakeCount.ToString());
-                // Both operands are int, so the division is done in integers and the result is 1
-                // only when the current count equals the limit, otherwise 0.
-                SbCount.value = (float)(CurrectMakeCount / CanMakeCount);
+                // Same MinMakeCount..CanMakeCount mapping as the buttons; a zero range shows 1.
+                SbCount.value = CanMakeCount > MinMakeCount ? (float)(CurrectMakeCount - MinMakeCount) / (CanMakeCount - MinMakeCount) : 1f;
 
                 int cost = (costprice * CurrectMakeCount);
                 UIHelper.SetText(TextMakeItemCost, cost.ToString());
@@ -811,7 +816,7 @@ namespace UGui
             }
 
             // Recomputes limits against the updated inventory and coins; CurrectMakeCount keeps
-            // its old value.
+            // its old value unless it exceeds the new limit.
             RefreshItemMixInfo();
 
 			MessageBox.ShowMessage(ManagerData.GameData.GetMessage("PageTitle_MixItem"), messgae, null);

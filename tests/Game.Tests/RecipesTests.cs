@@ -101,6 +101,17 @@ public class RecipesTests
     }
 
     [Fact]
+    public void WithNoRecipeLearnedTheMixPanelOpensWithNothingToMake()
+    {
+        using (var run = new GameRun())
+        {
+            run.StartHome();
+            Assert.DoesNotContain("! ", run.Do("call MainGameBasePanel.OnButtonMixClicked"));
+            Assert.Contains("[panel] MixItemPanel", run.Do("show"));
+        }
+    }
+
+    [Fact]
     public void ARecipeWithOneMaterialShowsNoSecondSlot()
     {
         using (var run = new GameRun())
