@@ -482,7 +482,6 @@ namespace UGui
                 if (tempItem.OwnerCount < tempItem.MaxCounts)
                 {
                     result.Add(usingItemID[i]);
-                    break;
                 }
             }
             return result;
