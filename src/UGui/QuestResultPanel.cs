@@ -89,6 +89,8 @@ namespace UGui
                         }
                         else
                         {
+                            UIHelper.SetActive(RewardIconStarUi, true);
+                            UIHelper.SetActive(RewardAttrIcon, true);
                             switch (_event.GiftKind)
                             {
                                 case E_OwnerKind.Item:
@@ -131,8 +133,8 @@ namespace UGui
                                     }
                                     break;
                                 }
-                                // Equipment never shows a count, so RewardInfoText keeps whatever
-                                // the earlier SetActive(true) and text left in it.
+                                // Equipment never shows a count, so RewardInfoText is cleared and
+                                // hidden.
                                 case E_OwnerKind.Equip:
                                 {
                                     UIHelper.SetActive(RewardIconGamobject, true);
@@ -142,6 +144,8 @@ namespace UGui
                                     this.RewardIconStarUi.SetStar(equip.Star);
                                     UIHelper.SetText(RewardNameText, equip.Name);
                                     UIHelper.SetEnum(RewardAttrIcon, (int) equip.Property);
+                                    UIHelper.SetText(RewardInfoText, string.Empty);
+                                    UIHelper.SetActive(RewardInfoText, false);
                                     break;
                                 }
                                 // Currency-like rewards use one shared icon image and always show
@@ -196,7 +200,7 @@ namespace UGui
                                     baseCharacter character = ManagerData.GameData.GetCharacter(_event.GiftID);
                                     ManagerBundle.GameBundle.GetSpriteAsync(character.IconID, E_BundleKind.Icon_Characters, RewardIconImage, true);
                                     // Characters have no star or attribute; these widgets are
-                                    // hidden here and are not shown again by the other branches.
+                                    // hidden here and shown again before the switch for other rewards.
                                     UIHelper.SetActive(RewardIconStarUi, false);
                                     UIHelper.SetActive(RewardAttrIcon, false);
                                     UIHelper.SetText(RewardNameText, character.Name);
