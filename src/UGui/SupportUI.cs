@@ -111,6 +111,10 @@ namespace UGui
                     });
                 }
             }
+            else
+            {
+                Invoke("LateHideUI", StayDuration);
+            }
         }
 
         void ShowTrail()
