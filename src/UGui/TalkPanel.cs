@@ -25,6 +25,7 @@ namespace UGui
         private void OnDestroy()
         {
             OnPlayComplete = null;
+            IsPlayDialogue = false;
         }
 
         public void OnPanelClose()
