@@ -163,14 +163,16 @@ namespace UGui
       // 依角色屬性設置背景顏色
       Color color = ColorSetting.Instance.GetPropertyColor(Data.Property);
       ManagerBundle.GameBundle.GetSpriteAsync(Data.Icon, E_BundleKind.Icon_Characters, ImageCharacter);
-      // Data.Equip is read even when the character has no equipment.
-      ManagerBundle.GameBundle.GetSpriteAsync(Data.Equip.Icon, E_BundleKind.Icon_Equips, ImageEquip);
+      // Data.Equip is read only when the character has equipment data.
+      if (Data.Equip != null)
+        ManagerBundle.GameBundle.GetSpriteAsync(Data.Equip.Icon, E_BundleKind.Icon_Equips, ImageEquip);
       UIHelper.SetEnum(FeatureIcon, (int)Data.Feature);
       UIHelper.SetEnum(PropertyIcon, (int)Data.Property);
       UIHelper.SetText(TextCharacterLevel, Data.Level.ToString());
       UIHelper.SetColor(ImageCharacterBg, color);
       UIHelper.SetColor(ImageEquipBg, color);
-      UIHelper.SetText(TextEquipLevel, "Lv" + Data.Equip.Level);
+      if (Data.Equip != null)
+        UIHelper.SetText(TextEquipLevel, "Lv" + Data.Equip.Level);
 
       // Either the equipment level or the "empty" text is shown, never both.
       UIHelper.SetActive(TextEquipLevel, Equiped);
