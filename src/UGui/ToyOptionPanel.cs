@@ -120,6 +120,7 @@ namespace UGui
 			}
 
 			ToyClone = Instantiate(inPlaceHolder.Toy.gameObject).GetComponent<ToyInBase>();
+			ToyClone.gameObject.SetActive(true);
 			ToyClone.transform.SetParent(CloneRoot.transform, false);
 			// Set after parenting so the clone sits exactly over the real toy on screen.
 			ToyClone.transform.position = inPlaceHolder.Toy.transform.position;
@@ -130,7 +131,8 @@ namespace UGui
 			ToyClone.ToyCanvas.sortingLayerID = PanelCanvas.sortingLayerID;
 			ToyClone.ToyCanvas.sortingOrder = PanelCanvas.sortingOrder;
 
-			ToyStatusClone = ToyClone.GetComponentInChildren<ToyStatusUI>();
+			ToyStatusClone = ToyClone.GetComponentInChildren<ToyStatusUI>(true);
+			ToyStatusClone.gameObject.SetActive(true);
 			ToyStatusClone.ButtonStatus.interactable = false;
 			// Collect animation is paused so the copy stays still.
 			ToyStatusClone.AniCollect.DOPause();
