@@ -71,6 +71,9 @@ public struct UniWebViewMessage
 			scheme = elements [0];
 			string dataPart = String.Empty;
 			for (int i = 1; i < elements.Length; i++) {
+				if (i > 1) {
+					dataPart += "://";
+				}
 				dataPart += elements [i];
 			}
 			string[] pathQuery = dataPart.Split ('?');
