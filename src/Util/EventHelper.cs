@@ -107,7 +107,7 @@ namespace Util
 						next.Refresh(ch);
 
 					}
-					_info = string.Empty;
+					_info = _info ?? string.Empty;
 					baseCharacter character = ManagerData.GameData.GetCharacter(_callback["characters"][i]["character_id"].IntNum);
 					_info += "<b><color=#d6462d>";
 					_info +=character.Name;
