@@ -118,8 +118,8 @@ public class WanderScript : MonoBehaviour
             {
                 isMoving = false;
                 if (this.SKAnim != null){
-                    // Plays a literal "Idle" here rather than IdleAnimName.
-                    this.SKAnim.PlayAnim("Idle", 1f,true);
+                    // Plays the configured IdleAnimName on arrival.
+                    this.SKAnim.PlayAnim(this.IdleAnimName, 1f,true);
                     this.SKAnim.timeScale = 1f;
                 }
                 return;
