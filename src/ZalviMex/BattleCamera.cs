@@ -30,6 +30,7 @@ namespace ZalviMex
 		// Tweener
         private Tweener RootTweener;
 		private Tweener tempTweener;
+		private Tweener tempMoveTweener;
 
 		private Tween shakeTween;
 
@@ -129,11 +130,11 @@ namespace ZalviMex
 			
             KillTempTweener();
 
-            tempTweener = MainCamTrans.DOLocalMove(inTarget.localPosition, duration)
+            tempMoveTweener = MainCamTrans.DOLocalMove(inTarget.localPosition, duration)
 								.SetAutoKill()
 								.SetEase(EaseType);
 
-            // tempTweener is overwritten here, so KillTempTweener only reaches the rotation tween.
+            // The position tween is held in tempMoveTweener and the rotation tween in tempTweener.
             tempTweener = MainCamTrans.DOLocalRotate(inTarget.rotation.eulerAngles, duration, RotateMode.Fast)
 
 									.SetAutoKill()
@@ -151,6 +152,10 @@ namespace ZalviMex
             if (tempTweener != null)
             {
                 DOTween.Kill(tempTweener);
+            }
+            if (tempMoveTweener != null)
+            {
+                DOTween.Kill(tempMoveTweener);
             }
 		}
 
