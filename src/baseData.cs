@@ -1147,7 +1147,7 @@ public struct baseEnemy
         {
             // CharScale is read as text and parsed, so the table stores it as a string. For
             // example, "1.5" gives 1.5.
-            if (float.TryParse(_json["CharScale"].str, out s))
+            if (float.TryParse(_json["CharScale"].str, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out s))
             {
                 CharScale = s;
             }

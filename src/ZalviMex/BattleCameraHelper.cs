@@ -1,3 +1,4 @@
+using System.Globalization;
 using DG.Tweening;
 using UnityEngine;
 
@@ -73,8 +74,8 @@ namespace ZalviMex
             bool bSetCode = false; 
             if (split.Length > 1)
             {
-                dir.x = float.Parse(split[0]);
-                dir.y = float.Parse(split[1]);
+                dir.x = float.Parse(split[0], CultureInfo.InvariantCulture);
+                dir.y = float.Parse(split[1], CultureInfo.InvariantCulture);
                 bSetCode = true;
             }
  
