@@ -109,16 +109,16 @@ namespace ZalviMex
                 return;
             }
 
-            PlayerSpawnPosition = new Transform[count];
-            // Arrays are sized by count but filled by child count, so a group with more children
-            // than count throws.
+            PlayerSpawnPosition = new Transform[spawnGroup.childCount];
+            // The spawn array is sized by the spawn group's child count; the battle array is sized
+            // by count and filled from the battle layout's children.
             for (int i = 0; i < spawnGroup.childCount; i++)
             {
                 PlayerSpawnPosition[i] = spawnGroup.GetChild(i);
             }
 
             PlayerBattlePosition = new Transform[count];
-            for (int i = 0; i < spawnGroup.childCount; i++)
+            for (int i = 0; i < battleeGroup.childCount; i++)
             {
                 PlayerBattlePosition[i] = battleeGroup.GetChild(i);
             }
