@@ -103,15 +103,15 @@ namespace ZalviMex
             // 如果時間已經到了,但是尚未回復的話把電力補上
             for (int i = 0; i < playerBatteryMix; i++)
             {
-                batteryTime = batteryTime.AddSeconds(batteryTimer);
-                ts = batteryTime - Util.DateTimeHelper.DateTimeNow;
-                if (ts.TotalSeconds > 0) break;
-                addBattery++;
-
                 // Stops as soon as the bar is full, so stored energy already at or over the max
                 // adds nothing.
                 if (playerBattery + addBattery >= playerBatteryMix)
                     break;
+
+                batteryTime = batteryTime.AddSeconds(batteryTimer);
+                ts = batteryTime - Util.DateTimeHelper.DateTimeNow;
+                if (ts.TotalSeconds > 0) break;
+                addBattery++;
             }
 
             playerBatteryNow = playerBattery + addBattery;
@@ -145,8 +145,8 @@ namespace ZalviMex
                 {
                     // Takes the server's crystal balance instead of subtracting the price locally.
                     ManagerSave.Player.PlayerCrystal = _value["crystal"].IntNum;
-                    // Reads "price" without the HasField check made above.
-                    Debug.Log("Cost: " + _value["price"].IntNum + "\tNow: " + ManagerSave.Player.PlayerCrystal);
+                    // Logs the cost computed above, which is 0 when "price" is missing.
+                    Debug.Log("Cost: " + cost + "\tNow: " + ManagerSave.Player.PlayerCrystal);
                 }
 
 
