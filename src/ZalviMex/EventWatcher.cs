@@ -100,7 +100,7 @@ namespace ZalviMex
         {
             // Every registered listener re-evaluates its event whenever the RefreshEventFlags
             // event fires.
-            foreach (var listener in _listeners)
+            foreach (var listener in _listeners.ToList())
             {
                 listener.OnEventRefreshed();
             }
