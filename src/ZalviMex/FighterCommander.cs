@@ -772,7 +772,7 @@ namespace ZalviMex
             EquipInfo      = IsFriend ? (_equip == null ? BaseInfo.Equip : _equip)
                                             : (MySide == E_Side.Player ? BaseInfo.Equip : _equip);
 
-            Property       = IsFriend ? (_equip == null ? E_Property.Physical : _equip.Property)
+            Property       = IsFriend ? (EquipInfo == null ? E_Property.Physical : EquipInfo.Property)
                                             : (MySide == E_Side.Player ? ((BaseInfo.Equip == null) ? E_Property.Physical : BaseInfo.Equip.Property) : (_equip == null ? E_Property.Physical : _equip.Property));
             // None is never kept as the fighter's property. It falls back to Physical.
             if (Property == E_Property.None)
@@ -1428,11 +1428,10 @@ namespace ZalviMex
                     //自行記錄吸血的數值
                     if (AttackCount == CurAtkCount)
                     {
-                        if (isBloodSucking)
+                        if (isBloodSucking && IsBuffExist(E_SkillKind_Target.BloodSucking))
                         {
-                            // This indexes BuffMap for BloodSucking directly. isBloodSucking is
-                            // also true for a BloodSucking skill without the buff, and in that
-                            // case this lookup throws KeyNotFoundException.
+                            // This indexes BuffMap for BloodSucking, so it runs only while that
+                            // buff exists. A BloodSucking skill without the buff records nothing.
                             BloodSuckNumber += BattleHelper.TransferValueAmount(
                                  _damage,
                                  BuffMap[E_SkillKind_Target.BloodSucking].BuffValue,
