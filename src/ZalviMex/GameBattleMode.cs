@@ -1231,10 +1231,9 @@ namespace ZalviMex
 
         public void EnemyPlayAnimation(E_Anim inAnim, bool bLoop)
         {
-            for (int i = 0; i < PlayerFighters.Count; ++i)
+            for (int i = 0; i < EnemyFighters.Count; ++i)
             {
-                // The loop runs over the player count, so it assumes there are at least as many
-                // enemy slots.
+                // The loop runs over every enemy slot.
                 if (EnemyFighters[i].IsDead || EnemyFighters[i].IsEmpty) continue;
                 EnemyFighters[i].PlaySpecifyAnimation(inAnim, bLoop);
             }
@@ -1242,7 +1241,7 @@ namespace ZalviMex
 
         public void EnemyPlayAnimationRecovery(E_Anim inAnim)
         {
-            for (int i = 0; i < PlayerFighters.Count; ++i)
+            for (int i = 0; i < EnemyFighters.Count; ++i)
             {
                 if (EnemyFighters[i].IsDead || EnemyFighters[i].IsEmpty) continue;
                 EnemyFighters[i].PlaySpecifyAnimationRecovery(inAnim);
@@ -1251,7 +1250,7 @@ namespace ZalviMex
 
         private void BossPlayAnimation(E_Anim inAnim, bool bLoop)
         {
-            for (int i = 0; i < PlayerFighters.Count; ++i)
+            for (int i = 0; i < EnemyFighters.Count; ++i)
             {
                 if (!EnemyFighters[i].IsBoss || EnemyFighters[i].IsDead || EnemyFighters[i].IsEmpty) continue;
                 EnemyFighters[i].PlaySpecifyAnimation(inAnim, bLoop);
@@ -1260,7 +1259,7 @@ namespace ZalviMex
 
         private float GetBossAnimationDuration(E_Anim inAnim)
         {
-            for (int i = 0; i < PlayerFighters.Count; ++i)
+            for (int i = 0; i < EnemyFighters.Count; ++i)
             {
                 if (!EnemyFighters[i].IsBoss || EnemyFighters[i].IsDead || EnemyFighters[i].IsEmpty) continue;
                 return EnemyFighters[i].GetAnimationDuration(inAnim);
