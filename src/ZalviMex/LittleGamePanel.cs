@@ -310,8 +310,11 @@ namespace ZalviMex
             if (GameReturnEvent != null)
                 GameReturnEvent();
 
-            CanvasControl.Instance.HidePanel<LittleGamePanel>();
-            SetStatus(eLittleGameStatus.WAITING);
+            if (!IsPlaying)
+            {
+                CanvasControl.Instance.HidePanel<LittleGamePanel>();
+                SetStatus(eLittleGameStatus.WAITING);
+            }
         }
 
         void PlayTipReady(bool bPlay)
