@@ -434,7 +434,7 @@ namespace ZalviMex
                 PlayClick(false, NowSelectidx);
                 // If the hint is already showing, releasing only closes it and the item is not
                 // used.
-                if (!IsSimpleHintActive(idx)) //For detail skill text active.
+                if (!IsSimpleHintActive(NowSelectidx)) //For detail skill text active.
                 {
                     ProcessItemClick(NowSelectidx);
                 }
