@@ -113,6 +113,17 @@ namespace ZalviMex
 		/// </summary>
 		private bool InitOutline;
 
+		/// <summary>
+		/// Start已执行过一次
+		/// </summary>
+		private bool hasStarted;
+
+		void OnEnable()
+		{
+			if (hasStarted)
+				StartCoroutine(Start());
+		}
+
 		void OnDestroy()
 		{
 			alphaTween = null;
@@ -138,11 +149,12 @@ namespace ZalviMex
 		}
 
 		/// <summary>
-		/// Start runs only once per instance, so this lifetime timer does not restart when the
+		/// Start runs only once per instance, so OnEnable restarts this lifetime timer when the
 		/// object is reused from the pool.
 		/// </summary>
 		IEnumerator Start()
 		{
+			hasStarted = true;
 			yield return new WaitForSeconds(LifeTime);
 			DestroyMe();
 		}

@@ -158,12 +158,12 @@ public class BattleTests
             run.Do("wait 6");
             Assert.Contains("WaveText=\"2/2\" RoundText=\"2\"", run.Do("show"));
             run.Do("call Enemy0/FighterInputObject.OnMouseUpAsButton");
-            run.Do("wait 5");
+            run.Do("wait 4");
             Assert.Contains("DropGiftText=\"0\" MyText=\"65\"", run.Do("show"));
             Assert.DoesNotContain("! ", run.Do("call BattleViewSystem.OnSettingPauseClick")); // Refresh sets a star per flag
             Assert.Contains("[panel] BattlePausePanel", run.Do("show"));
             run.Do("call BattlePausePanel.OnPanelClose");
-            run.Do("wait 10");
+            run.Do("wait 10.5");
             Assert.Contains("DropGiftText=\"0\" MyText=\"54\"", run.Do("show")); // closing the pause goes on with the battle: its next hit shows
         }
     }

@@ -65,10 +65,11 @@ public class LittleGamesTests
             string screen = Do(run, Tap, 5);
             Assert.Contains("[panel] LittleGameTangle\n  texts: ScoreText=\"5\"", screen);
             Assert.Contains("HintText=\"快點擊！\"", screen);
-            run.Do("wait 4");
+            run.Do("wait 1");
             screen = BattleTexts(run.Do("show"));
             Assert.Contains("CountText=\"2\"", screen); // one of the three spent
             Assert.Equal(2, screen.Split(' ').Count(t => t == "MyText=\"6\"")); // Good: 10 % of each slime's 60
+            run.Do("wait 3");
             Assert.DoesNotContain("LittleGameTangle", run.Do("show"));
         }
     }
@@ -80,12 +81,12 @@ public class LittleGamesTests
         using (var run = Battle())
         {
             Open(run, 0);
-            run.Do("wait 8");
+            run.Do("wait 6.3");
             Assert.Equal(2, BattleTexts(run.Do("show")).Split(' ').Count(t => t == "MyText=\"MISS\""));
             Open(run, 0);
             run.Do("set LittleGameTangle.Score 24"); // the Player types a call a second: the taps before the last
             run.Do(Tap);
-            run.Do("wait 4");
+            run.Do("wait 0.25");
             Assert.Equal(2, BattleTexts(run.Do("show")).Split(' ').Count(t => t == "MyText=\"18\""));
         }
     }
@@ -100,7 +101,7 @@ public class LittleGamesTests
             run.Do("set FighterCommander.Hp 100"); // a wounded team member, 169 at full
             Open(run, 3);
             Assert.Contains("ScoreText=\"3\"", Do(run, "call LittleGameChick.OnClickChick", 9));
-            run.Do("wait 4");
+            run.Do("wait 1.5");
             Assert.Contains("MyText=\"0\" MyText=\"0\" MyText=\"0\" MyText=\"16\"", BattleTexts(run.Do("show")));
         }
     }
