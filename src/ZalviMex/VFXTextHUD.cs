@@ -65,6 +65,7 @@ namespace ZalviMex
 			alphaTween = MyText.DOFade(0f, duration).SetAutoKill().SetEase(Ease.InExpo);
 
 			// Returns to the pool by timer after the duration, not on tween completion.
+			CancelInvoke("DestroyMe");
 			Invoke("DestroyMe", duration);
 		}
 
