@@ -44,15 +44,22 @@ public struct baseTalk
             tmpCut = Text;
             do
             {
-                result += valvatecCryptography.CutStrBeforeKey(ref tmpCut, "[c]");
-                if (string.IsNullOrEmpty(tmpCut)) { break; }
-                tmpID = valvatecCryptography.CutStrBeforeKey(ref tmpCut, "[/c]");
-                result += ManagerData.GameData.GetCharacter(int.Parse(tmpID)).Name;
-
-                result += valvatecCryptography.CutStrBeforeKey(ref tmpCut, "[t]");
-                if (string.IsNullOrEmpty(tmpCut)) { break; }
-                tmpID = valvatecCryptography.CutStrBeforeKey(ref tmpCut, "[/t]");
-                result += ManagerData.GameData.GetSkill(int.Parse(tmpID)).Name;
+                int cPos = (tmpCut ?? string.Empty).IndexOf("[c]", StringComparison.Ordinal);
+                int tPos = (tmpCut ?? string.Empty).IndexOf("[t]", StringComparison.Ordinal);
+                if (tPos < 0 || (cPos >= 0 && cPos < tPos))
+                {
+                    result += valvatecCryptography.CutStrBeforeKey(ref tmpCut, "[c]");
+                    if (string.IsNullOrEmpty(tmpCut)) { break; }
+                    tmpID = valvatecCryptography.CutStrBeforeKey(ref tmpCut, "[/c]");
+                    result += ManagerData.GameData.GetCharacter(int.Parse(tmpID)).Name;
+                }
+                else
+                {
+                    result += valvatecCryptography.CutStrBeforeKey(ref tmpCut, "[t]");
+                    if (string.IsNullOrEmpty(tmpCut)) { break; }
+                    tmpID = valvatecCryptography.CutStrBeforeKey(ref tmpCut, "[/t]");
+                    result += ManagerData.GameData.GetSkill(int.Parse(tmpID)).Name;
+                }
 
             } while (!string.IsNullOrEmpty(tmpCut));
             // Applied after the tag loop, so the player name is never scanned for [c] or [t] tags.
