@@ -202,22 +202,21 @@ public class unitPlayer
 	}//PickReinforcementFriends
 	public List<System.Collections.Hashtable> PickUsedReinforcementFriends(int _amount)
 	{
-		// The amount is capped by the active list's size, not the used list's size.
-		if( _amount > reinforcementFriends.Count )
+		// The amount is capped by the used list's size.
+		if( _amount > usedReinforcementFriends.Count )
 		{
-			_amount = reinforcementFriends.Count;
+			_amount = usedReinforcementFriends.Count;
 		}
 		
 		List<System.Collections.Hashtable> _fs = new List<System.Collections.Hashtable>();
 		List<System.Collections.Hashtable> _fremove = new List<System.Collections.Hashtable>();
 		
 		int _removeCount = 0;
-		foreach( System.Collections.Hashtable _f in reinforcementFriends )
+		foreach( System.Collections.Hashtable _f in usedReinforcementFriends )
 		{
-			// The time check reads "time" from the active list's entries, and TimeSpan.Minutes is
-			// only the minutes part (0-59), not the total elapsed minutes. Entries under 30 go
-			// into _fremove and the rest are returned.
-			if( Util.DateTimeHelper.GetLocalTime().Subtract(Util.DateTimeHelper.GetDateTime((string)_f["time"])).Minutes < 30 )
+			// The time check reads "time" from the used list's entries and compares the total
+			// elapsed minutes. Entries under 30 go into _fremove and the rest are returned.
+			if( Util.DateTimeHelper.GetLocalTime().Subtract((DateTime)_f["time"]).TotalMinutes < 30 )
 			{
 				_fremove.Add( _f );
 			}
@@ -231,8 +230,7 @@ public class unitPlayer
 				break;
 		}//foreach
 		
-		// Appends the first _amount entries of the used list. This throws if the used list holds
-		// fewer than _amount entries.
+		// Appends the first _amount entries of the used list.
 		for( int i=0; i<_amount; i++ )
 		{
 			_fs.Add( usedReinforcementFriends[i] );
