@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro (namespace TMPro): BattleManager.2.cs imports it and uses nothing from it.
+// Stand-in for TextMesh Pro (namespace TMPro): BattleManager.Flow.cs imports it and uses nothing from it.
 namespace TMPro
 {
     internal static class NamespaceMarker { }

@@ -1,4 +1,4 @@
-// Stand-in for the TouchScript plugin (namespaces TouchScript.Gestures, TouchScript.Hit): BattleManager.4.cs imports them and uses nothing from them.
+// Stand-in for the TouchScript plugin (namespaces TouchScript.Gestures, TouchScript.Hit): BattleManager.SkillEffects.cs imports them and uses nothing from them.
 namespace TouchScript.Gestures
 {
     internal static class NamespaceMarker { }

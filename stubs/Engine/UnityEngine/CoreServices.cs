@@ -209,6 +209,6 @@ namespace UnityEngine
 
 namespace UnityEngine.AI
 {
-    // BattleManager.4.cs imports this namespace and uses nothing from it; a namespace exists only through a type.
+    // BattleManager.SkillEffects.cs imports this namespace and uses nothing from it; a namespace exists only through a type.
     internal static class NamespaceMarker { }
 }
