@@ -1,4 +1,4 @@
-// Stands in for the game server's friend and gacha requests (jobs I and J): answers them from the players' state and the Lottery table.
+// Stands in for the game server's friend and gacha requests: answers them from the players' state and the Lottery table.
 using System;
 using System.Globalization;
 using System.Linq;

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job Y after a won battle: the gift boxes (Battle_Lottery), the reward page, and the way home.</summary>
+/// <summary>After a won battle: the gift boxes (Battle_Lottery), the reward page, and the way home.</summary>
 public class BattleRewardTests
 {
     // Battle 101001 fought and won, its victory page passed: the gift boxes are on screen.

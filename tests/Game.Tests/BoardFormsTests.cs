@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Jobs L8-L11 and L13 of the older NGUI board: reinforcing an equip (Container_Readiness, Container_Reinforce),
+/// <summary>The older NGUI board: reinforcing an equip (Container_Readiness, Container_Reinforce),
 /// the helper list (Containt_ChooseFriend), the team board's start of a battle (Instead_Team), chapters and the map
 /// (Containt_Chapter, Button_Map), the info windows (JumpWindow) and the old header's biscuits (Panel_Inspect).</summary>
 public class BoardFormsTests

@@ -1,7 +1,7 @@
 using System.Text.Json.Nodes;
 using Xunit;
 
-/// <summary>Jobs L1 to L7 of the older NGUI board: selling from the bag (Container_Bag), renaming the player in the options
+/// <summary>The older NGUI board: selling from the bag (Container_Bag), renaming the player in the options
 /// form (Container_OptionSet), the skill tree, mails, achievements, equip fit-out and the items carried into battle.</summary>
 public class BoardTests
 {

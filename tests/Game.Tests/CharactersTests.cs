@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-/// <summary>Jobs O (character info, team edit), P (equip/unequip), K (reinforce) and L (evolution).</summary>
+/// <summary>Character info, team edit, equip/unequip, reinforce and evolution.</summary>
 public class CharactersTests
 {
     /// <summary>The last listed instance of a type whose texts show the name, as "Type#n" (the lists' icons come last).</summary>

@@ -2,7 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Jobs I (friends) and J (gacha).</summary>
+/// <summary>Friends and gacha.</summary>
 public class FriendsAndGachaTests
 {
     const string ServerRefused = "伺服器處理失敗，請稍後再試。";

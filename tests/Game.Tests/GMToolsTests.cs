@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-/// <summary>Job GM: the developer tools (GMManager on the managers' object) and the standalone battle.</summary>
+/// <summary>The developer tools (GMManager on the managers' object) and the standalone battle.</summary>
 public class GMToolsTests
 {
     static void Home(GameRun run)

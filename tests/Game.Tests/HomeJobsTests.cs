@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-/// <summary>Jobs D, E, F, G, H and AB: what a player does from the home screen.</summary>
+/// <summary>What a player does from the home screen.</summary>
 public class HomeJobsTests
 {
     // The sign-in gives the first day's login gift: 500 coins on the seed's 5000.

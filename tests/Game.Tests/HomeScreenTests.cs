@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-/// <summary>Job B: the home screen's header and dock.</summary>
+/// <summary>The home screen's header and dock.</summary>
 public class HomeScreenTests
 {
     /// <summary>A new player's main tutorial opens with a talk; the dock waits for it to end.</summary>

@@ -4,7 +4,7 @@ using System.Text.Json.Nodes;
 using Xunit;
 
 /// <summary>
-/// Job Z: an item whose skill is an AddFunction (items 34001 to 34004: tangle, scream duck, property roller, chick)
+/// An item whose skill is an AddFunction (items 34001 to 34004: tangle, scream duck, property roller, chick)
 /// opens its little game; the input decides the result and the result the effect. Each Player command runs
 /// 31 frames (1.033 s), so the game's clock is known at every command: Open leaves the next call 0.23 s into play.
 /// </summary>

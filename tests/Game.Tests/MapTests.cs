@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-/// <summary>Job S (world map): travelling to an open area loads tsMainEvent with that area's events; a locked area can't be entered;
+/// <summary>The world map: travelling to an open area loads tsMainEvent with that area's events; a locked area can't be entered;
 /// the area's home button asks before going home.</summary>
 public class MapTests
 {
@@ -41,7 +41,7 @@ public class MapTests
     }
 }
 
-/// <summary>Job T (explore an area): the town square's NPCs (EventObj#0 Mayor, #1 GiftBox, #2 Clockmaker, #3 LotteryBox).</summary>
+/// <summary>Exploring an area: the town square's NPCs (EventObj#0 Mayor, #1 GiftBox, #2 Clockmaker, #3 LotteryBox).</summary>
 public class ExploreTests
 {
     static GameRun EnterTown(System.Action<GameRun> seed = null)
@@ -130,7 +130,7 @@ public class ExploreTests
     }
 }
 
-/// <summary>Jobs U (quest hints), V (main-story stage menu) and W (activity battles and ranking).</summary>
+/// <summary>Quest hints, the main-story stage menu, and activity battles and ranking.</summary>
 public class QuestMenuTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-/// <summary>L12: a battle under the older controller BattleManager, in tsMainBattle as the older build held it (the
+/// <summary>A battle under the older controller BattleManager, in tsMainBattle as the older build held it (the
 /// Player's PLAYER_BATTLE=BattleManager; nothing in the code says which controller the scene holds).</summary>
 public class OldBattleTests
 {

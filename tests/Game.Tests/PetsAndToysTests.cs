@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-/// <summary>Jobs Q (pets: feed, pat, walk) and R (toys in the right room: place, recharge, finish now, remove).</summary>
+/// <summary>Pets (feed, pat, walk) and toys in the right room (place, recharge, finish now, remove).</summary>
 public class PetsAndToysTests
 {
     /// <summary>The home screen once its loading has ended.</summary>

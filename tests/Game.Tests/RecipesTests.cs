@@ -3,7 +3,7 @@ using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Jobs M (learn a recipe with creative points) and N (mix items by a learned recipe).</summary>
+/// <summary>Learning a recipe with creative points, and mixing items by a learned recipe.</summary>
 public class RecipesTests
 {
     static void Learned(GameRun run, params int[] mixIds)

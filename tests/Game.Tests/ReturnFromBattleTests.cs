@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job C: home from a won battle (ManagerUI.LateCheckEventEnd): the closing talk, the reward event, the map the
+/// <summary>Home from a won battle (ManagerUI.LateCheckEventEnd): the closing talk, the reward event, the map the
 /// win opens, the stage menu.</summary>
 public class ReturnFromBattleTests
 {

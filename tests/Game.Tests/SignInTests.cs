@@ -1,7 +1,7 @@
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Job A: sign in, or create a player on the first start.</summary>
+/// <summary>Sign in, or create a player on the first start.</summary>
 public class SignInTests
 {
     /// <summary>The player id in the saved login (PlayerPrefs "LInfo", in the game's own encoding).</summary>

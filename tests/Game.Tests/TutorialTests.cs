@@ -2,7 +2,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Job AA: the main tutorial on a new player's first home screen, and its flag saved through revision/teaching.</summary>
+/// <summary>The main tutorial on a new player's first home screen, and its flag saved through revision/teaching.</summary>
 public class TutorialTests
 {
     [Fact]
