@@ -30,9 +30,9 @@ public class AchievementPage : MonoBehaviour
         {
             baseAchievement tmpAchievement = infos[i];
             // A null save entry means the achievement has never progressed. It is still listed.
-            unitAchievement tmpEquip = ManagerSave.Flags.GetAchievement(tmpAchievement.ID);
+            unitAchievement achievementFlag = ManagerSave.Flags.GetAchievement(tmpAchievement.ID);
             //剔除已領取獎勵的成就
-            if (tmpEquip != null && tmpEquip.Status == (byte)baseAchievement.eAchiStatus.Reward)
+            if (achievementFlag != null && achievementFlag.Status == (byte)baseAchievement.eAchiStatus.Reward)
             {
                 continue;
             }

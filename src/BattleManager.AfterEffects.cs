@@ -868,11 +868,11 @@ public partial class BattleManager : MonoBehaviour
             // Status
             int _totalDef = 0;
             int _totalEvasion = 0;
-            float _totalDefSirsAnti = 0;
-            float _totalDefNarsAnti = 0;
-            float _totalDefFierAnti = 0;
-            float _totalDefHearAnti = 0;
-            float _totalDefErthAnti = 0;
+            float _totalDefPhysicalAnti = 0;
+            float _totalDefThunderAnti = 0;
+            float _totalDefIceAnti = 0;
+            float _totalDefFireAnti = 0;
+            float _totalDefEarthAnti = 0;
             float _totalDefAllAnti = 0;
             float _totalDefBossAnti = 0;
             float GetBack = 0;
@@ -900,19 +900,19 @@ public partial class BattleManager : MonoBehaviour
                             GetBack += _kvp.Value;
                             break;
                         case E_SkillEffectType.bak_AntiPhysical:
-                            _totalDefSirsAnti += _kvp.Value;
+                            _totalDefPhysicalAnti += _kvp.Value;
                             break;
                         case E_SkillEffectType.bak_AntiThunder:
-                            _totalDefNarsAnti += _kvp.Value;
+                            _totalDefThunderAnti += _kvp.Value;
                             break;
                         case E_SkillEffectType.bak_AntiIce:
-                            _totalDefFierAnti += _kvp.Value;
+                            _totalDefIceAnti += _kvp.Value;
                             break;
                         case E_SkillEffectType.bak_AntiFire:
-                            _totalDefHearAnti += _kvp.Value;
+                            _totalDefFireAnti += _kvp.Value;
                             break;
                         case E_SkillEffectType.bak_AntiEarth:
-                            _totalDefErthAnti += _kvp.Value;
+                            _totalDefEarthAnti += _kvp.Value;
                             break;
                         case E_SkillEffectType.bak_AntiAll:
                             _totalDefAllAnti += _kvp.Value;
@@ -968,24 +968,24 @@ public partial class BattleManager : MonoBehaviour
                 switch (_attacker.Property)
                 {
                     case E_Property.Physical:
-                        if (_totalDefSirsAnti != 0)
-                            _dmgResult += (int)Math.Floor(_dmgResult * _totalDefSirsAnti);
+                        if (_totalDefPhysicalAnti != 0)
+                            _dmgResult += (int)Math.Floor(_dmgResult * _totalDefPhysicalAnti);
                         break;
                     case E_Property.Thunder:
-                        if (_totalDefNarsAnti != 0)
-                            _dmgResult += (int)Math.Floor(_dmgResult * _totalDefNarsAnti);
+                        if (_totalDefThunderAnti != 0)
+                            _dmgResult += (int)Math.Floor(_dmgResult * _totalDefThunderAnti);
                         break;
                     case E_Property.Ice:
-                        if (_totalDefFierAnti != 0)
-                            _dmgResult += (int)Math.Floor(_dmgResult * _totalDefFierAnti);
+                        if (_totalDefIceAnti != 0)
+                            _dmgResult += (int)Math.Floor(_dmgResult * _totalDefIceAnti);
                         break;
                     case E_Property.Fire:
-                        if (_totalDefHearAnti != 0)
-                            _dmgResult += (int)Math.Floor(_dmgResult * _totalDefHearAnti);
+                        if (_totalDefFireAnti != 0)
+                            _dmgResult += (int)Math.Floor(_dmgResult * _totalDefFireAnti);
                         break;
                     case E_Property.Earth:
-                        if (_totalDefErthAnti != 0)
-                            _dmgResult += (int)Math.Floor(_dmgResult * _totalDefErthAnti);
+                        if (_totalDefEarthAnti != 0)
+                            _dmgResult += (int)Math.Floor(_dmgResult * _totalDefEarthAnti);
                         break;
                     default:
                         break;

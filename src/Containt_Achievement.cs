@@ -153,7 +153,7 @@ public class Containt_Achievement : MonoBehaviour {
         // first; achievements without saved flags compare by ID among themselves.
         ManagerData.GameData.GetAllAchievement.Sort((baseAchievement x, baseAchievement y) => {
             int delta = 0;
-            int niceBalls = 0;
+            int giftOrder = 0;
             int xDB = ManagerSave.Flags.AllAchievement.FindIndex(achi => achi.DataID == x.ID);
             int yDB = ManagerSave.Flags.AllAchievement.FindIndex(achi => achi.DataID == y.ID);
             
@@ -177,9 +177,9 @@ public class Containt_Achievement : MonoBehaviour {
                 return x.ID.CompareTo(y.ID);
             }
 
-            niceBalls = ManagerSave.Flags.AllAchievement[xDB].Gift.CompareTo(ManagerSave.Flags.AllAchievement[yDB].Gift);
-            if (niceBalls != 0) {
-                return niceBalls;
+            giftOrder = ManagerSave.Flags.AllAchievement[xDB].Gift.CompareTo(ManagerSave.Flags.AllAchievement[yDB].Gift);
+            if (giftOrder != 0) {
+                return giftOrder;
             }
 
             // Remaining progress is max minus current, e.g. 10 and 7 give 3.

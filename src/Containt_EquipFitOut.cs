@@ -256,23 +256,23 @@ public class Containt_EquipFitOut : MonoBehaviour
 
         // Difference is new minus current; for example HP 120 against 150 shows "150  -30" in red,
         // and a difference of 0 shows a green "+0".
-        int divValue = ( tempEquip.FinalHP - tempCharacter.Equip.FinalHP );
-        if( divValue < 0 )
-            Label_hp.text = String.Format( "{0}  [d6462d]-{1}[-]", tempCharacter.Equip.FinalHP, Mathf.Abs( divValue ) );
+        int diffValue = ( tempEquip.FinalHP - tempCharacter.Equip.FinalHP );
+        if( diffValue < 0 )
+            Label_hp.text = String.Format( "{0}  [d6462d]-{1}[-]", tempCharacter.Equip.FinalHP, Mathf.Abs( diffValue ) );
         else
-            Label_hp.text = String.Format( "{0}  [2bef21]+{1}[-]", tempCharacter.Equip.FinalHP, Mathf.Abs( divValue ) );
+            Label_hp.text = String.Format( "{0}  [2bef21]+{1}[-]", tempCharacter.Equip.FinalHP, Mathf.Abs( diffValue ) );
         
-        divValue = ( tempEquip.FinalAtk - tempCharacter.Equip.FinalAtk )  ;
-        if( divValue < 0 )
-            Label_atk.text = String.Format( "{0}  [d6462d]-{1}[-]", tempCharacter.Equip.FinalAtk, Mathf.Abs( divValue ) );
+        diffValue = ( tempEquip.FinalAtk - tempCharacter.Equip.FinalAtk )  ;
+        if( diffValue < 0 )
+            Label_atk.text = String.Format( "{0}  [d6462d]-{1}[-]", tempCharacter.Equip.FinalAtk, Mathf.Abs( diffValue ) );
         else
-            Label_atk.text = String.Format( "{0}  [2bef21]+{1}[-]", tempCharacter.Equip.FinalAtk, Mathf.Abs( divValue ) ); 
+            Label_atk.text = String.Format( "{0}  [2bef21]+{1}[-]", tempCharacter.Equip.FinalAtk, Mathf.Abs( diffValue ) ); 
 
-        divValue = ( tempEquip.FinalDef - tempCharacter.Equip.FinalDef )  ;
-        if( divValue < 0 )
-            Label_def.text = String.Format( "{0}  [d6462d]-{1}[-]", tempCharacter.Equip.FinalDef, Mathf.Abs( divValue ) );
+        diffValue = ( tempEquip.FinalDef - tempCharacter.Equip.FinalDef )  ;
+        if( diffValue < 0 )
+            Label_def.text = String.Format( "{0}  [d6462d]-{1}[-]", tempCharacter.Equip.FinalDef, Mathf.Abs( diffValue ) );
         else
-            Label_def.text = String.Format( "{0}  [2bef21]+{1}[-]", tempCharacter.Equip.FinalDef, Mathf.Abs( divValue ) ); 
+            Label_def.text = String.Format( "{0}  [2bef21]+{1}[-]", tempCharacter.Equip.FinalDef, Mathf.Abs( diffValue ) ); 
     }
 
     public void EquipFit()

@@ -11,7 +11,7 @@ public class DropUtilityByNGUI : UIDragDropItem {
     private Transform UIRoot;
     private Camera Cam;
 
-    private float TestNum;
+    private float DragScale;
 
     [SerializeField]
     private int DropItemIndex;
@@ -145,10 +145,10 @@ public class DropUtilityByNGUI : UIDragDropItem {
         {
             Cam = Camera.main;
         }
-        if (TestNum == 0)
+        if (DragScale == 0)
         {
-            TestNum = UIRoot.transform.localScale.x * Cam.orthographicSize;
+            DragScale = UIRoot.transform.localScale.x * Cam.orthographicSize;
         }
-        return new Vector3(aPoint.x * TestNum, aPoint.y * TestNum);
+        return new Vector3(aPoint.x * DragScale, aPoint.y * DragScale);
     }
 }

@@ -142,12 +142,12 @@ public class ToyInBase : MonoBehaviour
 
         Renderer[] _renders = inTarget.GetComponentsInChildren<Renderer>(true);
         inTarget.gameObject.layer = gameObject.layer;
-        foreach (Renderer aok in _renders)
+        foreach (Renderer childRenderer in _renders)
         {
             // Children keep their own relative order, offset by the toy canvas order; with canvas
             // 1 and child 2 the result is 3.
-            aok.sortingOrder = ToyCanvas.sortingOrder + aok.sortingOrder;
-            aok.sortingLayerName = ToyCanvas.sortingLayerName;
+            childRenderer.sortingOrder = ToyCanvas.sortingOrder + childRenderer.sortingOrder;
+            childRenderer.sortingLayerName = ToyCanvas.sortingLayerName;
         }
     }
 }

@@ -40,7 +40,7 @@ public class unitPlayer
 			// With an empty table the cap falls back to DefaultMaxBiscuit, which starts at 10.
 			if(ManagerData.GameData.ParaBiscuit.Count > 0)
 			{
-				int perfectbattlelaststserBiscuit = ManagerData.GameData.ParaBiscuit[0].Biscuit;
+				int fallbackBiscuit = ManagerData.GameData.ParaBiscuit[0].Biscuit;
 				// Walks the table from the last entry down to index 1 and returns the cap of the
 				// first entry whose battle has been cleared. Index 0 is never tested; its value is
 				// the fallback when no later battle is cleared.
@@ -49,7 +49,7 @@ public class unitPlayer
 					if(ManagerSave.Flags.CheckBattle(ManagerData.GameData.ParaBiscuit[i].BattleID))
 						return ManagerData.GameData.ParaBiscuit[i].Biscuit;
 				}
-				return perfectbattlelaststserBiscuit;
+				return fallbackBiscuit;
 			}
 			return DefaultMaxBiscuit;
 		}

@@ -50,10 +50,10 @@ namespace UGui
             List<baseAchievement> tmpDailyAchievements = ManagerData.GameData.GetDailyAchievement();
             for (int i = 0; i < tmpDailyAchievements.Count; i++)
             {
-                unitAchievement tmpEquip = ManagerSave.Flags.GetAchievement(tmpDailyAchievements[i].ID);
-                if (tmpEquip != null)
+                unitAchievement achievementFlag = ManagerSave.Flags.GetAchievement(tmpDailyAchievements[i].ID);
+                if (achievementFlag != null)
                 {
-                    if (tmpEquip.Status == (byte)baseAchievement.eAchiStatus.Recieve)
+                    if (achievementFlag.Status == (byte)baseAchievement.eAchiStatus.Recieve)
                     {
                         isHaveRewardDailyAchi = true;
                     }
@@ -63,10 +63,10 @@ namespace UGui
             List<baseAchievement> tmpGeneralAchievements = ManagerData.GameData.GetGeneralAchievement();
             for (int i = 0; i < tmpGeneralAchievements.Count; i++)
             {
-                unitAchievement tmpEquip = ManagerSave.Flags.GetAchievement(tmpGeneralAchievements[i].ID);
-                if (tmpEquip != null)
+                unitAchievement achievementFlag = ManagerSave.Flags.GetAchievement(tmpGeneralAchievements[i].ID);
+                if (achievementFlag != null)
                 {
-                    if (tmpEquip.Status == (byte)baseAchievement.eAchiStatus.Recieve)
+                    if (achievementFlag.Status == (byte)baseAchievement.eAchiStatus.Recieve)
                     {
                         isHaveRewardGeneralAchi = true;
                     }

@@ -232,15 +232,15 @@ namespace UGui
 
             // Integer division rounds down, e.g. 250 coins at price 100 allows 2. A recipe with
             // price 0 would throw DivideByZeroException.
-            int mix1 = playercoin/costprice;
-            if(mix1 < CanMakeCount)
+            int affordableCount = playercoin/costprice;
+            if(affordableCount < CanMakeCount)
             {
-                CanMakeCount = mix1;
+                CanMakeCount = affordableCount;
             }
 
-            bool firstTutorial = Util.FrameworkManager.GetFramework<TutorialManager>().IsTutorialFinished(E_TutorialFlag.MixItem);
+            bool mixTutorialFinished = Util.FrameworkManager.GetFramework<TutorialManager>().IsTutorialFinished(E_TutorialFlag.MixItem);
             // Until the crafting tutorial is finished the player can make at most one item.
-            if(!firstTutorial)
+            if(!mixTutorialFinished)
             {
                 CanMakeCount = 1;
             }
@@ -268,7 +268,7 @@ namespace UGui
                 MakeItemButton.interactable = false;
                 // Cost text turns red only when coins are the limit; a shortage of materials alone
                 // keeps the colours last set.
-                if(mix1 == 0)
+                if(affordableCount == 0)
                 {
                     UIHelper.SetColor(TextMakeItemCost, new Color(1f, 0f, 0f, 1f));
                     UIHelper.SetColor(TextNowOwnCoin, new Color(1f, 0f, 0f, 1f));
@@ -471,10 +471,10 @@ namespace UGui
         /// </summary>
         void ReCalCanMakeItemCount(int owncount, int requestcount)
         {
-            int mix1 = owncount/requestcount;
-            if(mix1 < CanMakeCount)
+            int makeableCount = owncount/requestcount;
+            if(makeableCount < CanMakeCount)
             {
-                CanMakeCount = mix1;
+                CanMakeCount = makeableCount;
             }
         }
 
@@ -809,10 +809,10 @@ namespace UGui
             ManagerSave.Player.PlayerCoin = (int)_json["coin"].IntNum;
             ManagerSave.Player.PlayerCrystal = (int)_json["crystal"].IntNum;
 
-            InspectPanel creategroundpanel = CanvasControl.Instance.FindPanel<InspectPanel>();
-            if(creategroundpanel != null)
+            InspectPanel inspectPanel = CanvasControl.Instance.FindPanel<InspectPanel>();
+            if(inspectPanel != null)
             {
-                creategroundpanel.Refresh(true);
+                inspectPanel.Refresh(true);
             }
 
             // Recomputes limits against the updated inventory and coins; CurrectMakeCount keeps

@@ -135,7 +135,7 @@ namespace UGui
             }
             bDirty = true;
             bool bLockMessage = false;
-            string tempCanangr = string.Empty;
+            string cantSupplyNames = string.Empty;
             string tempMessage = string.Empty;
             int materialCount = 0;
             int crystalRequest = 0;
@@ -176,15 +176,15 @@ namespace UGui
                 if (!tempItem.IsSupplyType && tempItem.ID > 0)
                 {
                     bLockMessage = true;
-                    tempCanangr = tempCanangr + ("\n" + tempItem.Name);
+                    cantSupplyNames = cantSupplyNames + ("\n" + tempItem.Name);
                 }
             }
-            tempCanangr = string.Format(ManagerData.GameData.GetMessage("PrepareItemPanel_CantSupply"), tempCanangr);
+            cantSupplyNames = string.Format(ManagerData.GameData.GetMessage("PrepareItemPanel_CantSupply"), cantSupplyNames);
 
             string message = ManagerData.GameData.GetMessage("PrepareItemPanel_RequestSupply");
             // Format arguments: {0} crystals needed, {1} item names, {2} the player's current
             // crystals, {3} the can't-supply list or an empty string.
-            message = string.Format(message, crystalRequest, tempMessage, ManagerSave.Player.PlayerCrystal, bLockMessage ? tempCanangr : string.Empty);
+            message = string.Format(message, crystalRequest, tempMessage, ManagerSave.Player.PlayerCrystal, bLockMessage ? cantSupplyNames : string.Empty);
             MessageBox.Instance.ShowConfirm(ManagerData.GameData.GetMessage("MessageBox_Title_Question"), message, (bool ret) =>
             {
                 if (ret)

@@ -85,25 +85,25 @@ namespace ZalviMex
             }
             if (ControlDoTweens != null)
             {
-                foreach (var aok in ControlDoTweens)
+                foreach (var tween in ControlDoTweens)
                 {
                     // Tweens play while unlocked and pause while locked; the black-and-white swap
                     // is active only while locked.
                     if (inUnlocked)
                     {
-                        aok.DOPlay();
+                        tween.DOPlay();
                     }
                     else
                     {
-                        aok.DOPause();
+                        tween.DOPause();
                     }
                 }
             }
             if (ControlObjects != null)
             {
-                foreach (var aok in ControlObjects)
+                foreach (var controlObject in ControlObjects)
                 {
-                    UIHelper.SetActive(aok, inUnlocked);
+                    UIHelper.SetActive(controlObject, inUnlocked);
                 }
             }
         }

@@ -3067,8 +3067,8 @@ namespace ZalviMex
                             number = 0;
                             break;
                     }
-                    int skillIndex = AIInfo.AIList[i].Skills[number];
-                    TempAIModule.LaunchSkill = ManagerData.GameData.GetSkill(skillIndex);
+                    int skillID = AIInfo.AIList[i].Skills[number];
+                    TempAIModule.LaunchSkill = ManagerData.GameData.GetSkill(skillID);
                     TempAIModule.IsLaunched = TempAIModule.LaunchSkill.Enable;
                     TempAIModule.IsSuperSkill = AIInfo.AIList[i].IsSuperSkill;
                 }

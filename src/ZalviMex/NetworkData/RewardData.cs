@@ -74,12 +74,12 @@ namespace ZalviMex.NetworkData
 
             if (shopitems != null)
             {
-                foreach (var material in shopitems)
+                foreach (var shopItem in shopitems)
                 {
-                    if (material.CountDiff == 0) continue;
+                    if (shopItem.CountDiff == 0) continue;
 
-                    baseShopItem _t = ManagerData.GameData.GetShopItem(material.shopitem_id);
-                    strs.Add(string.Format(ManagerData.GameData.GetMessage("WalkReward_Item"), _t.Name, material.CountDiff));
+                    baseShopItem _t = ManagerData.GameData.GetShopItem(shopItem.shopitem_id);
+                    strs.Add(string.Format(ManagerData.GameData.GetMessage("WalkReward_Item"), _t.Name, shopItem.CountDiff));
                 }
             }
 
