@@ -63,14 +63,14 @@ public partial class BattleManager : MonoBehaviour
                         // recorded. Only effects lasting longer are kept for later rounds.
                         if (_skill.UseEffectRound && _skill.EffectRound > 1)
                         {                    
-                            AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Damage, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                            AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Damage, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                         }
                     }
                     else
                     {
                         // Nothing is applied to an attacking target in this pass; the record is
                         // all it receives.
-                        AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Damage, SkillEffect.EffectType.BasicEffect, false, (bool)_skill.UseEffectRound);
+                        AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Damage, SkillEffect.EffectType.BasicEffect, false, _skill.UseEffectRound);
                     }
                    
                 }
@@ -87,7 +87,7 @@ public partial class BattleManager : MonoBehaviour
 					if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     PlayBuffTip(_fc, _skill.SkillKind == E_SkillKind.Promotion ? "atkUp" : "atkDown");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_MultiplyDamage, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_MultiplyDamage, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Same flow as aft_Damage, except that ApplyDamage gets false as its second argument.
@@ -105,12 +105,12 @@ public partial class BattleManager : MonoBehaviour
                         if (_skill.UseEffectRound && _skill.EffectRound > 1)
                         {
                            
-                            AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_NoDefDamage, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                            AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_NoDefDamage, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                         }
                     }
                     else
                     {
-                        AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_NoDefDamage, SkillEffect.EffectType.BasicEffect, false, (bool)_skill.UseEffectRound);
+                        AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_NoDefDamage, SkillEffect.EffectType.BasicEffect, false, _skill.UseEffectRound);
                     }
                   
                 }
@@ -131,12 +131,12 @@ public partial class BattleManager : MonoBehaviour
                         if (_skill.UseEffectRound && _skill.EffectRound > 1)
                         {
                           
-                            AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Recover, SkillEffect.EffectType.BasicEffect, false, (bool)_skill.UseEffectRound);
+                            AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Recover, SkillEffect.EffectType.BasicEffect, false, _skill.UseEffectRound);
                         }
                     }
                     else
                     {
-                        AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Recover, SkillEffect.EffectType.BasicEffect, false, (bool)_skill.UseEffectRound);
+                        AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Recover, SkillEffect.EffectType.BasicEffect, false, _skill.UseEffectRound);
                     }
 					
                 }
@@ -157,12 +157,12 @@ public partial class BattleManager : MonoBehaviour
                         if (_skill.UseEffectRound && _skill.EffectRound > 1)
                         {
                            
-                            AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_MP, SkillEffect.EffectType.BasicEffect, false, (bool)_skill.UseEffectRound);
+                            AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_MP, SkillEffect.EffectType.BasicEffect, false, _skill.UseEffectRound);
                         }
                     }
                     else
                     {
-                        AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_MP, SkillEffect.EffectType.BasicEffect, false, (bool)_skill.UseEffectRound);
+                        AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_MP, SkillEffect.EffectType.BasicEffect, false, _skill.UseEffectRound);
                     }
                     
                 }
@@ -176,7 +176,7 @@ public partial class BattleManager : MonoBehaviour
                         continue; ///trigger
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Angry, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Angry, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Defense change: recorded for every living target regardless of attack state. The tip
@@ -190,7 +190,7 @@ public partial class BattleManager : MonoBehaviour
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     PlayBuffTip(_fc, _skill.SkillKind == E_SkillKind.Promotion ? "defUp" : "defDown");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_Def, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_Def, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Speed change: no value is applied now. A target that is not attacking gets the hit
@@ -208,12 +208,12 @@ public partial class BattleManager : MonoBehaviour
                             PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                         if (_skill.UseEffectRound && _skill.EffectRound > 1)
                         {
-                            AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Speed, SkillEffect.EffectType.BasicEffect, false, (bool)_skill.UseEffectRound);
+                            AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Speed, SkillEffect.EffectType.BasicEffect, false, _skill.UseEffectRound);
                         }
                     }
                     else
                     {
-                        AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Speed, SkillEffect.EffectType.BasicEffect, false, (bool)_skill.UseEffectRound);
+                        AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Speed, SkillEffect.EffectType.BasicEffect, false, _skill.UseEffectRound);
                     }
                 }
                 
@@ -229,7 +229,7 @@ public partial class BattleManager : MonoBehaviour
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     PlayBuffTip(_fc, _skill.SkillKind == E_SkillKind.Promotion ? "evaUp" : "evaDown");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_EvasionRate, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_EvasionRate, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Poison: a target that is not attacking takes damage from Aft_Poison now. The
@@ -249,12 +249,12 @@ public partial class BattleManager : MonoBehaviour
                         if (_skill.UseEffectRound && _skill.EffectRound > 1)
                         {
                           
-                            AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Poison, SkillEffect.EffectType.BasicEffect, false, (bool)_skill.UseEffectRound);
+                            AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Poison, SkillEffect.EffectType.BasicEffect, false, _skill.UseEffectRound);
                         }
                     }
                     else
                     {
-                        AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Poison, SkillEffect.EffectType.BasicEffect, false, (bool)_skill.UseEffectRound);
+                        AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Poison, SkillEffect.EffectType.BasicEffect, false, _skill.UseEffectRound);
                     }
                     
                     // This sits outside the attacking check, so the tip and icon appear even when
@@ -286,7 +286,7 @@ public partial class BattleManager : MonoBehaviour
                         SkillEffects[E_SkillEffectType.bef_Physical][_fc._IdName].Clear();
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Thunder, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Thunder, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Same rule as Thunder: recording Ice clears the other four elements first.
@@ -306,7 +306,7 @@ public partial class BattleManager : MonoBehaviour
                         SkillEffects[E_SkillEffectType.bef_Physical][_fc._IdName].Clear();
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Ice, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Ice, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Same rule: recording Fire clears Ice, Thunder, Earth and Physical first.
@@ -326,7 +326,7 @@ public partial class BattleManager : MonoBehaviour
                         SkillEffects[E_SkillEffectType.bef_Physical][_fc._IdName].Clear();
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Fire, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Fire, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Same rule: recording Earth clears Ice, Fire, Thunder and Physical first.
@@ -346,7 +346,7 @@ public partial class BattleManager : MonoBehaviour
                         SkillEffects[E_SkillEffectType.bef_Physical][_fc._IdName].Clear();
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Earth, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Earth, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Same rule: recording Physical clears Ice, Fire, Earth and Thunder first.
@@ -366,7 +366,7 @@ public partial class BattleManager : MonoBehaviour
                         SkillEffects[E_SkillEffectType.bef_Thunder][_fc._IdName].Clear();
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Physical, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Physical, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Silence: skipped for a fighter whose Bef_Buff holds bak_SilenceInvalid, and no
@@ -381,7 +381,7 @@ public partial class BattleManager : MonoBehaviour
                         continue; //abnormalStatusInvalid
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Silence, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Silence, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Confusion: the immunity check comes first, so an immune fighter gets no tip, icon or
@@ -399,7 +399,7 @@ public partial class BattleManager : MonoBehaviour
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     PlayBuffTip(_fc, "confusion");
                     AddBuffIcon(_fc, "confusion");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Confusion, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Confusion, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Attack change: recorded for every living target. The tip is "atkUp" for Promotion
@@ -413,7 +413,7 @@ public partial class BattleManager : MonoBehaviour
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     PlayBuffTip(_fc, _skill.SkillKind == E_SkillKind.Promotion ? "atkUp" : "atkDown");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Atk, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Atk, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Hit-rate change: the tip is "hitUp" for Promotion and "hitDown" otherwise.
@@ -426,7 +426,7 @@ public partial class BattleManager : MonoBehaviour
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     PlayBuffTip(_fc, _skill.SkillKind == E_SkillKind.Promotion ? "hitUp" : "hitDown");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_HitRate, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_HitRate, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Critical-rate change: the tip is "criUp" for Promotion and "criDown" otherwise.
@@ -439,7 +439,7 @@ public partial class BattleManager : MonoBehaviour
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     PlayBuffTip(_fc, _skill.SkillKind == E_SkillKind.Promotion ? "criUp" : "criDown");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_CritRate, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_CritRate, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Fascination: skipped for a fighter holding bak_FascinationInvalid in Bef_Buff. All
@@ -457,7 +457,7 @@ public partial class BattleManager : MonoBehaviour
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     PlayBuffTip(_fc, "fascination");
                     AddBuffIcon(_fc, "fascination");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Fascination, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Fascination, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
 				break;
             // Not per target: the function starts once for the side of the first target, and
@@ -484,7 +484,7 @@ public partial class BattleManager : MonoBehaviour
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     PlayBuffTip(_fc, "attackSelf");
                     AddBuffIcon(_fc, "attackSelf");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_AttackSelf, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_AttackSelf, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Paralysis: skipped for a fighter holding bak_ParalysisInvalid in Bef_Buff.
@@ -501,7 +501,7 @@ public partial class BattleManager : MonoBehaviour
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     PlayBuffTip(_fc, "paralysis");
                     AddBuffIcon(_fc, "paralysis");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Paralysis, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Paralysis, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Depressed: skipped when bak_DepressedInvalid is in Bef_Buff. No tip or icon is
@@ -517,7 +517,7 @@ public partial class BattleManager : MonoBehaviour
                         continue; //abnormal invalid
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Depressed, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Depressed, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Imprison: skipped when bak_ImprisonInvalid is in Bef_Buff. No tip or icon is shown.
@@ -532,7 +532,7 @@ public partial class BattleManager : MonoBehaviour
                         continue; //abnormal invalid
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Imprison, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Imprison, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Curse: skipped when bak_CurseInvalid is in Bef_Buff. No tip or icon is shown.
@@ -547,7 +547,7 @@ public partial class BattleManager : MonoBehaviour
                         continue; //abnormal invalid
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Curse, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Curse, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Freeze: skipped when bak_FreezeInvalid is in Bef_Buff. Otherwise the tip, the icon
@@ -565,7 +565,7 @@ public partial class BattleManager : MonoBehaviour
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     PlayBuffTip(_fc, "freeze");
                     AddBuffIcon(_fc, "freeze");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Freeze, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Freeze, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Burn immunity is read from Bak_Buff, not from Bef_Buff as the other statuses are. No
@@ -587,12 +587,12 @@ public partial class BattleManager : MonoBehaviour
                         if (_skill.UseEffectRound && _skill.EffectRound > 1)
                         {
                            
-                            AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Burn, SkillEffect.EffectType.BasicEffect, false, (bool)_skill.UseEffectRound);
+                            AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Burn, SkillEffect.EffectType.BasicEffect, false, _skill.UseEffectRound);
                         }
                     }
                     else
                     {
-                        AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Burn, SkillEffect.EffectType.BasicEffect, false, (bool)_skill.UseEffectRound);
+                        AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.aft_Burn, SkillEffect.EffectType.BasicEffect, false, _skill.UseEffectRound);
                     }
                     
                     // Shown for every living, non-immune target, whether or not a record was made.
@@ -614,7 +614,7 @@ public partial class BattleManager : MonoBehaviour
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     PlayBuffTip(_fc, "disable");
                     AddBuffIcon(_fc, "disable");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Disable, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_Disable, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
            // Recorded for every living target; nothing is applied now.
@@ -627,7 +627,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_BloodSucking, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_BloodSucking, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             #region
@@ -643,7 +643,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveSilence, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveSilence, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bef_RemoveConfusion:
@@ -656,7 +656,7 @@ public partial class BattleManager : MonoBehaviour
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     DelBuffIcon(_fc, "confusion");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveConfusion, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveConfusion, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bef_RemoveFascination:
@@ -669,7 +669,7 @@ public partial class BattleManager : MonoBehaviour
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     DelBuffIcon(_fc, "fascination");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveFascination, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveFascination, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bef_RemovePoison:
@@ -682,7 +682,7 @@ public partial class BattleManager : MonoBehaviour
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     DelBuffIcon(_fc, "poison");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemovePoison, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemovePoison, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bef_RemoveAttackSelf:
@@ -695,7 +695,7 @@ public partial class BattleManager : MonoBehaviour
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     DelBuffIcon(_fc, "attackSelf");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveAttackSelf, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveAttackSelf, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bef_RemoveParalysis:
@@ -708,7 +708,7 @@ public partial class BattleManager : MonoBehaviour
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     DelBuffIcon(_fc, "paralysis");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveParalysis, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveParalysis, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Depressed, imprison and curse show no icon, so their cures only record the removal.
@@ -721,7 +721,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveDepressed, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveDepressed, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bef_RemoveImprison:
@@ -733,7 +733,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveImprison, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveImprison, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bef_RemoveCurse:
@@ -745,7 +745,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveCurse, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveCurse, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bef_RemoveFreeze:
@@ -758,7 +758,7 @@ public partial class BattleManager : MonoBehaviour
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     DelBuffIcon(_fc, "freeze");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveFreeze, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveFreeze, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bef_RemoveBurn:
@@ -771,7 +771,7 @@ public partial class BattleManager : MonoBehaviour
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     DelBuffIcon(_fc, "burn");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveBurn, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveBurn, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bef_RemoveDisable:
@@ -784,7 +784,7 @@ public partial class BattleManager : MonoBehaviour
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
                     DelBuffIcon(_fc, "disable");
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveDisable, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bef_RemoveDisable, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             #endregion
@@ -798,7 +798,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AntiPhysical, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AntiPhysical, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bak_AntiThunder:
@@ -810,7 +810,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AntiThunder, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AntiThunder, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bak_AntiIce:
@@ -822,7 +822,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AntiIce, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AntiIce, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bak_AntiFire:
@@ -834,7 +834,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AntiFire, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AntiFire, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bak_AntiEarth:
@@ -846,7 +846,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AntiEarth, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AntiEarth, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Covers all elements under a single key, recorded like the single-element
@@ -859,7 +859,7 @@ public partial class BattleManager : MonoBehaviour
                         continue; ///trigger
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AntiAll, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AntiAll, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bak_AntiBoss:
@@ -871,7 +871,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AntiBoss, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AntiBoss, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             #region Bef AbnormalStatusInvalid         
@@ -886,7 +886,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_SilenceInvalid, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_SilenceInvalid, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bak_ConfusionInvalid:
@@ -898,7 +898,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_ConfusionInvalid, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_ConfusionInvalid, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bak_FascinationInvalid:
@@ -910,7 +910,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_FascinationInvalid, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_FascinationInvalid, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // The poison case in the add pass checks for this key in Bak_Buff.
@@ -923,7 +923,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_PoisonInvalid, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_PoisonInvalid, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bak_AttackSelfInvalid:
@@ -935,7 +935,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AttackSelfInvalid, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_AttackSelfInvalid, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bak_ParalysisInvalid:
@@ -947,7 +947,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_ParalysisInvalid, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_ParalysisInvalid, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bak_DepressedInvalid:
@@ -959,7 +959,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_DepressedInvalid, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_DepressedInvalid, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bak_ImprisonInvalid:
@@ -971,7 +971,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_ImprisonInvalid, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_ImprisonInvalid, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bak_CurseInvalid:
@@ -983,7 +983,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_CurseInvalid, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_CurseInvalid, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bak_FreezeInvalid:
@@ -995,7 +995,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_FreezeInvalid, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_FreezeInvalid, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             // Both burn cases check for this key in Bak_Buff, not Bef_Buff.
@@ -1008,7 +1008,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_BurnInvalid, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_BurnInvalid, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             case E_SkillEffectType.bak_DisableInvalid:
@@ -1020,7 +1020,7 @@ public partial class BattleManager : MonoBehaviour
 
                     if (_playVFX == true)
                         PlayVFX(_skill.ID.ToString() + "_H", _fc.transform.position, _fc);
-                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_DisableInvalid, SkillEffect.EffectType.BasicEffect, true, (bool)_skill.UseEffectRound);
+                    AddSkillEffectPort(_fc._IdName, _skill, E_SkillEffectType.bak_DisableInvalid, SkillEffect.EffectType.BasicEffect, true, _skill.UseEffectRound);
                 }
                 break;
             #endregion

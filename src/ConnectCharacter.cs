@@ -81,7 +81,7 @@ public class ConnectCharacter : MonoBehaviour
                 character.MoodValue = response.character_mood;
 
                 // Counts as a level-up only when the new level is higher than the saved one.
-                response.IsLevelUp = ((int)response.character_lv > (int)character.Level);
+                response.IsLevelUp = (response.character_lv > character.Level);
                 character.Level = response.character_lv;
 
                 response.TotalExpDiff = response.character_totalexp - character.TotalExp;

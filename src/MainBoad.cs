@@ -516,7 +516,7 @@ public class MainBoad : MonoBehaviour
             // Leaderboards is not listed here, so its side board does not play on a first open. It
             // only plays when reached through ChangeMainContaint.
             case (int)IfInstead.Album:
-                NowInstead = Instead[(int)InsteadNum];
+                NowInstead = Instead[InsteadNum];
                 NowInstead.PlayForward();
                 break;
         }

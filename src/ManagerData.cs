@@ -948,7 +948,7 @@ public class ManagerData : MonoBehaviour
     {
         // Rounds to the nearest integer, so a stored 2.5 becomes 2, because Mathf.RoundToInt
         // rounds halves to the even number. A missing key logs a warning and returns inDefault.
-        return (int)Mathf.RoundToInt(GetParameterValue(inParamKey,inDefault));
+        return Mathf.RoundToInt(GetParameterValue(inParamKey,inDefault));
     }
 
     public string GetBgmFromMap(string inMap)

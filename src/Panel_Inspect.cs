@@ -94,7 +94,7 @@ public class Panel_Inspect : MonoBehaviour
 		//如果回覆時間，小於戰鬥消耗時間，那就要累加到滿足為止
 		for (int i = 0; i < _exceptTimes; i++)
 		{
-			_tempBiscuit = _tempBiscuit.AddSeconds((float)ManagerData.GameData.Parameter["BiscuitRecoveryTimer"]);
+			_tempBiscuit = _tempBiscuit.AddSeconds(ManagerData.GameData.Parameter["BiscuitRecoveryTimer"]);
 
 			//看現在時間，差距是多久
 			_biscuitTime = _tempBiscuit - Util.DateTimeHelper.DateTimeNow;

@@ -199,7 +199,7 @@ namespace UGui
                 // exchange next crystal
                 if (iDrawingCount < 4)
                 {
-                    iNextCrystal = (int)Mathf.FloorToInt(ManagerData.GameData.Parameter["BattleLotteryCrystal" + iDrawingCount]);
+                    iNextCrystal = Mathf.FloorToInt(ManagerData.GameData.Parameter["BattleLotteryCrystal" + iDrawingCount]);
                 }
 
                 for (int i = 0; i < GiftList.Count; i++)

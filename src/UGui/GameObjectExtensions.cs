@@ -72,7 +72,7 @@ namespace UGui
                         // Only the shortfall is instantiated. For example, 2 existing and inCount
                         // 5 creates 3. A failed instance is skipped, so the returned list can hold
                         // fewer than inCount items.
-                        T child = (T)Object.Instantiate(inChildRes);
+                        T child = Object.Instantiate(inChildRes);
                         if (child == null)
                         {
                             Debug.LogError("Instantiate " + typeof(T).Name + " failed.");
@@ -241,7 +241,7 @@ namespace UGui
                 }
             }
             {
-                childData = (T)Object.Instantiate(inChildRes);
+                childData = Object.Instantiate(inChildRes);
                 if (childData == null)
                 {
                     Debug.LogError("Instantiate " + typeof(T).Name + " failed.");

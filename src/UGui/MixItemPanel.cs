@@ -735,14 +735,14 @@ namespace UGui
             //作成アイテム情報の更新
             if(_json["finished"]["equips"].Count > 0)
             {
-				var equip = ManagerData.GameData.GetEquip((int)_json["finished"]["equips"][0]["equip_id"].IntNum);
+				var equip = ManagerData.GameData.GetEquip(_json["finished"]["equips"][0]["equip_id"].IntNum);
                 messgae = string.Format("<color=#ff0000>{0}×{1}</color>\n" + ManagerData.GameData.GetMessage("MixItemPanel_MakeDone"),
                     equip.Name, _json["finished"]["equips"].Count);
                 ManagerSave.GameSave.AddEquips(_json["finished"]);
             }
             for(int i = 0; i < _json["finished"]["items"].Count; i++)
             {
-				var item = ManagerData.GameData.GetItem((int)_json["finished"]["items"][i]["item_id"].IntNum);
+				var item = ManagerData.GameData.GetItem(_json["finished"]["items"][i]["item_id"].IntNum);
                 if(ManagerSave.Player.CheckItem(_json["finished"]["items"][i]["item_uuid"].str))
                 {
                     var olditem = ManagerSave.Player.FindItem(_json["finished"]["items"][i]["item_uuid"].str);
@@ -779,7 +779,7 @@ namespace UGui
 
             for(int i = 0; i < _json["finished"]["materials"].Count; i++)
             {
-				var item = ManagerData.GameData.GetMaterial((int)_json["finished"]["materials"][i]["material_id"].IntNum);
+				var item = ManagerData.GameData.GetMaterial(_json["finished"]["materials"][i]["material_id"].IntNum);
                 if(ManagerSave.Player.CheckMaterial(_json["finished"]["materials"][i]["material_uuid"].str))
                 {
                     var oldmat = ManagerSave.Player.FindMaterial(_json["finished"]["materials"][i]["material_uuid"].str);
@@ -806,8 +806,8 @@ namespace UGui
 
             // Coin and crystal balances are taken from the server, not computed locally from the
             // cost.
-            ManagerSave.Player.PlayerCoin = (int)_json["coin"].IntNum;
-            ManagerSave.Player.PlayerCrystal = (int)_json["crystal"].IntNum;
+            ManagerSave.Player.PlayerCoin = _json["coin"].IntNum;
+            ManagerSave.Player.PlayerCrystal = _json["crystal"].IntNum;
 
             InspectPanel inspectPanel = CanvasControl.Instance.FindPanel<InspectPanel>();
             if(inspectPanel != null)
