@@ -205,22 +205,16 @@ public partial class BattleManager : MonoBehaviour
 	#region "Roller Or Array Table Functions"
 	private bool rollerVisible()
 	{
-		bool _bool = false;
-		_bool = TableType == E_TableType.RollerTable ? true : false; 
-		return _bool;
+		return TableType == E_TableType.RollerTable;
 	}
 
 	private bool arrayVisible()
 	{
-		bool _bool = false;
-		_bool = TableType == E_TableType.ArrayTable ? true : false; 
-		return _bool;
+		return TableType == E_TableType.ArrayTable;
 	}
 	private bool bpackVisible()
 	{
-		bool _bool = false;
-		_bool = TableType == E_TableType.BackPackTable ? true : false; 
-		return _bool;
+		return TableType == E_TableType.BackPackTable;
 	}
 	#endregion
 

@@ -76,8 +76,7 @@ public class EventManager : MonoBehaviour
         // 設定場景資訊
         if (!_isEditor)
         {
-            string temp = ManagerTempInfo.Temp.EventCache.SceneryName;
-            _SceneryName = temp;
+            _SceneryName = ManagerTempInfo.Temp.EventCache.SceneryName;
         }
 
         // A zero vector means nothing was stored, so a real position or scale of exactly zero is

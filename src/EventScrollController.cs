@@ -87,8 +87,7 @@ public class EventScrollController : MonoBehaviour
             if (_vel > 20){ _vel = 20;}
             else if (_vel<-20) { _vel = -20; }
 
-            bool test = (_isPositive == true) ? true : false ;
-            switch (test)
+            switch (_isPositive)
             {
                     case (true):
                         while (_vel > 0)

@@ -845,8 +845,7 @@ public class ManagerData : MonoBehaviour
     public List<baseAchievement> GetAllAchievement { get { return dAchievement; } }
     public List<baseAchievement> GetDailyAchievement()
     {
-        var _bDaily = true;
-        return dAchievement.FindAll(x => x.bDaily == _bDaily);
+        return dAchievement.FindAll(x => x.bDaily);
 
     }
     public List<baseAchievement> GetDailyAchievementByKind(E_AchievementKind Kind)

@@ -150,8 +150,7 @@ public class ManagerInfo
         {
             // The enum value is used directly as an index, so E_Anim must list names in the same
             // order as AnimName.
-            string res = AnimName[(int)_anim];
-            return res;
+            return AnimName[(int)_anim];
         }
 
         /// <summary>

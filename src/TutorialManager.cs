@@ -175,8 +175,7 @@ public class TutorialManager : Framework {
     }
 
     public bool IsClientTutorialFinished(E_TutorialFlag inFlag) {
-        bool ret = GetTutorialId(inFlag) >= TutorialFinishedId;
-        return ret;
+        return GetTutorialId(inFlag) >= TutorialFinishedId;
     }
 
     public bool IsTutorialFinished(E_TutorialFlag inFlag) {

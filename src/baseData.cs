@@ -422,8 +422,7 @@ public class _baseSkill
         {
             // The effect target and type are 1-based in skill.json and shifted down by one to
             // match the 0-based enums.
-            E_SkillEffectTarget target = (E_SkillEffectTarget)(_base["effect"]["target"].IntNum - 1);
-            return target;
+            return (E_SkillEffectTarget)(_base["effect"]["target"].IntNum - 1);
         }
     }
     /// <summary>
@@ -433,8 +432,7 @@ public class _baseSkill
     {
         get
         {
-            E_SkillEffectType type = (E_SkillEffectType)(_base["effect"]["type"].IntNum - 1);
-            return type;
+            return (E_SkillEffectType)(_base["effect"]["type"].IntNum - 1);
         }
     }
     /// <summary>
@@ -444,8 +442,7 @@ public class _baseSkill
     {
         get
         {
-            float n = _base["effect"]["value"].n;
-            return n;
+            return _base["effect"]["value"].n;
         }
     }
     /// <summary>
@@ -455,8 +452,7 @@ public class _baseSkill
     {
         get
         {
-            int n = _base["effect"]["round"].IntNum;
-            return n;
+            return _base["effect"]["round"].IntNum;
         }
     }
     #endregion

@@ -309,8 +309,7 @@ namespace UGui
         /// </summary>
         private void SetLoadCount()
         {
-            string strLoad = string.Empty;
-            UIHelper.SetText(TextLoadCount, strLoad);
+            UIHelper.SetText(TextLoadCount, string.Empty);
         }
 
         /// <summary>

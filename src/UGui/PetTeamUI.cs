@@ -131,8 +131,7 @@ namespace UGui
     {
       // If the character is not in any slot, this falls back to the first occupied slot. It
       // returns null when every slot is empty.
-      var slot = FindSlot(inCharacter) ?? GetFirstActiveSlot();
-      return slot;
+      return FindSlot(inCharacter) ?? GetFirstActiveSlot();
     }
   }
 }

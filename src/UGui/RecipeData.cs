@@ -150,8 +150,7 @@ namespace UGui
                 RecipeData inData = inDatas[i];
                 item.Refresh(inData);
                 inTreeIconsList.Add(item);
-                RecipeIcon namedIcon = item;
-                namedIcon.name = this._prefabName + "_" + outIconId++;
+                item.name = this._prefabName + "_" + outIconId++;
             }
         }
     }

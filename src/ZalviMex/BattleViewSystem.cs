@@ -768,9 +768,7 @@ namespace ZalviMex
             if(LeaderSkillSystem.Instance.SkillType == eLeaderSkill.None) {
                 return;
             }
-            string inMsg = LeaderSkillSystem.Instance.SkillName;
-            float inDuration = 1f;
-            this.ShowFighterTalk(inFighter, inMsg, inDuration);
+            this.ShowFighterTalk(inFighter, LeaderSkillSystem.Instance.SkillName, 1f);
         }
 
         public void ShowFighterTalk(FighterCommander inFighter, string inMsg, float inDuration)
