@@ -22,7 +22,7 @@ public class BtnTracker : MonoBehaviour {
     {
         // Opens the quest hint panel directly on page index 3.
         var hint = CanvasControl.Instance.ShowPanel<GameQuestHintPanel>("UGuiPrefabs/GameQuestHintPanel");
-        hint.SetDefaultPage(3);
+        hint.SetDefaultPage((int)GameQuestHintPanel.eQuestHitPage.NPCQuest);
         UIAudioHelper.Play(eAudioType.Enter);
     }
     #endregion

@@ -298,7 +298,7 @@ public class MainGameRemind : MonoBehaviour
 				// count starts at -1, so after the loop it is free slots minus one; the increment
 				// below brings it back to the true free-slot count, e.g. 2 free slots give 1 and
 				// then 2.
-				for(int i = 0 ; i < 4 ; i++)
+				for(int i = 0 ; i < unitInteractiveData.PetToySlotCount ; i++)
 				{
 					count += ManagerSave.Player.InteractiveData.IsToSlotFree(i) ? 1 : 0;
 				}
@@ -310,7 +310,7 @@ public class MainGameRemind : MonoBehaviour
 				if(!FrameworkManager.GetFramework<TutorialManager>().IsTutorialFinished(E_TutorialFlag.Interactive))
 					{ return false; }
 				CurTween = TweenButtonName[7];
-				for(int i = 0 ; i < 4 ; i++)
+				for(int i = 0 ; i < unitInteractiveData.PetToySlotCount ; i++)
 				{
 					if(ManagerSave.Player.Buffs.GetToyBuff(i) != null &&ManagerSave.Player.Buffs.GetToyBuff(i).ToyStatus==ZalviMex.NetworkData.E_ToyStatus.Collect)
 					{

@@ -478,7 +478,7 @@ public class ManagerUI : MonoBehaviour
             {
 
                 var menuPanel = UGui.CanvasControl.Instance.ShowPanel<UGui.BattleMenuPanel>("UGuiPrefabs/BattleMenuPanel");
-                menuPanel.SetDefaultPage(2);
+                menuPanel.SetDefaultPage((int)UGui.BattleMenuPanel.eBattleMenuPage.MainBattle);
                 // When the last main-battle stage is passed and the next chapter's first stage
                 // exists, the menu jumps there and returns, which also skips the map-open
                 // announcement below for this return.

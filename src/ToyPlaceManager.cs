@@ -59,7 +59,7 @@ public class ToyPlaceManager : MonoBehaviour
 			}
 			// Built once and cached; each slot's Index is its child order, which also keys its
 			// buff and save slot.
-			_toyPlaceHolders = ToyPlaceRoot.gameObject.GetComponentsInChildren<ToyPlaceHolder>(PrefabPlaceHolder, 4);
+			_toyPlaceHolders = ToyPlaceRoot.gameObject.GetComponentsInChildren<ToyPlaceHolder>(PrefabPlaceHolder, unitInteractiveData.PetToySlotCount);
 			_prefabName = PrefabPlaceHolder.name;
 			for(int i = 0 ; i < _toyPlaceHolders.Count ; ++i)
 			{

@@ -1393,8 +1393,7 @@ public struct baseBattle
         ActivityBattleUseItemScorePower = 0;
 		Background = string.Empty;
         AdviceLevel = 0;
-        // The length of 5 here matches AdviceItemCount.
-        AdviceItemsKind = new E_SkillKind_Target[5];
+        AdviceItemsKind = new E_SkillKind_Target[AdviceItemCount];
         AdviceItemsKind[0] = E_SkillKind_Target.TotalHP;
         AdviceItemsKind[4] = E_SkillKind_Target.Damage;
 
@@ -1461,7 +1460,7 @@ public struct baseBattle
         // slot 0, Damage in slot 4, and enum value 0 in between.
         if (_json.HasField("AdviceItemsKind"))
         {
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < AdviceItemCount; i++)
             {
                 AdviceItemsKind[i] = (E_SkillKind_Target)_json["AdviceItemsKind"][i].IntNum;
             }

@@ -58,12 +58,12 @@ public class unitInteractiveData
     }
     public bool IsToSlotFree(int inSlotId)
     {
-        if (inSlotId < 0 || inSlotId >= 4) return false;
+        if (inSlotId < 0 || inSlotId >= PetToySlotCount) return false;
         return string.IsNullOrEmpty(PetToySlots[inSlotId]);
     }
     public unitShopItem GetSlotShopItem(int inSlotId)
     {
-        if (inSlotId < 0 || inSlotId >= 4) return null;
+        if (inSlotId < 0 || inSlotId >= PetToySlotCount) return null;
         unitShopItem result;
         string itemUuid = PetToySlots[inSlotId];
         if (string.IsNullOrEmpty(itemUuid))
@@ -116,7 +116,7 @@ public class unitInteractiveData
         AwardCount = inJson.GetIntValue(PlayerInfo, "player_interactive_award");
         ResetTime = DateTimeHelper.GetDateTime(inJson.GetStrValue(PlayerInfo, "player_interactive_time"));
         WalkCdTime = DateTimeHelper.GetDateTime(inJson.GetStrValue(PlayerInfo, "player_interactive_walk_cd"));
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < PetToySlotCount; i++)
         {
             // Reads exactly four entries from player_toy_layout, so the server must send at least
             // four.

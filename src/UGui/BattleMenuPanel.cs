@@ -74,7 +74,7 @@ namespace UGui
 
             // The main page is rebuilt even when it is already current, so a pending jump to a
             // stage still happens.
-            if (inPageIndex == 2)
+            if (inPageIndex == (int)eBattleMenuPage.MainBattle)
             {
                 if (GotoEventStage)
                 {

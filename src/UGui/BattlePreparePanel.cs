@@ -33,7 +33,7 @@ namespace UGui
             // begins from empty slots.
             if (false == FrameworkManager.GetFramework<TutorialManager>().IsTutorialFinished(E_TutorialFlag.BattlePrepare))
             {
-                ManagerSave.Player.UsingItems = new string[5] { string.Empty, string.Empty, string.Empty, string.Empty, string.Empty };
+                ManagerSave.Player.UsingItems = new string[PrepareItemGrid.SlotCount] { string.Empty, string.Empty, string.Empty, string.Empty, string.Empty };
             }
 				
             FrameworkManager.GetFramework<TutorialManager>().StartTutorial(E_TutorialFlag.BattlePrepare);

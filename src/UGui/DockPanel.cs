@@ -462,7 +462,7 @@ namespace UGui
                 unitAchievement unit = ManagerSave.Flags.GetAchievement(data.ID);
                 // Counts every daily achievement that has no saved record or whose status is not
                 // 2.
-                if (unit == null || unit != null && unit.Status != 2 )
+                if (unit == null || unit != null && unit.Status != (byte)baseAchievement.eAchiStatus.Reward )
                 {
                     pAchievementCnt++;
                 }
@@ -489,7 +489,7 @@ namespace UGui
             {
                 baseAchievement pAchiData = ManagerData.GameData.GetAchievement(data.DataID);
                 //遍歷所有達成條件且沒領取的成就
-                if ((pAchiData.ID != 0) && (pAchiData.bDaily == false) && (data.Status == 1))
+                if ((pAchiData.ID != 0) && (pAchiData.bDaily == false) && (data.Status == (byte)baseAchievement.eAchiStatus.Recieve))
                 {
                     pAchievementCnt++;
                 }

@@ -39,7 +39,7 @@ namespace UGui
 		protected override void OnStart ()
 		{
 			// Opens on page 3, NPCQuest, which refreshes tracker kind 1.
-			this.SetDefaultPage(3);
+			this.SetDefaultPage((int)eQuestHitPage.NPCQuest);
             UIHelper.SetText(EmptyInfoText, ManagerData.GameData.GetMessage("GameQuestHintPanel_EmptyTackerInfo"));
 		}
 

@@ -261,7 +261,7 @@ namespace UGui
                 var achi = ManagerSave.Flags.GetAchievement(AchievementID);
                 if (achi != null)
                 {
-                    achi.Status = 2;
+                    achi.Status = (byte)baseAchievement.eAchiStatus.Reward;
                 }
 
                 if (_onFinished != null)

@@ -136,7 +136,7 @@ namespace UGui
                 RefreshNewCharacter();
             }
             CharacterInfoPanel characterInfoPanel = CanvasControl.Instance.ShowPanel<CharacterInfoPanel>("UGuiPrefabs/CharacterInfoPanel");
-            characterInfoPanel.SetDefaultPage(0);
+            characterInfoPanel.SetDefaultPage((int)CharacterInfoPanel.ECharacterInfoPage.TeamUp);
         }
 
         public void OnButtionBiscuitClicked()

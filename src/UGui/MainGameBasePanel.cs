@@ -214,7 +214,7 @@ namespace UGui
             UIAudioHelper.Play(eAudioType.Enter);
             GameQuestHintPanel ghipanel = CanvasControl.Instance.ShowPanel<GameQuestHintPanel>("UGuiPrefabs/GameQuestHintPanel");
             // Opens the panel on page index 3.
-            ghipanel.SetDefaultPage(3);
+            ghipanel.SetDefaultPage((int)GameQuestHintPanel.eQuestHitPage.NPCQuest);
         }
 
         public void OnButtonQuestClicked()
@@ -223,7 +223,7 @@ namespace UGui
 
             BattleMenuPanel panel = CanvasControl.Instance.ShowPanel<BattleMenuPanel>("UGuiPrefabs/BattleMenuPanel");
             // Opens the panel on page index 2.
-            panel.SetDefaultPage(2);
+            panel.SetDefaultPage((int)BattleMenuPanel.eBattleMenuPage.MainBattle);
         }
 
         public void OnButtonStoreClicked()

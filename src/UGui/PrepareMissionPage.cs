@@ -172,7 +172,7 @@ namespace UGui
                 return;
 
             CharacterInfoPanel panel = CanvasControl.Instance.ShowPanel<CharacterInfoPanel>("UGuiPrefabs/CharacterInfoPanel");
-            panel.SetDefaultPage(0);
+            panel.SetDefaultPage((int)CharacterInfoPanel.ECharacterInfoPage.TeamUp);
             StartCoroutine(LateSetTeamFocus(inIdx));
         }
 

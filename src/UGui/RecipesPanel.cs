@@ -86,7 +86,7 @@ namespace UGui
                 return;
             MakeRecipeTree();
             // The panel opens on page 1, which is Fire in ERecipesPage.
-            SetDefaultPage(1);
+            SetDefaultPage((int)ERecipesPage.Fire);
             FirstTimeOpen = false;
         }
 

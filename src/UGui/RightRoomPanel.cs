@@ -79,13 +79,13 @@ namespace UGui
 		public void OnClickBattleMenu()
 		{
 			var panel = CanvasControl.Instance.ShowPanel<BattleMenuPanel>("UGuiPrefabs/BattleMenuPanel");
-			panel.SetDefaultPage(2);
+			panel.SetDefaultPage((int)BattleMenuPanel.eBattleMenuPage.MainBattle);
 		}
 
 		public void OnClickGameQuestHint()
 		{
 			var panel = CanvasControl.Instance.ShowPanel<GameQuestHintPanel>("UGuiPrefabs/GameQuestHintPanel");
-			panel.SetDefaultPage(3);
+			panel.SetDefaultPage((int)GameQuestHintPanel.eQuestHitPage.NPCQuest);
 		}
 
 		public void OnClickMixItem()

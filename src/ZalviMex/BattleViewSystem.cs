@@ -1147,7 +1147,7 @@ namespace ZalviMex
             // Item slot 5 is the support-item slot here; the support offer is only consumed and
             // re-armed once that slot's count reaches zero, so partial use keeps the current offer
             // active.
-            if(idx == 5 && MyItemController.GetItemCount(idx) == 0) {
+            if(idx == UIItemController.SupportIdx && MyItemController.GetItemCount(idx) == 0) {
                 ManagerTempInfo.Temp.NewBattleCache.UseSupportItem(NowSupportIdx);
                 this.EnableSupportItem = true;
                 this.TrySupportCount = 0;

@@ -128,7 +128,7 @@ namespace ZalviMex
 		{
 			// Counts are capped to 0..999; zero or a negative count shows no text rather than "0",
 			// so an empty slot reads blank.
-			count = Mathf.Clamp (count, 0, 999);
+			count = Mathf.Clamp (count, 0, InfoSP.MaxDisplayItemCount);
 			if (count == 0)
 				CountText.text = string.Empty;
 			else
