@@ -16,17 +16,13 @@ namespace Obrivel
         void Awake()
         {
             MyParticle = GetComponentInChildren<ParticleSystem>();
-            if (MyParticle != null)
-            {
-                // The lifetime defaults to the particle's duration; without a particle system it
-                // stays at 1 second unless SetLifeTime overrides it.
-                duration = MyParticle.duration;
-            }
         }
 
         // Use this for initialization
         void OnEnable()
         {
+            // Each use starts from the particle's duration, or 1 second without a particle system,
+            // unless SetLifeTime overrides it.
             duration = MyParticle != null ? MyParticle.duration : 1.0f;
             StartCoroutine(PlayRoutine());
         }
