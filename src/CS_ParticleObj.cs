@@ -57,11 +57,8 @@ public class CS_ParticleObj : MonoBehaviour {
 	
 	public void Play( Vector3 _targetPos, Ease _easeType, float _duration, Action _onFinished = null)
 	{
-		// A null callback keeps any callback stored by an earlier play.
-		if(_onFinished!=null)
-		{
-			onFinishFunc = _onFinished;
-		}
+		// Each play stores its own callback, so a pooled object never calls back an earlier user.
+		onFinishFunc = _onFinished;
 		DOTween.To(()=> transform.position, (x)=> transform.position = x, _targetPos, _duration).SetEase(_easeType).OnComplete(()=>OnFinished());
 		
 		if(_localTween)
