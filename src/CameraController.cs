@@ -73,17 +73,16 @@ public class CameraController : MonoBehaviour
 		// Sets the static instance; OnDestroy clears it again.
 		CamController = this;
 
-		// Falls back to the object named PlayerSide. mFollowTarget is set only on this path, so an
-		// inspector-assigned target is not followed until ResetTarget is called.
+		// Falls back to the object named PlayerSide; an inspector-assigned target is followed as it is.
 		if(FollowTarget == null){
 			GameObject go = GameObject.Find("PlayerSide");
 			if(go != null){
 				FollowTarget = go.transform;
 			}
+		}
 
-			if(FollowTarget != null){
-				mFollowTarget = FollowTarget.transform;
-			}
+		if(FollowTarget != null){
+			mFollowTarget = FollowTarget.transform;
 		}
 
 		if(this.Main == null){
