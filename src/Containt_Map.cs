@@ -85,6 +85,7 @@ public class Containt_Map : MonoBehaviour
 	private void UpdateTimer()
 	{
 		_curTime = DateTime.Now;
+		DateTime _lastUpdateTime = _nextUpdateTime;
 		// 大地圖更新時間最慢為6:00，算出下次更新時間
 		if (_curTime.Hour >= 18 || _curTime.Hour < 6)
 		{
@@ -108,10 +109,8 @@ public class Containt_Map : MonoBehaviour
 			_nextUpdateTime = new DateTime(_curTime.Year, _curTime.Month, _curTime.Day, 18, 00, 00);
 		}
 
-		// 更新地圖
-		if (_curTime == new DateTime(_curTime.Year, _curTime.Month, _curTime.Day, 6, 00, 00) ||
-			_curTime == new DateTime(_curTime.Year, _curTime.Month, _curTime.Day, 12, 00, 00) ||
-			_curTime == new DateTime(_curTime.Year, _curTime.Month, _curTime.Day, 18, 00, 00))
+		// 更新地圖 once the time counted down to on an earlier tick has passed
+		if (_lastUpdateTime != default(DateTime) && _curTime >= _lastUpdateTime)
 		{
 			RefreshEventLottery();
 		}
