@@ -141,6 +141,7 @@ public class CharacterPage : MonoBehaviour
         if (this.FocusIcon != null)
         {
             this.FocusIcon.Refresh(this.FocusCharacter);
+            this.FocusIcon.Focus = true;
         }
 
         this.RefreshCharacterInfo(this.FocusCharacter, true);
@@ -182,7 +183,10 @@ public class CharacterPage : MonoBehaviour
         {
             this.RefreshCharacterInfo(this.FocusCharacter, true);
             if (this.FocusIcon != null)
+            {
                 this.FocusIcon.OnRefresh();
+                this.FocusIcon.Focus = true;
+            }
         };
 
         panel.Refresh(this.FocusCharacter);

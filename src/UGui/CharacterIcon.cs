@@ -160,11 +160,11 @@ namespace UGui
             UIHelper.SetActive(this.ImageIcon, active);
             UIHelper.SetActive(this.ImagePicture, active);
 
-            // The selected and focus images are switched on with the data here, so callers must
-            // set Selected and Focus after each refresh, not before.
-            UIHelper.SetActive(this.ImageSelected, active);
+            // The selected and focus images are switched off here, so callers must set Selected
+            // and Focus after each refresh, not before.
+            UIHelper.SetActive(this.ImageSelected, false);
             UIHelper.SetActive(this.MoodIcon, active);
-            UIHelper.SetActive(this.ImageFocus, active);
+            UIHelper.SetActive(this.ImageFocus, false);
 
             UIHelper.SetActive(this.ButtonIcon, active);
 
