@@ -38,9 +38,7 @@ namespace UGui
 
 					GachaResultInfoNameText.text = equipdata.Name;
 					int witemcnt = resultinfo [2].IntNum;
-					// The count text is hidden when the count is above 1 and shown as "X" plus the
-					// count otherwise, so a count of 1 reads "X1" and 3 shows nothing.
-					if (witemcnt > 1) {
+					if (witemcnt <= 1) {
                         UIHelper.SetActive(GachaResultInfoCountText, false);
 					} else {
                         UIHelper.SetActive(GachaResultInfoCountText, true);

@@ -166,6 +166,7 @@ public class FriendsAndGachaTests
             // Ten results, each showing its name (a character also opens its detail panel).
             Assert.Equal(10, Regex.Matches(screen, "GachaResultInfoNameText=").Count);
             Assert.Contains("GachaResultInfoNameText=\"回復藥\" GachaResultInfoCountText=\"X2\"", screen);
+            Assert.DoesNotContain("GachaResultInfoNameText=\"火焰杖\" GachaResultInfoCountText=", screen); // an equip drawn once shows no count
 
             run.Do("call GachaResultPanel.OnButtonCloseClicked");
             run.Do("call GachaPanel.OnSelectGachaButtonClicked GachKindInfo#1");
