@@ -275,8 +275,7 @@ namespace UGui
             BattleMenuPanel panel = CanvasControl.Instance.FindPanel<BattleMenuPanel>();
             if (panel != null)
             {
-                // This reads the battle ID after Clear above, so it reflects the cleared cache and
-                // not the battle just closed.
+                // Clear above keeps the battle ID, so this is the battle just closed.
                 int battleId = ManagerTempInfo.Temp.NewBattleCache.BattleID;
                 baseBattle thisBattle = ManagerData.GameData.GetBattle(battleId);
                 if (thisBattle.BattleKind == E_BattleKind.Battle || thisBattle.BattleKind == E_BattleKind.Activity)
