@@ -259,7 +259,8 @@ public class Containt_Stage : MonoBehaviour
             CurPage++;
         else
             CurPage--;
-        // For activity kinds CurPage does not enter the ID range, so turning reloads the same IDs.
+        // Activity kinds take the page of the ID range from _OtherValue, so it turns with CurPage.
+        _OtherValue += _forward ? 1 : -1;
         int BeginID, EndID;
         OutPutIDRange(out BeginID, out EndID);
         Stages = ManagerData.GameData.GetStageEvents(BeginID, EndID).ToArray();
