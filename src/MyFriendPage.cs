@@ -295,6 +295,11 @@ public class MyFriendPage : MonoBehaviour
                         baseMaterial tempMaterial = ManagerData.GameData.GetMaterial(obj["materials"][0]["material_id"].IntNum);
                         messageString = string.Format(messageString, "素材：<b><color=#d6462d>" + tempMaterial.Name + "</color></b>", obj["info"][0][2].IntNum);
                         break;
+                    case E_OwnerKind.ShopItem:
+                        ManagerSave.GameSave.AddShopItems(obj);
+                        baseShopItem tempShopItem = ManagerData.GameData.GetShopItem(obj["shopitems"][0]["shopitem_id"].IntNum);
+                        messageString = string.Format(messageString, "商店道具：<b><color=#d6462d>" + tempShopItem.Name + "</color></b>", obj["info"][0][2].IntNum);
+                        break;
                     case E_OwnerKind.Coin:
                         // Currency fields carry the new total and are assigned, not added.
                         ManagerSave.Player.PlayerCoin = obj["coin"].IntNum;
